@@ -1,0 +1,23 @@
+/*
+ * Plain data holders: a named CustomizedProps owns a list of PropData, each pairing a class name
+ * and a property with a modified property string.
+ */
+using System.Collections.Generic;
+using System.Windows.Controls;
+
+namespace IFCout_AS.Models
+{
+    public class PropData
+    {
+        public string ClassName { get; set; } = "";
+        public string Property { get; set; } = "";
+        public string ModifiedProperty { get; set; } = "";
+    }
+
+    public class CustomizedProps
+    {
+        public string Name { get; set; } = "";
+        public List<PropData> _PropData { get; set; } = new List<PropData>();
+        public string OrignalName { get; set; } = "";
+    }
+}
