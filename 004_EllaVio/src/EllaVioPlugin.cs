@@ -39,8 +39,6 @@ using Image = System.Drawing.Image;
 using TorviRo.XDATAo1;
 using System.Security;
 using System.Security.Authentication;
-using T2W_Common;
-using M2W;
 using System.Security.Policy;
 
 namespace EllaVio

@@ -20,8 +20,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
 using TorviRo.XDATAo1;
 using System.Threading.Tasks;
-using T2W_Common;
-using M2W;
 
 namespace EllaVio
 {

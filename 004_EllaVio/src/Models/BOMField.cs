@@ -3,7 +3,6 @@
  * NominalSize at 18, each one above the one before.
  */
 using System.ComponentModel;
-using EllaVio.Converters;
 
 namespace EllaVio.Models {
     public enum BOMField {
