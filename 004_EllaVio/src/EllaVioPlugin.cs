@@ -29,8 +29,6 @@ using Autodesk.AutoCAD.Ribbon;
 using Autodesk.Windows;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Windows;
-using Autodesk.AutoCAD.GraphicsInterface;
-using Autodesk.AutoCAD.PlottingServices;
 using System.Security.Principal;
 using System.Security.AccessControl;
 using System.Linq.Expressions;

@@ -9,7 +9,6 @@ using EllaVio.Models;
 using acApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.BoundaryRepresentation;
 
 
 namespace EllaVio.HelperClasses

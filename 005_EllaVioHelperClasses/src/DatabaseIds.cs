@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.GraphicsInterface;
-using Autodesk.AutoCAD.BoundaryRepresentation;
 
 using acadApp = Autodesk.AutoCAD.ApplicationServices.Application;
 

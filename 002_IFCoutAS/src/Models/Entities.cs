@@ -42,17 +42,6 @@ using Linko7MaterialSync;
 
 namespace IFCout_AS.Models
 {
-    public class SelectedEntity
-    {
-        /// <summary>
-        /// Defaults to ObjectId.Null and the identity matrix, so an unset entry refers to no object
-        /// and applies no transform.
-        /// </summary>
-        public ObjectId Id { get; set; } = ObjectId.Null;
-        public Matrix3d Mat { get; set; } = Matrix3d.Identity;
-        public bool IsBlock { get; set; }
-    }
-
     /// <summary>
     /// Same behaviour as PropertyMapper.Translation: Symbol stays "en" unless the registry read
     /// succeeds, and any exception from it is swallowed.
@@ -82,38 +71,6 @@ namespace IFCout_AS.Models
         public String name { get; set; }
         public String nativeName { get; set; }
         public String dir { get; set; }
-    }
-
-    public class EntityData : ViewModelBase
-    {
-        /// <summary>
-        /// Only Name raises change notification; plnt and the other members are public fields,
-        /// which WPF data binding cannot bind to and which raise nothing when changed.
-        /// </summary>
-        public Plant3DPartData plnt;
-        /// <summary>
-        /// Setting the same string again is ignored; a new value is stored and then announced as
-        /// Name.
-        /// </summary>
-        public String Name
-        {
-            get { return _Name; }
-            set
-            {
-                if (_Name != value)
-                {
-                    _Name = value;
-                    RaisePropertyChanged(() => Name);
-                }
-            }
-        }
-        String _Name = "";
-
-        public String LongDescription = "";
-        public String Category = "";
-        public String Mark = "";
-        public String LineNumber = "";
-        public ObjectId EID = ObjectId.Null;
     }
 
     public class ASEntProperty

@@ -109,4 +109,7 @@ namespace EllaVio.HelperClasses {
         ConcreteCross,
         ConcreteRound
     }
+    public enum BuiltInCategory {
+        OST_Columns
+    }
 }

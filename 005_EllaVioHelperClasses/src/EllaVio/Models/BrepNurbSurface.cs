@@ -4,7 +4,6 @@
  */
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.BoundaryRepresentation;
 using System.Collections.Generic;
 
 using EllaVio.Models;
@@ -20,5 +19,9 @@ namespace EllaVio.Models
         int degreeU { get; set; }
         int degreeV { get; set; }
 
+    }
+
+    public class BrepNurbSpline
+    {
     }
 }

@@ -5,7 +5,7 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
 
-namespace IFCout_AS.Models
+namespace EllaVio.Models
 {
     public class PropData
     {
@@ -19,5 +19,14 @@ namespace IFCout_AS.Models
         public string Name { get; set; } = "";
         public List<PropData> _PropData { get; set; } = new List<PropData>();
         public string OrignalName { get; set; } = "";
+    }
+
+    /// <summary>
+    /// Plant property names, each kept once, and the display names found for them.
+    /// </summary>
+    public class PropDataUinq
+    {
+        public HashSet<string> PropertyNames { get; set; } = new HashSet<string>();
+        public List<string> DisplayedNames { get; set; } = new List<string>();
     }
 }
