@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Media;
 
 namespace Autodesk.Windows
 {
@@ -17,8 +16,8 @@ namespace Autodesk.Windows
         public string Text { get; set; }
         public object ToolTip { get; set; }
         public RibbonItemSize Size { get; set; }
-        public ImageSource Image { get; set; }
-        public ImageSource LargeImage { get; set; }
+        public object Image { get; set; }
+        public object LargeImage { get; set; }
         public bool ShowText { get; set; }
         public double Width { get; set; }
         public double MinWidth { get; set; }

@@ -112,4 +112,9 @@ namespace EllaVio.HelperClasses {
     public enum BuiltInCategory {
         OST_Columns
     }
+    public enum ExportedPropertyMode {
+        Component,
+        Standard,
+        Tabbed
+    }
 }

@@ -29,4 +29,15 @@ namespace EllaVio.Models
         public HashSet<string> PropertyNames { get; set; } = new HashSet<string>();
         public List<string> DisplayedNames { get; set; } = new List<string>();
     }
+
+    /// <summary>
+    /// The content of a custom property file: its tabs, the group tab name and the tab type,
+    /// "General" or "Component".
+    /// </summary>
+    public class CustomizedPropsFile
+    {
+        public string GroupName { get; set; } = "";
+        public string TabType { get; set; } = "General";
+        public List<CustomizedProps> _CustomizedProps { get; set; } = new List<CustomizedProps>();
+    }
 }

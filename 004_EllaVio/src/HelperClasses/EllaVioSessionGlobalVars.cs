@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;
-namespace IFCout_AS.HelperClasses
+namespace EllaVio.HelperClasses
 {
     public static class EllaVioSessionGlobalVars
     {

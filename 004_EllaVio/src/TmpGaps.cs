@@ -1,0 +1,2 @@
+namespace EllaVio.DirectMesh { public class TmpX {} }
+namespace EllaVio.Views { public class LevelGridView {} }

@@ -1,0 +1,4 @@
+namespace EllaVioDBX.ExplodedSolids
+{
+    public class MgExplodedSolids { }
+}

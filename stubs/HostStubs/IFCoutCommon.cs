@@ -1,0 +1,4 @@
+namespace IFCoutCommon
+{
+    public class EntryPoint { }
+}
