@@ -29,6 +29,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsNull => Database == null;
         public bool IsValid => !IsNull && Database.Objects.ContainsKey(Handle.Value);
         public bool IsErased => IsValid && Database.Objects[Handle.Value].IsErased;
+        public bool IsEffectivelyErased => IsErased;
+        public bool IsWellBehaved => IsValid;
+        public bool IsResident => IsValid;
         public RXClass ObjectClass => IsValid ? Database.Objects[Handle.Value].GetRXClass() : null;
         public DBObject GetObject(OpenMode mode) => Database.Objects[Handle.Value];
         public static bool operator ==(ObjectId a, ObjectId b) => a.Database == b.Database && a.Handle.Value == b.Handle.Value;
@@ -320,6 +323,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string Filename { get; set; } = "";
         public string OriginalFileName => Filename;
         public int Insunits { get; set; } = 4;
+        public int ApproxNumObjects => Objects.Count;
         public TransactionManager TransactionManager { get; } = new TransactionManager();
         public LayerStateManager LayerStateManager { get; } = new LayerStateManager();
 
@@ -352,12 +356,26 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SaveLayerState(string name, LayerStateMasks mask, ObjectId viewport) => _states.Add(name);
         public void RestoreLayerState(string name, ObjectId viewport, int restoreFlags, LayerStateMasks mask) { }
         public void DeleteLayerState(string name) => _states.Remove(name);
+
+        /// <summary>Imports the state saved in fileName under the file's name.</summary>
+        public void ImportLayerState(string fileName)
+        {
+            if (!System.IO.File.Exists(fileName)) throw new Runtime.Exception(ErrorStatus.InvalidInput);
+            _states.Add(System.IO.Path.GetFileNameWithoutExtension(fileName));
+        }
     }
 
     [Flags]
-    public enum LayerStateMasks { None = 0, On = 1, Frozen = 2, Color = 32 }
+    public enum LayerStateMasks { None = 0, On = 1, Frozen = 2, Locked = 4, Color = 32 }
 
-    public class XrefGraphNode
+    public class GraphNode
+    {
+        internal readonly List<GraphNode> Children = new List<GraphNode>();
+        public int NumOut => Children.Count;
+        public GraphNode Out(int index) => Children[index];
+    }
+
+    public class XrefGraphNode : GraphNode
     {
         internal XrefGraphNode(string name, Database database) { Name = name; Database = database; }
         public string Name { get; }
@@ -379,10 +397,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
             foreach (var id in (BlockTable)host.BlockTableId.GetObject(OpenMode.ForRead))
                 if (id.GetObject(OpenMode.ForRead) is BlockTableRecord btr && btr.IsFromExternalReference)
                     _nodes.Add(new XrefGraphNode(btr.Name, host) { BlockTableRecordId = id });
+            HostDrawing.Children.AddRange(_nodes.Skip(1));
         }
 
         public int NumNodes => _nodes.Count;
         public XrefGraphNode HostDrawing => _nodes[0];
         public XrefGraphNode GetXrefNode(int index) => _nodes[index];
+        public XrefGraphNode GetXrefNode(ObjectId blockTableRecordId) => _nodes.FirstOrDefault(n => n.BlockTableRecordId == blockTableRecordId);
+        public GraphNode RootNode => HostDrawing;
     }
 }

@@ -108,4 +108,44 @@ namespace Autodesk.AutoCAD.Geometry
         public Point3d EndPoint { get; }
         public double Length => StartPoint.DistanceTo(EndPoint);
     }
+
+    /// <summary>A circular arc: its centre, normal, radius and end points.</summary>
+    public class CircularArc3d
+    {
+        /// <summary>The arc from p1 through p2 to p3.</summary>
+        public CircularArc3d(Point3d p1, Point3d p2, Point3d p3)
+        {
+            Vector3d a = p1 - p3, b = p2 - p3, axb = a.CrossProduct(b);
+            Vector3d toCenter = (b * a.DotProduct(a) - a * b.DotProduct(b)).CrossProduct(axb) / (2 * axb.DotProduct(axb));
+            Center = p3 + toCenter;
+            Normal = axb.GetNormal();
+            Radius = toCenter.Length;
+            StartPoint = p1;
+            EndPoint = p3;
+        }
+
+        /// <summary>A full circle, starting and ending on its reference direction.</summary>
+        public CircularArc3d(Point3d center, Vector3d normal, double radius)
+            : this(center, normal, Perpendicular(normal), radius, 0, 2 * Math.PI) { }
+
+        /// <summary>The arc from startAngle to endAngle, measured from refVector around normal.</summary>
+        public CircularArc3d(Point3d center, Vector3d normal, Vector3d refVector, double radius, double startAngle, double endAngle)
+        {
+            Center = center;
+            Normal = normal.GetNormal();
+            Radius = radius;
+            Vector3d x = refVector.GetNormal(), y = Normal.CrossProduct(x);
+            StartPoint = center + (x * Math.Cos(startAngle) + y * Math.Sin(startAngle)) * radius;
+            EndPoint = center + (x * Math.Cos(endAngle) + y * Math.Sin(endAngle)) * radius;
+        }
+
+        private static Vector3d Perpendicular(Vector3d normal) =>
+            Math.Abs(normal.GetNormal().Z) < 0.9 ? new Vector3d(0, 0, 1).CrossProduct(normal) : new Vector3d(1, 0, 0).CrossProduct(normal);
+
+        public Point3d Center { get; }
+        public Vector3d Normal { get; }
+        public double Radius { get; }
+        public Point3d StartPoint { get; }
+        public Point3d EndPoint { get; }
+    }
 }

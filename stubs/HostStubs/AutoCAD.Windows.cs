@@ -31,4 +31,11 @@ namespace Autodesk.AutoCAD.Windows
         public void AddVisual(string name, object control) => Visuals[name] = control;
         public void Activate(int index) => PaletteActivated?.Invoke(this, new PaletteActivatedEventArgs());
     }
+
+    /// <summary>The host's colour picker; with no one to pick, it is cancelled.</summary>
+    public class ColorDialog
+    {
+        public Autodesk.AutoCAD.Colors.Color Color { get; set; }
+        public System.Windows.Forms.DialogResult ShowDialog() => System.Windows.Forms.DialogResult.Cancel;
+    }
 }

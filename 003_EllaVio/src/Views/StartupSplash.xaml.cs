@@ -1954,6 +1954,37 @@ namespace EllaVio.Views
 
         }
 
+        /// <summary>
+        /// Explodes one part through obj and turns its records into breps: a pipe through DoPipe,
+        /// otherwise one brep per solid when blocks are exploded and one combined brep when not.
+        /// icount receives the number of records and is added to iTotal.
+        /// </summary>
+        private void AddToShapes(MgExplodedSolids obj, Plant3DPartData plnt, ObjectId objid, ref int icount, ref int iTotal)
+        {
+            StringCollection entNames = new StringCollection();
+            StringCollection retCollection = new StringCollection();
+            int iCylinder = iEllipCylinder;
+            obj.ExplodeSolid(objid, EllaVioCurrentGlobalVars.UnitMultiplier(), plnt.PnPClassName, 1000, 0, ref entNames, EllaVioGV.m_bExportMesh, true, ref iCylinder, EllaVioGV.bExplodeBlock, plnt.IsBlock, plnt.Mat.Translation, ref retCollection, false);
+            List<List<StringCollection>> objData5 = new List<List<StringCollection>>();
+            obj.ConvertFromMgdClass5(ref objData5);
+            entNames = RemoveAnynumousBlks(entNames);
+            int iadded = 0;
+            if (plnt.PnPClassName.Equals("Pipe"))
+            {
+                DoPipe(objData5, entNames, plnt);
+                foreach (List<StringCollection> objData in objData5) icount += objData.Count;
+            }
+            else if (EllaVioGV.bExplodeBlock)
+            {
+                AddMultipleEnts(objData5, entNames, plnt, ref icount, objid, ref iadded);
+            }
+            else
+            {
+                AddCombinedEnts(ref iadded, entNames, plnt, ref icount, objData5, objid);
+            }
+            iTotal += icount;
+        }
+
         private void SetNewPart(XDATAList sup, ref Plant3DPartData subpart,Plant3DPartData plnt)
         {
             subpart.PnPClassName = sup.AppName;

@@ -55,7 +55,7 @@ namespace EllaVio.HelperClasses
 
         internal static bool AddInsulation = false;
         internal static bool UsePipeColor = false;
-        internal static int InsulationTranceperancy = 0;
+        internal static double InsulationTranceperancy = 0;
         internal static int R = 0;
         internal static int G = 0;
         internal static int B = 0;

@@ -59,7 +59,7 @@ namespace EllaVio.HelperClasses
             _iMultiplierIndex = index;
             if (index == MetersIndex)
             {
-                if (_IFCUnits == IFCUnits.Meter)
+                if (_IFCUnits == IFCUnits.Metre)
                 {
                     _dUnitrMultiplier = 1.0;
                 }
@@ -87,7 +87,7 @@ namespace EllaVio.HelperClasses
                 {
                     _dUnitrMultiplier = 1.0;
                 }
-                else if (_IFCUnits == IFCUnits.Meter)
+                else if (_IFCUnits == IFCUnits.Metre)
                 {
                     _dUnitrMultiplier = 0.01;
                 }
@@ -110,7 +110,7 @@ namespace EllaVio.HelperClasses
                 {
                     _dUnitrMultiplier = 1.0;
                 }
-                else if (_IFCUnits == IFCUnits.Meter)
+                else if (_IFCUnits == IFCUnits.Metre)
                 {
                     _dUnitrMultiplier = 0.001;
                 }
@@ -133,7 +133,7 @@ namespace EllaVio.HelperClasses
                 {
                     _dUnitrMultiplier = 1.0;
                 }
-                else if (_IFCUnits == IFCUnits.Meter)
+                else if (_IFCUnits == IFCUnits.Metre)
                 {
                     _dUnitrMultiplier = 0.3048;
                 }
@@ -156,7 +156,7 @@ namespace EllaVio.HelperClasses
                 {
                     _dUnitrMultiplier = 1.0;
                 }
-                else if (_IFCUnits == IFCUnits.Meter)
+                else if (_IFCUnits == IFCUnits.Metre)
                 {
                     _dUnitrMultiplier = 0.0254;
                 }

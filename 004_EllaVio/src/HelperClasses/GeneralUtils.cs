@@ -816,7 +816,7 @@ namespace EllaVio.HelperClasses
         /// <summary>
         /// Select all visible Plant 3d Entities
         /// </summary>
-        internal static bool SelectAll(bool bVisible)
+        internal static bool SelectAll(bool bVisible = false)
         {
             try
             {
@@ -887,7 +887,7 @@ namespace EllaVio.HelperClasses
         /// <summary>
         /// Select all AutoCAD entities, optionally only the visible ones
         /// </summary>
-        internal static bool SelectAllAcad(bool bVisible)
+        internal static bool SelectAllAcad(bool bVisible = false)
         {
             try
             {
@@ -1269,6 +1269,21 @@ namespace EllaVio.HelperClasses
             }
 
             return (dbs._Plants.Count > 0);
+        }
+        /// <summary>
+        /// Fills plnt with the checked Plant properties of acEnt's data row, PnPClassName first. An
+        /// entity with no Plant links gets its XData groups through SetAcadProp instead.
+        /// </summary>
+        internal static void SetPlantProp(ref Plant3DPartData plnt, Entity acEnt, DataLinksManager dbm, Transaction acTrans)
+        {
+            if (dbm == null || !dbm.HasLinks(acEnt.ObjectId))
+            {
+                SetAcadProp(ref plnt, acEnt);
+                return;
+            }
+            StringCollection propNames = new StringCollection();
+            new Plant3DUtils().SetPlantProperties(ref propNames, EllaVioGV.PropertyList);
+            plnt.SetProperties(propNames, dbm.GetProperties(acEnt.ObjectId, propNames, true));
         }
         internal static bool SetSelectionDataAcad(ref DatabaseIds dbs, Transaction acTrans, ObjectId id, bool noxref)
         {

@@ -1,2 +1,0 @@
-namespace EllaVio.DirectMesh { public class TmpX {} }
-namespace EllaVio.Views { public class LevelGridView {} }
