@@ -11,6 +11,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Windows;
+using EllaVio;
 using IFCout_AS.HelperClasses;
 using IFCout_AS.Models;
 using TorviRo;
@@ -298,45 +299,6 @@ namespace IFCout_AS
     /// Command attached to every ribbon button; CanExecute returns true, so the buttons are never
     /// disabled.
     /// </summary>
-    public class ButtonCmdHandler : ICommand
-    {
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public event EventHandler CanExecuteChanged;
-
-        public void Execute(object parameter)
-        {
-
-            // Only a RibbonButton parameter has an effect; any other value is ignored without
-            // error.
-            if (parameter is RibbonButton)
-            {
-                string str = "";
-                // CMDNAMES lists the active commands separated by apostrophes, one piece per
-                // nested command. For example, "LINE'ZOOM" splits into 2 pieces, so two Ctrl+C
-                // characters (code 3) are put in front to cancel both before the button's command.
-                // An empty value adds no cancel prefix.
-                string strCmdA = Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("CMDNAMES") as string;
-                if (strCmdA.Length > 0)
-                {
-                    int lenA = strCmdA.Split('\'').Length;
-                    for (int i = 0; i < lenA; i++)
-                    {
-                        str += Convert.ToChar(3);
-                    }
-                }
-                RibbonButton item = parameter as RibbonButton;
-                // The cancel prefix and the command go in one string, so they run in that order.
-                // The flags activate the document, do not wrap up inactive documents and do not
-                // echo the command.
-                Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.SendStringToExecute(str + item.CommandParameter?.ToString(), true, false, false);
-            }
-        }
-    }
-
     public class TextboxCommandHandler : ICommand
     {
         public event EventHandler CanExecuteChanged;

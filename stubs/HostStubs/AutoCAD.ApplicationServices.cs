@@ -17,6 +17,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public Editor Editor { get; }
         public Window Window { get; } = new Window();
         public DocumentLock LockDocument() => new DocumentLock();
+        public List<string> SentStrings { get; } = new List<string>();
+        public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand) => SentStrings.Add(command);
+        public void CloseAndDiscard() => Core.Application.DocumentManager.Close(this);
     }
 
     public class Window { }
@@ -51,6 +54,10 @@ namespace Autodesk.AutoCAD.ApplicationServices
             DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(document));
             return document;
         }
+
+        /// <summary>Opens a drawing as a new, empty database named after the file; DWG files are not read here.</summary>
+        public Document Open(string fileName, bool forReadOnly) =>
+            Add(new Document(fileName, new Database(true, false) { Filename = fileName }));
 
         public void Close(Document document)
         {

@@ -89,6 +89,7 @@ namespace Autodesk.AutoCAD.Geometry
         public Matrix3d PreMultiplyBy(Matrix3d m) => m * this;
         public Matrix3d PostMultiplyBy(Matrix3d m) => this * m;
         public double[] ToArray() => (double[])M.Clone();
+        public Vector3d Translation => new Vector3d(M[3], M[7], M[11]);
         internal Point3d Apply(Point3d p) => new Point3d(
             M[0] * p.X + M[1] * p.Y + M[2] * p.Z + M[3],
             M[4] * p.X + M[5] * p.Y + M[6] * p.Z + M[7],

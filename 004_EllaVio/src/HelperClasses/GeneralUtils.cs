@@ -19,9 +19,7 @@ using Autodesk.ProcessPower.DataLinks;
 using Autodesk.ProcessPower.DataObjects;
 using Autodesk.ProcessPower.PlantInstance;
 using Autodesk.ProcessPower.ProjectManager;
-using IFCoutCommon;
 using Microsoft.Win32;
-using EllaVio.DirectMesh;
 using EllaVio.Models;
 using EllaVio.Views;
 using System;
@@ -1177,7 +1175,7 @@ namespace EllaVio.HelperClasses
         /// reference to an ordinary block, or any non-block object, gives a single part. The result
         /// is true when dbs holds any part, including parts from earlier calls.
         /// </summary>
-        internal static bool SetSelectionData(ref DatabaseIds dbs, Transaction acTrans, DataLinksManager dbm, ObjectId id, bool noxref)
+        internal static bool SetSelectionData(ref DatabaseIds dbs, Transaction acTrans, DataLinksManager dbm, ObjectId id, bool noxref = false)
         {
             Entity acEnt = acTrans.GetObject(id, OpenMode.ForRead, false, true) as Entity;
 
@@ -1285,7 +1283,7 @@ namespace EllaVio.HelperClasses
             new Plant3DUtils().SetPlantProperties(ref propNames, EllaVioGV.PropertyList);
             plnt.SetProperties(propNames, dbm.GetProperties(acEnt.ObjectId, propNames, true));
         }
-        internal static bool SetSelectionDataAcad(ref DatabaseIds dbs, Transaction acTrans, ObjectId id, bool noxref)
+        internal static bool SetSelectionDataAcad(ref DatabaseIds dbs, Transaction acTrans, ObjectId id, bool noxref = false)
         {
             Entity acEnt = acTrans.GetObject(id, OpenMode.ForRead, false, true) as Entity;
             Plant3DPartData _Plant = new Plant3DPartData();
@@ -2091,7 +2089,7 @@ namespace EllaVio.HelperClasses
             {
                 try
                 {
-                    new EntryPoint().ReportError("IFCout", s);
+                    new IFCoutCommon.EntryPoint().ReportError("IFCout", s);
                 }
                 catch
                 {
