@@ -17,6 +17,5 @@ namespace Autodesk.AutoCAD.Colors { }
 namespace Autodesk.AutoCAD.DatabaseServices { }
 namespace Autodesk.AutoCAD.EditorInput { }
 namespace Autodesk.AutoCAD.Geometry { }
-namespace Autodesk.AutoCAD.Interop.Common { }
 namespace Autodesk.AutoCAD.Runtime { }
 namespace Autodesk.AutoCAD.Windows.Data { }

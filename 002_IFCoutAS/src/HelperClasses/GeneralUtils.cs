@@ -147,10 +147,6 @@ namespace IFCout_AS.HelperClasses
             return units;
         }
 
-        public static void ReadLanguageFile()
-        {
-        }
-
         /// <summary>
         /// Returns true at once when units are already set; otherwise it shows the modal units
         /// dialog and returns its OK result. Errors are shown as "Error IFC-15". That text does not
@@ -201,15 +197,6 @@ namespace IFCout_AS.HelperClasses
         public static double MultBy(double val)
         {
             return Math.Round(val * EllaVioCurrentGlobalVars.UnitMultiplier(), EllaVioGV.RoundVal);
-        }
-
-        /// <summary>
-        /// True when tempPt1 is strictly closer to startPt than tempPt2. Equal distances give
-        /// false, so on a tie the second point wins.
-        /// </summary>
-        private static bool ClosestPtToOrigin(Point3d startPt, Point3d tempPt1, Point3d tempPt2)
-        {
-            return startPt.DistanceTo(tempPt1) < startPt.DistanceTo(tempPt2);
         }
 
         /// <summary>
@@ -741,39 +728,6 @@ namespace IFCout_AS.HelperClasses
         }
 
         /// <summary>
-        /// Makes sure the IFCoutADS folder exists under the roaming application data folder and
-        /// sets EllaVioGV.sFullPath there; the path is set even when the file does not exist yet.
-        /// When the file exists, the saved category list is read from it into SavedCategories,
-        /// which IsChecked and DoStandardProperties use. Any error leaves the previous list in
-        /// place.
-        /// </summary>
-        public static void SetInitialProp()
-        {
-            try
-            {
-                string sPath = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "IFCoutADS");
-                if (!Directory.Exists(sPath))
-                {
-                    Directory.CreateDirectory(sPath);
-                }
-
-                EllaVioGV.sFullPath = Path.Combine(sPath, EllaVioGV.sFile);
-
-                if (!File.Exists(EllaVioGV.sFullPath))
-                    return;
-                //Load properties
-                System.Xml.Serialization.XmlSerializer reader = new System.Xml.Serialization.XmlSerializer(typeof(List<TreeItemExport>));
-                FileStream file = new FileStream(EllaVioGV.sFullPath, FileMode.Open);
-                XmlReader xmlReader = XmlReader.Create(file);
-                EllaVioGV.SavedCategories = (List<TreeItemExport>)reader.Deserialize(xmlReader);
-                file.Close();
-            }
-            catch
-            {
-            }
-        }
-
-        /// <summary>
         /// Parses "x,y" or "x,y,z" into a point, with every coordinate scaled by MultBy. Only
         /// exactly three parts give a z value: "1,2" and also "1,2,3,4" become (x,y,0) after
         /// scaling. Fewer than two parts returns false and leaves pt unchanged; a null string
@@ -1003,196 +957,6 @@ namespace IFCout_AS.HelperClasses
         }
 
         /// <summary>
-        /// HALFCYLINDER record: two circular arcs, each through three points ([1] to [3] and [4] to
-        /// [6]), then a type in [7]. Only type 0 is added. AddToAllBreps dispatches here only when
-        /// the record has exactly eight tokens.
-        /// </summary>
-        private static void AddHalfCylinder(System.Collections.Specialized.StringCollection obj, ref BrepSimpleClone brep)
-        {
-            try
-            {
-                IFCHalfCylinder halfcylinder = new IFCHalfCylinder();
-                List<Autodesk.AutoCAD.Geometry.Curve3d> temp3dlist = new List<Autodesk.AutoCAD.Geometry.Curve3d>();
-
-                Point3d pt = Point3d.Origin;
-                Point3d pt1 = Point3d.Origin;
-                Point3d pt2 = Point3d.Origin;
-                Point3d pt3 = Point3d.Origin;
-                Point3d pt4 = Point3d.Origin;
-                Point3d pt5 = Point3d.Origin;
-                if (GetPoint(obj[1], ref pt) && GetPoint(obj[2], ref pt1) && GetPoint(obj[3], ref pt2) &&
-                    GetPoint(obj[4], ref pt3) && GetPoint(obj[5], ref pt4) && GetPoint(obj[6], ref pt5))
-                {
-                    int inttype = 0;
-                    if (GetInt(obj[7], ref inttype))
-                    {
-                        if (inttype == 0)
-                        {
-                            Autodesk.AutoCAD.Geometry.CircularArc3d circArc = new Autodesk.AutoCAD.Geometry.CircularArc3d(pt, pt1, pt2);
-                            Autodesk.AutoCAD.Geometry.CircularArc3d circArc1 = new Autodesk.AutoCAD.Geometry.CircularArc3d(pt3, pt4, pt5);
-                            halfcylinder._curves.Add(circArc);
-                            halfcylinder._curves.Add(circArc1);
-                            halfcylinder._surfaceType = SurfaceType.HalfCylinder;
-                            brep.AddToHalfCylinders(halfcylinder);
-                        }
-                    }
-                }
-            }
-            catch
-            {
-            }
-        }
-
-        /// <summary>
-        /// CONE record: [1] base centre, [2] apex, [3] unscaled half angle, [4] lower bound, [5]
-        /// axis of symmetry, [6] reference axis, [7] length, [8] radius, [9] void flag. Each value
-        /// is stored as soon as it parses, but the cone is added to the brep only when every token
-        /// parsed, so an early failure leaves nothing in the brep.
-        /// </summary>
-        private static void AddCone(System.Collections.Specialized.StringCollection obj, ref BrepSimpleClone brep)
-        {
-            try
-            {
-                IFCCone cone = new IFCCone();
-                Point3d pt = Point3d.Origin;
-                if (GetPoint(obj[1], ref pt))
-                {
-                    cone.BaseCenter = pt;
-                    Point3d pt1 = Point3d.Origin;
-                    if (GetPoint(obj[2], ref pt1))
-                    {
-                        cone.Apex = pt1;
-                        double halfangle = 0;
-                        if (GetDoubleNoScale(obj[3], ref halfangle))
-                        {
-                            cone.HalfAngle = halfangle;
-                            double LowerBound = 0;
-                            if (GetDouble(obj[4], ref LowerBound))
-                            {
-                                cone.LowerBound = LowerBound;
-                                Vector3d k = Vector3d.XAxis;
-                                if (GetVector(obj[5], ref k))
-                                {
-                                    cone.AxisOfSymmetry = k;
-                                    Vector3d refaxis = Vector3d.XAxis;
-                                    if (GetVector(obj[6], ref refaxis))
-                                    {
-                                        cone.ReferenceAxis = refaxis;
-                                        double length = 0;
-                                        if (GetDouble(obj[7], ref length))
-                                        {
-                                            double rad = 0;
-                                            if (GetDouble(obj[8], ref rad))
-                                            {
-                                                int inttype = 0;
-                                                if (GetInt(obj[9], ref inttype))
-                                                {
-                                                    cone.bIsVoid = (inttype == 1) ? true : false;
-                                                    cone.Radius = rad;
-                                                    cone.Length = length;
-                                                    double height = cone.Apex.DistanceTo(cone.BaseCenter);
-                                                    cone._surfaceType = SurfaceType.Cone;
-                                                    brep.AddToCones(cone);
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                    }
-                }
-            }
-            catch
-            {
-            }
-        }
-
-        /// <summary>
-        /// TORUS record: [1] centre, [2] and [3] unscaled start and end angles, [4] major and [5]
-        /// minor radius, [6] axis of symmetry, [7] reference axis, [8] lemon flag (any non-zero
-        /// value means lemon), [9] void flag. The parsed values fill the IFCTorus fields, and
-        /// FullTorus is cleared for parts whose ExtendedType is "ELBOW".
-        /// </summary>
-        private static void AddTorus(System.Collections.Specialized.StringCollection obj, ref BrepSimpleClone brep)
-        {
-            try
-            {
-                IFCTorus torus = new IFCTorus();
-                Point3d pt = Point3d.Origin;
-                if (GetPoint(obj[1], ref pt))
-                {
-                    torus.Center = pt;
-                    double angle = 0;
-                    if (GetDoubleNoScale(obj[2], ref angle))
-                    {
-                        torus.ds21 = angle;
-                        double angle2 = 0;
-                        if (GetDoubleNoScale(obj[3], ref angle2))
-                        {
-                            torus.ds22 = angle2;
-                            double majorRad = 0;
-                            if (GetDouble(obj[4], ref majorRad))
-                            {
-                                torus.MajorRadius = majorRad;
-                                double minorRad = 0;
-                                if (GetDouble(obj[5], ref minorRad))
-                                {
-                                    torus.MinorRadius = minorRad;
-                                    Vector3d v = Vector3d.XAxis;
-                                    if (GetVector(obj[6], ref v))
-                                    {
-                                        torus.AxisOfSymmetry = v;
-                                        Vector3d refAxis = Vector3d.XAxis;
-                                        if (GetVector(obj[7], ref refAxis))
-                                        {
-                                            int inttype = 0;
-                                            if (GetInt(obj[8], ref inttype))
-                                            {
-                                                int inttype1 = 0;
-                                                if (GetInt(obj[9], ref inttype1))
-                                                {
-                                                    torus.bIsVoid = (inttype1 == 1) ? true : false;
-                                                    torus.IsLemon = (inttype == 0) ? false : true;
-                                                    torus.ReferenceAxis = refAxis;
-                                                    torus.FullTorus = true;
-                                                    // brep._plnt is read here, so it must be set on the
-                                                    // brep before a torus record is parsed. If it is
-                                                    // null, the call throws and the catch drops the
-                                                    // record.
-                                                    if (brep._plnt.ExtendedType.Equals("ELBOW"))
-                                                    {
-                                                        torus.FullTorus = false;
-                                                    }
-                                                    torus._surfaceType = SurfaceType.Torus;
-                                                    Vector3d dir1 = torus.ReferenceAxis;
-                                                    Vector3d dir2 = torus.AxisOfSymmetry;
-
-                                                    Autodesk.AutoCAD.Geometry.CircularArc3d arc = new Autodesk.AutoCAD.Geometry.CircularArc3d(torus.Center, dir2, dir1, torus.MajorRadius, torus.ds21, torus.ds22);
-
-                                                    Autodesk.AutoCAD.Geometry.Point3d t1 = arc.StartPoint;
-                                                    Autodesk.AutoCAD.Geometry.Point3d t2 = arc.EndPoint;
-
-                                                    Vector3d n1 = (t1 - torus.Center).GetNormal();
-                                                    Vector3d n2 = (t2 - torus.Center).GetNormal();
-
-                                                    torus.Angle = angle;
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                    }
-                }
-            }
-            catch
-            {
-            }
-        }
-
-        /// <summary>
         /// ECCREDUCER record: [1] and [2] centres, [3] and [4] normals, [5] and [6] the values
         /// named angle and angle1, [7] type. The CircularArc3d(center, normal, radius) constructor
         /// used below takes those two values as radii and builds full circles, which is why they
@@ -1406,36 +1170,6 @@ namespace IFCout_AS.HelperClasses
                         // read normally.
                         i = i + 4;
                     }
-                }
-            }
-            catch
-            {
-            }
-        }
-
-        /// <summary>
-        /// 3DPOLYLINE record: consecutive point tokens form line segments, so n points after the
-        /// tag give n-1 iterations. With tokens P1, P2, P3 the loop pairs P1 with P2 and P2 with
-        /// P3.
-        /// </summary>
-        private static void Add3dPolyline(System.Collections.Specialized.StringCollection obj, ref BrepSimpleClone brep)
-        {
-            try
-            {
-                for (int i = 1; i < obj.Count - 1; i++)
-                {
-                    string s1 = obj[i];
-                    string s2 = obj[i + 1];
-                    CELine meLine = new CELine();
-                    Point3d pt1 = Point3d.Origin;
-                    Point3d pt2 = Point3d.Origin;
-                    if (GetPoint(s1, ref pt1) && GetPoint(s2, ref pt2))
-                    {
-                        meLine.StartPt = new IFCout_AS.Models.PointXYZ(pt1.X, pt1.Y, pt1.Z);
-                        meLine.EndPt = new IFCout_AS.Models.PointXYZ(pt2.X, pt2.Y, pt2.Z);
-                        brep._curves.Add(meLine);
-                    }
-                    brep._curves.Add(meLine);
                 }
             }
             catch
@@ -1841,31 +1575,6 @@ namespace IFCout_AS.HelperClasses
         }
 
         /// <summary>
-        /// Adds key and val to the output lists once, and only in Tabbed mode with customised
-        /// groups loaded, when some group lists a property named exactly key (the match is
-        /// case-sensitive). In any other mode the lists are left unchanged.
-        /// </summary>
-        public static void SetCheckedProp(ref List<string> propKeys, ref List<string> propValues, string parent, string key, string val)
-        {
-            if (EllaVioGV._ExportedPropertyMode == ExportedPropertyMode.Tabbed && EllaVioGV._customProps.Count > 0)
-            {
-                foreach (CustomizedProps cp in EllaVioGV._customProps)
-                {
-                    foreach (PropData pData in cp._PropData)
-                    {
-                        if (pData.Property.Equals(key))
-                        {
-                            propKeys.Add(key);
-                            propValues.Add(val);
-                            return;
-                        }
-                    }
-                }
-                return;
-            }
-        }
-
-        /// <summary>
         /// Sets the IFC writer's property mode and passes it a copy of every customised group,
         /// converted to IFCoutCommon types. Standard maps to LikePer, Tabbed to ExportCustomProp,
         /// and any other mode to PerIFCEntity. GenerateIFC calls this for each brep in Tabbed mode,
@@ -2028,19 +1737,6 @@ namespace IFCout_AS.HelperClasses
             // Stable sort by category, the same as in SetAllEntitiesFull.
             EllaVioGV._EntityProps = EllaVioGV._EntityProps.OrderBy(x => x.Category).ToList();
         }
-        /// <summary>
-        /// Rebuilds EllaVioGV._EntityProps through SetAllEntities; the ids and colour lists it
-        /// collects are discarded.
-        /// </summary>
-        internal static void SetStandardProps()
-        {
-            ObjectIdCollection allids = new ObjectIdCollection();
-            List<int> reds = new List<int>();
-            List<int> blues = new List<int>();
-            List<int> greens = new List<int>();
-            GeneralUtils.SetAllEntities(ref allids, ref reds, ref blues, ref greens);
-        }
-
         /// <summary>
         /// Splits the features of every ASTGRID brep into axes parallel to the X axis and all
         /// others, converts both groups to IFCoutCommon features with their labels in Tag1, and
@@ -2260,54 +1956,6 @@ namespace IFCout_AS.HelperClasses
                     bExportMesh = false;
                     Tesselate(mgExplode, acTrans, ref plnt, id, ref _AllBreps, bExportMesh);
                 }
-            }
-        }
-
-        /// <summary>
-        /// Runs the conversion over every id inside one document lock and one transaction, with a
-        /// single exploder shared by all ids, and returns the collected breps. Per-entity
-        /// exceptions are swallowed and that entity is left out. An exception outside the loop
-        /// returns null instead of a list, so callers must handle null.
-        /// </summary>
-        internal static List<BrepSimpleClone> ProgressAllObjectIds(ObjectIdCollection _allids)
-        {
-            try
-            {
-                Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-
-                // Get the current database
-                Database acCurDb = acDoc.Database;
-                List<BrepSimpleClone> _AllBreps = new List<BrepSimpleClone>();
-                int cnt = _allids.Count;
-                int ind = 0;
-                using (EllaVioDBX.ExplodedSolids.MgExplodedSolids mgExplode = new EllaVioDBX.ExplodedSolids.MgExplodedSolids())
-                {
-                    using (acDoc.LockDocument())
-                    {
-                        using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
-                        {
-                            acedSetStatusBarProgressMeter("Processing... " + _allids.Count.ToString() + " Entities", 0, _allids.Count);
-                            foreach (ObjectId id in _allids)
-                            {
-                                acedSetStatusBarProgressMeterPos(ind);
-                                try
-                                {
-                                    ProcessOneEntity(id, acTrans, mgExplode, ref _AllBreps);
-                                    ind++;
-                                }
-                                catch
-                                {
-                                }
-                            }
-                            acedRestoreStatusBar();
-                        }
-                    }
-                }
-                return _AllBreps;
-            }
-            catch
-            {
-                return null;
             }
         }
 

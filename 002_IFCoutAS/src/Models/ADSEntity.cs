@@ -14,10 +14,7 @@ using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AdvanceSteel.ConstructionTypes;
-using MIConvexHull;
 using IFCout_AS.HelperClasses;
-using EllaVioCS;
-using Autodesk.AutoCAD.Interop.Common;
 
 
 namespace IFCout_AS.Models

@@ -8,9 +8,7 @@
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Interop.Common;
 using IFCout_AS.HelperClasses;
-using IFCout_AS.UserControls;
 using IFCout_AS.Views;
 using System;
 using System.Collections.Generic;
@@ -21,24 +19,14 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.IO.Compression;
 using global::System.Security.Cryptography;
-using Xbim.IO;
-using Xbim.Ifc;
 using System.Reflection.Emit;
-using Grpc.Core;
 using Autodesk.AdvanceSteel.Modelling;
-using Xbim.Ifc4.Interfaces;
 using Application = Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AdvanceSteel.CADAccess;
-using EllaVioCS;
 using System.ComponentModel;
-using Xbim.IO.Xml;
-using ASObjectPropertyMappingCs;
 using Autodesk.AdvanceSteel.DotNetRoots.Milestone.Services;
 using System.Security.Cryptography.X509Certificates;
-using IFCout_AS.Managers;
-using ReportPath;
 using System.Net.Http;
-using Linko7MaterialSync;
 
 namespace IFCout_AS.Models
 {

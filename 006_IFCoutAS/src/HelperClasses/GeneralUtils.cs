@@ -36,52 +36,9 @@ using AcCol = Autodesk.AutoCAD.Colors;
 using AcDbSrv = Autodesk.AutoCAD.DatabaseServices;
 
 namespace IFCout_AS.HelperClasses {
-    public static class GeneralUtils {
-        /// <summary>
-        /// Bound by decorated C++ export names, so each signature must match exactly. The meter is
-        /// started with a range, moved with acedSetStatusBarProgressMeterPos and cleared with
-        /// acedRestoreStatusBar.
-        /// </summary>
-        [DllImport("accore.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Auto, EntryPoint = "?acedSetStatusBarProgressMeter@@YAHPEB_WHH@Z")]
-        public static extern int acedSetStatusBarProgressMeter(
-             [MarshalAs(UnmanagedType.LPWStr)] string label,
-             [MarshalAs(UnmanagedType.I4)] int minPos,
-             [MarshalAs(UnmanagedType.I4)] int maxPos);
-
-        [DllImport("accore.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Auto, EntryPoint = "?acedSetStatusBarProgressMeterPos@@YAHH@Z")]
-        public static extern int acedSetStatusBarProgressMeterPos(
-           [MarshalAs(UnmanagedType.I4)] int pos);
-
-        [DllImport("accore.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Auto, EntryPoint = "?acedRestoreStatusBar@@YAXXZ")]
-        public static extern int acedRestoreStatusBar();
+    public static partial class GeneralUtils {
 
 
-
-
-        internal static bool SetGroups(string FileName, bool shoemessage) {
-          
-            
-            // A missing file returns before the clear, so groups loaded earlier stay in
-            // _customProps.
-            if (!File.Exists(FileName)) {
-                return false;
-            }
-            // Any read or parse failure is swallowed. The result is true only when at least one
-            // group ended up loaded.
-            try {
-                EllaVioGV._customProps.Clear();
-                XmlSerializer xsSubmit1 = new XmlSerializer(typeof(List<CustomizedProps>));
-                var subReq = new FileStream(FileName, FileMode.Open);
-
-                XmlReader xmlReader = XmlReader.Create(subReq);
-
-                EllaVioGV._customProps = (List<CustomizedProps>)xsSubmit1.Deserialize(xmlReader);
-                subReq.Close();
-            } catch { }
-
-            return EllaVioGV._customProps.Count > 0;
-
-        }
 
         public static bool IsValidPath(string path, bool allowRelativePaths = false) {
             bool isValid = true;
@@ -121,10 +78,6 @@ namespace IFCout_AS.HelperClasses {
 
         }
 
-
-        public static bool isValidFolder(string sfile) {
-            return true;
-        }
 
         /// <summary>
         /// A block reference is expanded into one part entry per child. Any other entity is added
@@ -188,11 +141,6 @@ namespace IFCout_AS.HelperClasses {
         }
 
 
-
-        public static string GetUnitsUsed(string snum) {
-            string scount = "Units multipication factor: ";
-            return snum + " Entities have been added to IFC file  " + scount + EllaVioCurrentGlobalVars.UnitMultiplier().ToString();
-        }
 
         /// <summary>
         /// Never returns false; a missing connection only produces a warning. The ping runs only
@@ -300,28 +248,6 @@ namespace IFCout_AS.HelperClasses {
             }
         }
         /// <summary>
-        /// The dialog appears only while _bUnitsSet is false. True only when the user confirms it.
-        /// </summary>
-        public static bool SetUnits() {
-            try {
-                if (EllaVioCurrentGlobalVars._bUnitsSet) return true;
-
-                IFCout_AS.Views.UnitsView unitsView = new IFCout_AS.Views.UnitsView();
-                unitsView.ShowDialog();
-                if (unitsView.OK) {
-                    return true; ;
-                } 
-                else return false;
-            } catch (Exception ex) {
-                DisplayMessage("Error IFC-15: " + ex.Message);
-                return false;
-            }
-        }
-
-        private static bool SamePoint(Point3d pt1, Point3d pt2) {
-            return pt1.DistanceTo(pt2) < 0.1;
-        }
-        /// <summary>
         /// Chains the segments into one ordered point list by joining endpoints that lie within 0.1
         /// of each other (SamePoint). Fewer than three segments returns null.
         /// </summary>
@@ -427,38 +353,11 @@ namespace IFCout_AS.HelperClasses {
             return sortedArray;
         }
         /// <summary>
-        /// Scales to output units and rounds to RoundVal decimals. With a multiplier of 0.001 and
-        /// RoundVal 4, 1234.5678 becomes 1.2346.
-        /// </summary>
-        public static double MultBy(double val) // mult val by advance value 
-        {
-            double dfac = Math.Round(val * EllaVioCurrentGlobalVars.UnitMultiplier(), EllaVioGV.RoundVal);
-            return dfac;
-        }
-
-        /// <summary>
         /// Measures from startPt, not the world origin. Returns true only when tempPt1 is strictly
         /// nearer, so equal distances give false.
         /// </summary>
         private static bool ClosestPtToOrigin(Point3d startPt, Point3d tempPt1, Point3d tempPt2) {
             return startPt.DistanceTo(tempPt1) < startPt.DistanceTo(tempPt2);
-        }
-
-        /// <summary>
-        /// Null gives 1.0, NaN or infinity gives 1.0, and text that does not parse gives 0.0
-        /// because TryParse leaves 0 in val. With NumberStyles.Any and the invariant culture, a
-        /// comma is a thousands separator, so "1,5" parses as 15. GetPoint and GetVector split on
-        /// commas before calling this.
-        /// </summary>
-        public static double ConvertToDouble(string Value) {
-            if (Value == null) return 1.0;
-            double val = 0.0;
-            Double.TryParse(Value, NumberStyles.Any, CultureInfo.InvariantCulture, out val);
-            if (Double.IsNaN(val) || Double.IsInfinity(val)) {
-                val = 1.0;
-            }
-
-            return val;
         }
 
         /// <summary>
@@ -502,60 +401,6 @@ namespace IFCout_AS.HelperClasses {
 
 
         /// <summary>
-        /// Late-bound COM call to ZoomExtents on the application object; failures are ignored.
-        /// </summary>
-        public static void RefreshDB() {
-            try {
-                object acadApp = Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication;
-                acadApp.GetType().InvokeMember("ZoomExtents", BindingFlags.InvokeMethod,
-                                            null, acadApp, null);
-            } catch (Exception ex) {
-            }
-        }
-
-        public static void ShowAll(bool bval) {
-            AdDb.Database acCurDb;
-            Autodesk.AutoCAD.ApplicationServices.Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            acCurDb = acDoc.Database;
-            using (AdDb.Transaction acTrans = acCurDb.TransactionManager.StartTransaction()) {
-                Autodesk.AutoCAD.EditorInput.PromptSelectionResult acSSPrompt;
-                acSSPrompt = acDoc.Editor.SelectAll();
-                if (acSSPrompt.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK) {
-                    foreach (Autodesk.AutoCAD.EditorInput.SelectedObject objNext in acSSPrompt.Value) {
-                        if (objNext != null) {
-                            if (objNext.ObjectId.IsErased) continue;
-                            if (objNext.ObjectId.IsEffectivelyErased) continue;
-
-                            // The last argument opens entities on locked layers too, which write
-                            // access needs.
-                            Autodesk.AutoCAD.DatabaseServices.Entity dbobj = acTrans.GetObject(objNext.ObjectId, AdDb.OpenMode.ForWrite, false, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
-                            if (dbobj != null) { dbobj.Visible = bval; }
-                        }
-                    }
-                }
-                // Without Commit, disposing the transaction would discard the visibility changes.
-                acTrans.Commit();
-            }
-        }
-        public static void ShowElements(AdDb.ObjectIdCollection allids, bool bval) {
-            AdDb.Database acCurDb;
-            Autodesk.AutoCAD.ApplicationServices.Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            acCurDb = acDoc.Database;
-            using (AdDb.Transaction acTrans = acCurDb.TransactionManager.StartTransaction()) {
-
-                foreach (AdDb.ObjectId id in allids) {
-                    AdDb.Entity dbobj = acTrans.GetObject(id, AdDb.OpenMode.ForWrite, false, true) as AdDb.Entity;
-                    if (dbobj != null) {
-                        if (!id.IsErased && !id.IsEffectivelyErased)
-                            dbobj.Visible = bval;
-                    }
-                }
-                // Without Commit, disposing the transaction would discard the visibility changes.
-                acTrans.Commit();
-            }
-        }
-
-        /// <summary>
         /// Exact, case-sensitive class names.
         /// </summary>
         public static bool IsPlantEntilty(AdDb.ObjectId id) {
@@ -565,38 +410,6 @@ namespace IFCout_AS.HelperClasses {
                  id.ObjectClass.Name.Equals("AcPpDb3dStructurePlate") || id.ObjectClass.Name.Equals("AcPpDb3dStructureLadder") || id.ObjectClass.Name.Equals("AcPpDb3dStructureAnchorage"))
                 return true;
             else return false;
-        }
-
-        /// <summary>
-        /// Exact, case-sensitive class names, plus any class whose name starts with AecDb or
-        /// AecsDb.
-        /// </summary>
-        public static bool IsValidEntilty(AdDb.ObjectId id) {
-            if (id.ObjectClass.Name.Equals("AcPpDb3dEquipment") || id.ObjectClass.Name.Equals("AcPpDb3dSupport") ||
-                 id.ObjectClass.Name.Equals("AcPpDb3dPipeInlineAsset") || id.ObjectClass.Name.Equals("AcPpDb3dPipe") || id.ObjectClass.Name.Equals("AcPpDb3dStructureMember") ||
-                 id.ObjectClass.Name.Equals("AcPpDb3dStructureGrating") || id.ObjectClass.Name.Equals("AcPpDb3dStructureStair") || id.ObjectClass.Name.Equals("AcPpDb3dStructureRailing") ||
-                 id.ObjectClass.Name.Equals("AcPpDb3dStructurePlate") || id.ObjectClass.Name.Equals("AcPpDb3dStructureLadder") || id.ObjectClass.Name.Equals("AcPpDb3dStructureAnchorage") ||
-                 id.ObjectClass.Name.Equals("AcDbBlockReference") || id.ObjectClass.Name.Equals("AcPpDb3dConnector") ||
-                 id.ObjectClass.Name.Equals("AcDbSurface") || id.ObjectClass.Name.Equals("AcDb3dSolid") || id.ObjectClass.Name.Equals("AcDbRegion") ||
-                 id.ObjectClass.Name.Equals("AcDbLine") || id.ObjectClass.Name.Equals("AcDbCircle") || id.ObjectClass.Name.Equals("AcDbArc") || id.ObjectClass.Name.Equals("AcDbEllipse") ||
-                 id.ObjectClass.Name.Equals("AcDb3dPolyline") || id.ObjectClass.Name.Equals("AcDbPolyline") || id.ObjectClass.Name.Equals("AcDbRegion") ||
-                 id.ObjectClass.Name.StartsWith("AecsDb") || id.ObjectClass.Name.StartsWith("AecDb")
-                 )
-                return true;
-            else return false;
-        }
-
-        /// <summary>
-        /// True only when the user confirms the dialog.
-        /// </summary>
-        public static bool MessageAsk(string s) {
-            MessageConfirmView view2 = new MessageConfirmView(s);
-
-            view2.ShowDialog();
-            if (view2.OK) {
-
-                return true;
-            } else return false;
         }
 
         /// <summary>
@@ -637,55 +450,6 @@ namespace IFCout_AS.HelperClasses {
                 return false;
             }
         }
-        public static void DisplayMessage(string s) {
-            MessageView view2 = new MessageView(s);
-            view2.ShowDialog();
-            // Only text containing "Error IFCout" is also reported. "Error IFC-15: ..." from
-            // SetUnits is shown but not reported. Reporting failures are swallowed.
-            if (s.Contains("Error IFCout")) {
-                try {
-                    IFCoutCommon.EntryPoint aEntryPoint = new IFCoutCommon.EntryPoint();
-                    aEntryPoint.ReportError("IFCout", s);
-                } catch { } 
-            }
-        }
-        public static void WriteToRegistry(string csSection, string csKey, string csValue) {
-            try {
-                RegistryKey my_key = Microsoft.Win32.Registry.CurrentUser;
-                my_key.CreateSubKey(@"SOFTWARE\VELRENIA Software Solutions LLC\EllaVioAS\Settings\" + csSection).SetValue(csKey, RegistryValueKind.String);
-                // CreateSubKey opens the key when it already exists, so repeated calls overwrite
-                // the value in place under HKEY_CURRENT_USER. Any failure is ignored.
-                my_key.CreateSubKey(@"SOFTWARE\VELRENIA Software Solutions LLC\EllaVioAS\Settings\" + csSection).SetValue(csKey, csValue, Microsoft.Win32.RegistryValueKind.String);
-
-            } catch { }
-
-        }
-
-        /// <summary>
-        /// Returns false when the key or the value is missing, when the value is empty, or when it
-        /// is not a string. A non-string value makes the cast throw before assignment, so csValue
-        /// keeps what the caller passed.
-        /// </summary>
-        public static bool ReadFromRegistry(string csSection, string csKey, ref string csValue) {
-
-            try {
-                string path = @"HKEY_CURRENT_USER\SOFTWARE\VELRENIA Software Solutions LLC\EllaVioAS\Settings\" + csSection;
-                // Registry.GetValue returns null when the key itself is absent, and the supplied
-                // default "" when only the value is absent.
-                csValue = (string)Registry.GetValue(path, csKey, "");
-                if (csValue == null) {
-                    csValue = "";
-                    return false;
-                }
-                if (csValue.Length == 0) return false;
-                return true;
-
-            } catch {
-                return false;
-            }
-
-        }
-
         public static void WriteToRegistry_Cloud(string csSection, string csKey, string csValue) {
             try {
                 RegistryKey my_key = Microsoft.Win32.Registry.CurrentUser;
@@ -829,59 +593,6 @@ namespace IFCout_AS.HelperClasses {
                     acedRestoreStatusBar();
 
                 }
-            }
-        }
-
-        /// <summary>
-        /// Returns false on any failure and leaves ec as the caller passed it.
-        /// </summary>
-        static bool GetLayerColor(AdDb.Transaction acTrans, ref Autodesk.AutoCAD.Colors.Color ec, AdDb.ObjectId layerId) {
-            try {
-                var layer = (AdDb.LayerTableRecord)acTrans.GetObject(layerId, AdDb.OpenMode.ForRead, false, true);
-
-                 ec = layer.Color;
-                return true;
-            } catch (Exception ex) {
-                return false;
-
-            }
-
-        }
-
-        /// <summary>
-        /// Appends exactly one value to each list per call, so the three lists stay index-aligned
-        /// with the ids collected alongside them.
-        /// </summary>
-        public static void AddColor(AdDb.Transaction acTrans, AdDb.Entity acEnt, ref List<int> reds, ref List<int> blues, ref List<int> greens) {
-            
-            Autodesk.AutoCAD.Colors.Color ec = acEnt.Color;
-            // 192 is treated as ByLayer (SetAttribs labels it so), and the layer's colour is used.
-            // If the layer lookup fails, GetLayerColor leaves ec untouched and the entity's own
-            // colour value goes in.
-            if ((int)ec.ColorMethod == 192) {
-                GetLayerColor(acTrans, ref ec, acEnt.LayerId);
-
-            }
-
-            blues.Add(ec.ColorValue.B);
-            reds.Add(ec.ColorValue.R);
-            greens.Add(ec.ColorValue.G);
-        }
-        /// <summary>
-        /// Imports the saved state from the local application-data folder; import errors are
-        /// ignored. The restore then uses the named state if the drawing has it, and the Locked
-        /// mask means only the lock flags of layers change.
-        /// </summary>
-        public static void RestoreLayerState() {
-            AdDb.LayerStateManager layMan1 = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.LayerStateManager;
-            string currentStateName1 = "CurrentLayerState";
-            try {
-                string tmpFileName2 = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\CurrentLayerState.las";
-                layMan1.ImportLayerState(tmpFileName2);
-            } catch (Exception ex) {
-            }
-            if (layMan1.HasLayerState(currentStateName1)) {
-                layMan1.RestoreLayerState(currentStateName1, AdDb.ObjectId.Null, 0, AdDb.LayerStateMasks.Locked);
             }
         }
 
@@ -1217,34 +928,6 @@ namespace IFCout_AS.HelperClasses {
             }
             return "";
         }
-        public static void SetColor(AdDb.Entity acadEnt, ref Plant3DPartData plnt, AdDb.Transaction acTrans) {
-            if (EllaVioGV._ShowColor) {
-                Autodesk.AutoCAD.Colors.Color ec = acadEnt.Color;
-
-                // Same ByLayer rule as AddColor. A failed layer lookup leaves the colour fields of
-                // plnt unset.
-                if ((int)ec.ColorMethod == 192) {
-                    try {
-                        AdDb.ObjectId layerId = acadEnt.LayerId;
-
-                        var layer = (AdDb.LayerTableRecord)acTrans.GetObject(layerId, AdDb.OpenMode.ForRead, false, true);
-                        Autodesk.AutoCAD.Colors.Color layerColor = layer.Color;
-                        plnt.Red = layerColor.ColorValue.R;
-                        plnt.Green = layerColor.ColorValue.G;
-                        plnt.Blue = layerColor.ColorValue.B;
-                    } catch  { }
-                } else {
-                    plnt.Red = ec.ColorValue.R;
-                    plnt.Green = ec.ColorValue.G;
-                    plnt.Blue = ec.ColorValue.B;
-                }
-            }
-            // LAYER is added even when colours are off, and it bypasses SetCheckedProp.
-            plnt.PropNames.Add("LAYER");
-            plnt.PropValues.Add(acadEnt.Layer);
-            plnt.propDisplayKeys.Add("LAYER");
-        }
-
         /// <summary>
         /// Creates the IFCoutADS folder under the roaming AppData folder when absent. An existing
         /// settings file is deserialized with no catch here, so malformed XML reaches the caller.
@@ -1548,159 +1231,7 @@ namespace IFCout_AS.HelperClasses {
             }
             return false;
         }
-        private static bool GetPoint(string s, ref Autodesk.AutoCAD.Geometry.Point3d pt) {
-            try {
-                string[] sp = s.Split(',');
-                // Exactly three parts give a 3D point. Any other count of two or more takes the 2D
-                // branch, so "1,2,3,4" becomes (1,2,0) before scaling. Only fewer than two parts
-                // returns false. Unparsable parts become 0 through ConvertToDouble, so "a,b"
-                // yields (0,0,0) and true.
-                if (sp.Length >= 2) {
-                    double dx = ConvertToDouble(sp[0]);
-                    double dy = ConvertToDouble(sp[1]);
-                    if (sp.Length == 3) {
-                        double dz = ConvertToDouble(sp[2]);
-                        pt = new Autodesk.AutoCAD.Geometry.Point3d(MultBy(dx), MultBy(dy), MultBy(dz));
-                      
-                        return true;
-                    } else {
-                        pt = new Autodesk.AutoCAD.Geometry.Point3d(MultBy(dx), MultBy(dy), 0.0);
-                        return true;
-                    }
-                }
-                return false;
-            } catch {
-                return false;
-            }
-        }
 
-        private static bool GetVector(string s, ref Autodesk.AutoCAD.Geometry.Vector3d pt) {
-            try {
-                string[] sp = s.Split(',');
-                if (sp.Length == 3) {
-                    double dx = ConvertToDouble(sp[0]);
-                    double dy = ConvertToDouble(sp[1]);
-                    double dz = ConvertToDouble(sp[2]);
-                    // A direction: normalized, not scaled, and only exactly three parts are
-                    // accepted.
-                    pt = new Autodesk.AutoCAD.Geometry.Vector3d(dx, dy, dz).GetNormal();
-                    return true;
-                }
-                return false;
-            } catch {
-                return false;
-            }
-        }
-        private static bool GetDouble(string s, ref double d) {
-            try {
-                double d1 = ConvertToDouble(s);
-
-                // Unparsable text scales to 0 rather than returning false.
-                d = MultBy(d1);
-                return true;
-            } catch {
-                return false;
-            }
-        }
-        private static bool GetDoubleNoScale(string s, ref double d) {
-            try {
-                double d1 = ConvertToDouble(s);
-
-                d = Math.Round(d1, EllaVioGV.RoundVal);
-                return true;
-            } catch {
-                return false;
-            }
-        }
-
-        private static bool GetInt(string s, ref int d) {
-            try {
-                int d1;
-                // Whole numbers only: "1.0" returns false and leaves d unchanged.
-                if (Int32.TryParse(s, out d1)) {
-                    d = d1;
-                    return true;
-                }
-                return false;
-            } catch {
-                return false;
-            }
-        }
-
-
-        private static void AddPlane(StringCollection obj, ref BrepSimpleClone brep) {
-            try {
-                IFCFlatPlane ifcFlat = new IFCFlatPlane();
-
-                // Entries that fail GetPoint are skipped, so the plane can end up with fewer
-                // points than entries.
-                for (int i = 1; i < obj.Count; i++) {
-                    Autodesk.AutoCAD.Geometry.Point3d pt = new Autodesk.AutoCAD.Geometry.Point3d();
-                    if (GetPoint(obj[i], ref pt)) {
-                        ifcFlat._points.Add(new PointXYZ(pt.X, pt.Y, pt.Z));
-                    }
-                }
-                ifcFlat._surfaceType = SurfaceType.Plane;
-                brep.AddToPlanes(ifcFlat);
-            } catch { }
-        }
-        private static void AddSphere(StringCollection obj, ref BrepSimpleClone brep) {
-            try {
-                IFCSphere ifcSphere = new IFCSphere();
-                Autodesk.AutoCAD.Geometry.Point3d Center = new Autodesk.AutoCAD.Geometry.Point3d();
-                if (GetPoint(obj[1], ref Center)) {
-                    ifcSphere.Center = Center;
-
-                    double Radius = 0.0;
-                    if (GetDouble(obj[2], ref Radius)) {
-                        ifcSphere.Radius = Radius;
-                        int ivoid = 0;
-                        if (GetInt(obj[3], ref ivoid)) {
-                            // A void flag of 1 makes the sphere a void; any other integer makes it
-                            // solid. A non-integer flag drops the sphere.
-                            ifcSphere.bIsVoid = ivoid == 1;
-                            ifcSphere._surfaceType = SurfaceType.Sphere; ifcSphere.Radius = Radius;
-                            ifcSphere.Center = Center;
-
-                            brep.AddToSpheres(ifcSphere);
-
-                        }
-                    }
-                }
-            } catch { }
-        }
-        private static void AddCylinder(StringCollection obj, ref BrepSimpleClone brep) {
-            try {
-                IFCCylinder ifcCylinder = new IFCCylinder();
-
-                Autodesk.AutoCAD.Geometry.Point3d Center = new Autodesk.AutoCAD.Geometry.Point3d();
-                if (GetPoint(obj[1], ref Center)) {
-                    double startDist = 0.0;
-                    if (GetDouble(obj[2], ref startDist)) {
-                        double endDist = 0.0;
-                        if (GetDouble(obj[3], ref endDist)) {
-                            double Radius = 0.0;
-                            if (GetDouble(obj[4], ref Radius)) {
-                                Autodesk.AutoCAD.Geometry.Vector3d vect = new Autodesk.AutoCAD.Geometry.Vector3d();
-                                if (GetVector(obj[5], ref vect)) {
-                                    int ivoid = 0;
-                                    if (GetInt(obj[6], ref ivoid)) {
-                                        // Both ends lie on the unit axis through Center. With
-                                        // centre (0,0,0), axis "0,0,5", start 0, end 100 and a
-                                        // multiplier of 1, the cylinder runs from (0,0,0) to
-                                        // (0,0,100).
-                                        ifcCylinder.startPt = Center + (vect * startDist); ifcCylinder.endPt = Center + (vect * endDist); ifcCylinder.Radius = Radius;
-                                        ifcCylinder.bIsVoid = ivoid == 1;
-                                        ifcCylinder._surfaceType = SurfaceType.Cylinder; brep.AddToCylinders(ifcCylinder);
-
-                                    }
-                                }
-                            }
-                        }
-                    }
-                }
-            } catch { }
-        }
         private static void AddHalfCylinder(StringCollection obj, ref BrepSimpleClone brep) {
             try {
                 IFCHalfCylinder ifcHalfCylinder = new IFCHalfCylinder();
@@ -1856,183 +1387,6 @@ namespace IFCout_AS.HelperClasses {
             } catch {
             }
         }
-        private static void AddEccReducer(StringCollection obj, ref BrepSimpleClone brep) {
-            try {
-                IFCHalfCylinder ifcHalfCylinder = new IFCHalfCylinder();
-                ifcHalfCylinder._isReducer = true;
-                List<Curve3d> curves = new List<Curve3d>();
-
-                Autodesk.AutoCAD.Geometry.Point3d c1 = new Autodesk.AutoCAD.Geometry.Point3d();
-                Autodesk.AutoCAD.Geometry.Point3d c2 = new Autodesk.AutoCAD.Geometry.Point3d();
-
-                if (GetPoint(obj[1], ref c1) && GetPoint(obj[2], ref c2)) {
-
-                    Autodesk.AutoCAD.Geometry.Vector3d p1 = new Autodesk.AutoCAD.Geometry.Vector3d();
-                    Autodesk.AutoCAD.Geometry.Vector3d p2 = new Autodesk.AutoCAD.Geometry.Vector3d();
-
-                    if (GetVector(obj[3], ref p1) && GetVector(obj[4], ref p2)) {
-                        double radpt1 = 0.0;
-                        double radpt2 = 0.0;
-                        if (GetDouble(obj[5], ref radpt1) && GetDouble(obj[6], ref radpt2)) {
-                            {
-                                int ivoid = 0;
-                                if (GetInt(obj[7], ref ivoid) && ivoid == 0) {
-
-                                    // Each end is a full circle given by centre, normal and
-                                    // radius. Only solid records are added.
-                                    CircularArc3d circ1 = new CircularArc3d(c1, p1, radpt1);
-                                    CircularArc3d circ2 = new CircularArc3d(c2, p2, radpt2);
-                                    ifcHalfCylinder._curves.Add(circ1);
-                                    ifcHalfCylinder._curves.Add(circ2);
-
-                                    ifcHalfCylinder._surfaceType = SurfaceType.HalfCylinder;
-                                    brep.AddToHalfCylinders(ifcHalfCylinder);
-
-                                }
-                            }
-                        }
-                    }
-                }
-            } catch { }
-        }
-
-        private static void AddCircle(StringCollection obj, ref BrepSimpleClone brep) {
-            try {
-                CECircle circ = new CECircle();
-
-                Autodesk.AutoCAD.Geometry.Point3d circSt1 = new Autodesk.AutoCAD.Geometry.Point3d();
-                if (GetPoint(obj[1], ref circSt1)) {
-                    Autodesk.AutoCAD.Geometry.Vector3d p1 = new Autodesk.AutoCAD.Geometry.Vector3d();
-
-                     if (GetVector(obj[2], ref p1)) {
-                        double  circRad = 0.0;
-                        if (GetDouble(obj[3], ref circRad)) {
-                            {
-                                circ.Center = new PointXYZ(circSt1.X, circSt1.Y, circSt1.Z);
-                                circ.Normal = new VectorXYZ( p1.X, p1.Y, p1.Z);
-                                circ.Radius = circRad;
-
-
-                                brep._curves.Add(circ);
-
-                            }
-                        }
-                    }
-                }
-            } catch { }
-        }
-
-        private static void AddLine(StringCollection obj, ref BrepSimpleClone brep) {
-            try {
-                CELine line1 = new CELine();
-
-                Autodesk.AutoCAD.Geometry.Point3d point1 = new Autodesk.AutoCAD.Geometry.Point3d();
-                Autodesk.AutoCAD.Geometry.Point3d point2 = new Autodesk.AutoCAD.Geometry.Point3d();
-                if (GetPoint(obj[1], ref point1) && GetPoint(obj[2], ref point2)) {
-                        line1.StartPt = new PointXYZ(point1.X, point1.Y, point1.Z);
-                        line1.EndPt = new PointXYZ(point2.X, point2.Y, point2.Z);
-
-
-                        brep._curves.Add(line1);
-
-                }
-            } catch { }
-        }
-
-        private static void AddArc(StringCollection obj, ref BrepSimpleClone brep) {
-            try {
-                CEArc arc = new CEArc();
-
-                Autodesk.AutoCAD.Geometry.Point3d point = new Autodesk.AutoCAD.Geometry.Point3d();
-                if (GetPoint(obj[1], ref point)) {
-
-
-                    arc.Pt1 = new PointXYZ(point.X, point.Y, point.Z);
-                    Autodesk.AutoCAD.Geometry.Vector3d v = new Autodesk.AutoCAD.Geometry.Vector3d();
-
-                    if (GetVector(obj[2], ref v)) {
-                        {
-                            arc.Normal = new VectorXYZ(v.X, v.Y, v.Z);
-                            double dd = 0.0;
-                            if (GetDouble(obj[3], ref dd)) {
-                                Autodesk.AutoCAD.Geometry.Point3d point1 = new Autodesk.AutoCAD.Geometry.Point3d();
-                                Autodesk.AutoCAD.Geometry.Point3d point2 = new Autodesk.AutoCAD.Geometry.Point3d();
-                                if (GetPoint(obj[4], ref point1) && GetPoint(obj[5], ref point2)) {
-                                    {
-                                        arc.Pt2 = new PointXYZ(point1.X, point1.Y, point1.Z);
-
-                                        arc.Pt3 = new PointXYZ(point2.X, point2.Y, point2.Z);
-                                        arc.CalculatedRadius = dd;
-
-
-                                        brep._curves.Add(arc);
-                                    }
-                                }
-                            }
-                        }
-                    }
-                }
-            } catch { }
-        }
-
-        private static void AddPolyline(StringCollection obj, ref BrepSimpleClone brep) {
-            try {
-                for (int i = 1; i < obj.Count; i++) {
-                    if (obj.Count <= i) break;
-                    string s = obj[i];
-                    // The record is a stream of "LINE" p1 p2 and "ARC" point normal radius p p
-                    // groups. A group cut short at the end stops the walk.
-                    if (s.Equals("LINE")) {
-                        if (obj.Count <= i + 2) break;
-                        CELine line = new CELine();
-                        Autodesk.AutoCAD.Geometry.Point3d point1 = new Autodesk.AutoCAD.Geometry.Point3d();
-                        Autodesk.AutoCAD.Geometry.Point3d point2 = new Autodesk.AutoCAD.Geometry.Point3d();
-                        if (GetPoint(obj[i + 1], ref point1) && GetPoint(obj[i + 2], ref point2)) {
-
-                            line.StartPt = new PointXYZ(point1.X, point1.Y, point1.Z);
-                            line.EndPt = new PointXYZ(point2.X, point2.Y, point2.Z);
-                            brep._curves.Add(line);
-
-                        }
-                        i = i + 2;
-                    } else if (s.Equals("ARC")) {
-                        if (obj.Count <= i + 5) break;
-                        CEArc arc = new CEArc();
-                        Autodesk.AutoCAD.Geometry.Point3d point = new Autodesk.AutoCAD.Geometry.Point3d();
-                        if (GetPoint(obj[i + 1], ref point)) {
-                            arc.Pt1 = new PointXYZ(point.X, point.Y, point.Z);
-                            Autodesk.AutoCAD.Geometry.Vector3d v = new Autodesk.AutoCAD.Geometry.Vector3d();
-                            if (GetVector(obj[i + 2], ref v)) {
-                                arc.Normal = new VectorXYZ(v.X, v.Y, v.Z);
-                                double dd = 0.0;
-                                if (GetDouble(obj[i + 3], ref dd)) {
-                                    {
-                                        Autodesk.AutoCAD.Geometry.Point3d point1 = new Autodesk.AutoCAD.Geometry.Point3d();
-                                        Autodesk.AutoCAD.Geometry.Point3d point2 = new Autodesk.AutoCAD.Geometry.Point3d();
-                                        if (GetPoint(obj[i + 4], ref point1) && GetPoint(obj[i + 5], ref point2)) {
-                                            {
-                                                arc.Pt2 = new PointXYZ(point1.X, point1.Y, point1.Z);
-
-                                                arc.Pt3 = new PointXYZ(point2.X, point2.Y, point2.Z);
-                                                arc.CalculatedRadius = dd;
-                                                brep._curves.Add(arc);
-                                            }
-
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                        // i + 4 plus the loop's increment lands on the arc's last point. That
-                        // entry matches neither tag, so the next pass moves on to the tag after
-                        // it.
-                        i = i + 4;
-                    }
-                }
-            } catch { }
-
-        }
-
 
         private static void Add3dPolyline(StringCollection obj, ref BrepSimpleClone brep) {
             try {
@@ -2058,230 +1412,7 @@ namespace IFCout_AS.HelperClasses {
             } catch { }
 
         }
-        private static void AddEllipse(StringCollection obj, ref BrepSimpleClone brep) {
-
-            try {
-                CEEllipse elp = new CEEllipse();
-                Autodesk.AutoCAD.Geometry.Point3d point = new Autodesk.AutoCAD.Geometry.Point3d();
-                if (GetPoint(obj[1], ref point)) {
-
-                    Autodesk.AutoCAD.Geometry.Vector3d v = new Autodesk.AutoCAD.Geometry.Vector3d();
-
-                    if (GetVector(obj[2], ref v)) {
-                        {
-                            double dd1 = 0.0;
-                            double dd2 = 0.0;
-                            Autodesk.AutoCAD.Geometry.Vector3d w1 = new Autodesk.AutoCAD.Geometry.Vector3d();
-                            Autodesk.AutoCAD.Geometry.Vector3d w2 = new Autodesk.AutoCAD.Geometry.Vector3d();
-
-                            if (GetDouble(obj[3], ref dd1) && GetDouble(obj[4], ref dd2) && GetVector(obj[5], ref w1)
-                                && GetVector(obj[6], ref w2)) {
-                                {
-                                    elp.Center = new PointXYZ(point.X, point.Y, point.Z);
-                                    elp.Normal = new VectorXYZ(v.X, v.Y, v.Z);
-
-                                    // GetVector normalizes, so these axes are unit directions.
-                                    // Sizes come only from the two radii.
-                                    elp.MajorAxis = new PointXYZ(w1.X, w1.Y, w1.Z);
-                                    elp.MinorAxis = new PointXYZ(w2.X, w2.Y, w2.Z);
-                                    elp.MajorRadius = dd1;
-                                    elp.MinorRadius = dd2;
-
-
-                                    brep._curves.Add(elp);
-                                }
-
-                            }
-
-                        }
-                    }
-                }
-            } catch { }
-        }
-        /// <summary>
-        /// The first entry of each record is its tag. Empty records and unknown tags are ignored.
-        /// Each Add method has its own catch, so a bad record is dropped on its own.
-        /// </summary>
-        public static void AddToAllBreps(List<StringCollection> objData, ref BrepSimpleClone brep) {
-
-            for (int k = 0; k < objData.Count; k++) {
-                StringCollection obj = objData[k];
-                if (obj.Count <= 0) continue;
-
-                if (obj[0].Equals("PLANE"))
-                    AddPlane(obj, ref brep);
-                else if (obj[0].Equals("SPHERE") && obj.Count > 6 / 2) {
-                    AddSphere(obj, ref brep);
-                } else if (obj[0].Equals("CYLINDER") && obj.Count > 12 / 2) {
-                    AddCylinder(obj, ref brep);
-                } else if (obj[0].Equals("HALFCYLINDER") && obj.Count == 8) {
-                    AddHalfCylinder(obj, ref brep);
-                } else if (obj[0].Equals("CONE") && obj.Count > 18 / 2) {
-                    AddCone(obj, ref brep);
-                } else if (obj[0].Equals("TORUS") && obj.Count >= 9) {
-                    AddTorus(obj, ref brep);
-                } else if (obj[0].Equals("ECCREDUCER") && obj.Count == 9) {
-                    AddEccReducer(obj, ref brep);
-                } else if (obj[0].Equals("CIRCLE") && obj.Count == 4) {
-                    AddCircle(obj, ref brep);
-                } else if (obj[0].Equals("LINE") && obj.Count == 3) {
-                    AddLine(obj, ref brep);
-                } else if (obj[0].Equals("ARC") && obj.Count == 6) {
-                    AddArc(obj, ref brep);
-                } else if (obj[0].Equals("POLYLINE") && obj.Count >= 4) {
-                    AddPolyline(obj, ref brep);
-                }
-                else if (obj[0].Equals("3DPOLYLINE") && obj.Count >= 3) {
-                    Add3dPolyline(obj, ref brep);
-                }
-
-                else if (obj[0].Equals("ELLIPSE") && obj.Count == 7) {
-                    AddEllipse(obj, ref brep);
-                } else if (obj[0].Contains("TESSELLATE")) {
-                    try {
-                        IFCTessellate ifcTesselate = new IFCTessellate();
-                        Autodesk.AutoCAD.Geometry.Point3d pt = new Autodesk.AutoCAD.Geometry.Point3d();
-                        List<Autodesk.AutoCAD.Geometry.Point3d>  FFacesList1 = new List<Autodesk.AutoCAD.Geometry.Point3d>();
-                        for (int ct = 1; ct < obj.Count; ct++) {
-                            string s = obj[ct];
-                            // An entry with exactly one '=' closes the current face. Points after
-                            // the last such entry are never stored, and a separator with no points
-                            // before it stores an empty face. For example, "0,0,0", "1,0,0",
-                            // "1,1,0", "F=1" gives one face of three points.
-                            if (s.Split('=').Length == 2) {
-                                ifcTesselate._AllPoints.Add(FFacesList1);
-                                FFacesList1 = new List<Autodesk.AutoCAD.Geometry.Point3d>();
-                                continue;
-                            }
-                            string[] ss=s.Split(',');
-                            // Point3d is a struct, so adding pt stores a copy and reusing pt on
-                            // the next pass leaves stored points alone.
-                            if (ss != null & ss.Length == 3)
-                              if (GetPoint(s,ref pt)) {
-                                FFacesList1.Add(pt);
-                            }
-                        }
-                        if (ifcTesselate._AllPoints.Count > 0)
-                            brep._tesselates.Add(ifcTesselate);
-                    } catch { }
-
-                }
-            }
-        }
         //we call breps times twice 1.) One ModelerBody at first level is one Brep, which has a face each ring with a hole. 2) second level calls for the brep
-        public static void AddOneModelBody(ModelBody modelbody, ref List<IFCFlatPlane> ifccys, ref BrepSimpleClone brep) {
-
-            // Each poly-face contributes its first three vertices to one shared plane, which is
-            // appended to ifccys rather than to brep. A face with fewer than three vertices throws
-            // to the caller.
-            if (modelbody.UsePolyFaces) {
-                List<List<Autodesk.AutoCAD.Geometry.Point3d>> list = modelbody.PolyFaces;
-                IFCFlatPlane ifcFlat1 = new IFCFlatPlane();
-                for (int k1 = 0; k1 < list.Count; k1++) {
-                    for (int j1 = 0; j1 < 3 ; j1++) {
-                        Autodesk.AutoCAD.Geometry.Point3d point12 = list[k1][j1];
-                        Autodesk.AutoCAD.Geometry.Point3d point13 = new Autodesk.AutoCAD.Geometry.Point3d(point12.X, point12.Y, point12.Z);
-                        ifcFlat1._points.Add(new PointXYZ(point13.X, point13.Y, point13.Z));
-
-                    }
-                    ifcFlat1._surfaceType = SurfaceType.Plane;
-                }
-                ifccys.Add(ifcFlat1);
-            } else {//double version isn't exposed, so we use the float? from ModelBody as we cast to a point and use a double verison
-                AsoGeo.Point3d[] array = modelbody.vertices;
-                AsoModlr.ModelerBody.FaceInfo[] array2 = modelbody.faces;
-                if (array2 != null) {
-                    for (int i = 0; i < array2.Length; i++) {
-                        IFCFlatPlane ifcFlat = new IFCFlatPlane();
-                        AsoModlr.ModelerBody.FaceInfo faceInfo = array2[i];
-                        int[] outerContour = faceInfo.OuterContour;
-                        for (int j = 0; j < outerContour.Length; j++) {
-                            // The scan finds array[outerContour[j]], and an index outside the
-                            // vertex array is skipped rather than throwing.
-                            for (int k = 0; k < array.Length; k++) {
-                                if (outerContour[j] == k) {
-                                    Autodesk.AutoCAD.Geometry.Point3d a1 = new Autodesk.AutoCAD.Geometry.Point3d(array[k].x, array[k].y, array[k].z);
-                                    ifcFlat._points.Add(new PointXYZ(a1.X, a1.Y, a1.Z));
-                                }
-                            }
-                        }
-                        ifcFlat._surfaceType = SurfaceType.Plane;
-                        // Inner contours become holes in the face; contours that resolve to no
-                        // points are dropped.
-                        int[][] innerContours = faceInfo.InnerContours;
-                        if (innerContours != null) {
-                            for (int l = 0; l < innerContours.Length; l++) {
-                                List<PointXYZ> list = new List<PointXYZ>();
-                                int[] array3 = innerContours[l];
-                                for (int m = 0; m < array3.Length; m++) {
-                                    for (int n = 0; n < array.Length; n++) {
-                                        if (array3[m] == n) {
-                                            Autodesk.AutoCAD.Geometry.Point3d a2 = new Autodesk.AutoCAD.Geometry.Point3d(array[n].x, array[n].y, array[n].z);
-                                            list.Add(new PointXYZ(a2.X, a2.Y, a2.Z));
-                                        }
-                                    }
-                                }
-                                if (list.Count > 0)
-                                    ifcFlat._innerpoints.Add(list);
-                            }
-                        }
-                        // Face-based planes go straight to brep and ifccys is left unchanged.
-                        brep.AddToPlanes(ifcFlat);
-                    }
-                }
-            }
-        }
-
-       /// <summary>
-       /// Builds one BrepSimpleClone per entity holding the records of every level. Nothing is
-       /// added when the explode yields no levels, and empty levels are skipped.
-       /// </summary>
-       public static void Tesselate(
-           MgExplodedSolids mgExplode,
-          AdDb.Transaction acTrans, ref Plant3DPartData plnt,
-           AdDb.ObjectId id,
-           ref List<BrepSimpleClone> _AllBreps,
-           bool bExportMesh) {
-            // Colour is read only when colours are exported.
-            if (EllaVioGV._ShowColor) {
-                Autodesk.AutoCAD.DatabaseServices.Entity acadEnt = (AdDb.Entity)acTrans.GetObject(id, AdDb.OpenMode.ForRead, false, true);
-                if (acadEnt.Color != null) {
-                    SetColor(acadEnt, ref plnt, acTrans);
-                }
-            }
-
-            int shcnt = 0;
-            StringCollection _AllEntityNames = new StringCollection();
-            using (mgExplode) {
-                if (1 == 1) {
-
-                    StringCollection arguments9 = new StringCollection();
-                    int mVertice3 = 0;
-                    mgExplode.ExplodeSolid(id, EllaVioCurrentGlobalVars.UnitMultiplier(), plnt.PnPClassName, 1000, EllaVioGV._MinArea, ref _AllEntityNames, bExportMesh, true, ref mVertice3, false, plnt.IsBlock, plnt.Mat.Translation, ref arguments9, false);
-
-                    List<List<StringCollection>> list_mutliLevels_brep = new List<List<StringCollection>>();
-                    mgExplode.ConvertFromMgdClass5(ref list_mutliLevels_brep);
-                    if (list_mutliLevels_brep.Count == 0) return;
-                    int jk = 0;
-                    BrepSimpleClone brep1 = new BrepSimpleClone();
-                    foreach (List<StringCollection> list4 in list_mutliLevels_brep) {
-                        if (list4.Count == 0) continue;
-                        brep1.iEllipCylinder = mVertice3;
-                        brep1.entNames = _AllEntityNames;
-                        GeneralUtils.AddToAllBreps(list4, ref brep1);
-                        brep1._plnt = plnt;
-
-                        shcnt = shcnt +  list4.Count ;
-                    }
-
-                    _AllBreps.Add(brep1);
-                    jk++;
-
-
-                }
-
-            }
-        }
         public static List<BrepSimpleClone> ProgressAllObjectIds(AdDb.ObjectIdCollection _allids) {
             try {
                 var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
@@ -2538,58 +1669,6 @@ namespace IFCout_AS.HelperClasses {
             plnt.PropValues = propValues;
             plnt.IsStructural = false;
             plnt.ObjectId = acadID;
-        }
-
-        /// <summary>
-        /// Clears _EntityProps first, then reads every non-erased entity whatever its visibility,
-        /// keeping the colour lists aligned with allids.
-        /// </summary>
-        public static void SetAllEntities(ref AdDb.ObjectIdCollection allids, ref List<int> reds, ref List<int> blues, ref List<int> greens) {
-
-            EllaVioGV._EntityProps.Clear();
-            
-            Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            using (AdDb.Transaction acTrans = doc.Database.TransactionManager.StartTransaction()) {
-
-                Autodesk.AutoCAD.EditorInput.PromptSelectionResult acSSPrompt;
-                acSSPrompt = doc.Editor.SelectAll();
-                if (acSSPrompt.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK) {
-                    foreach (Autodesk.AutoCAD.EditorInput.SelectedObject objNext in acSSPrompt.Value) {
-                        if (objNext != null) {
-                            if (objNext.ObjectId.IsErased) continue;
-                            if (objNext.ObjectId.IsEffectivelyErased) continue;
-                            Autodesk.AutoCAD.DatabaseServices.Entity acadEnt = acTrans.GetObject(objNext.ObjectId, AdDb.OpenMode.ForRead, false, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
-                            AddColor(acTrans, acadEnt, ref reds, ref blues, ref greens);
-                            allids.Add(objNext.ObjectId);
-
-                            List<string> propKeys = new List<string>();
-                            List<string> propValues = new List<string>();
-                            List<string> others = new List<string>();
-                            ADSEntity myEntity = new ADSEntity(objNext.ObjectId);
-                            Plant3DPartData plnt11 = new Plant3DPartData(); myEntity.SetEntityProps(acTrans, ref plnt11);
-                            int ict1 = 0;
-                            // propDisplayKeys and PropValues are indexed in step with PropNames,
-                            // so all three must be the same length.
-                            foreach (string ss in plnt11.PropNames) {
-                                propKeys.Add(ss); others.Add(plnt11.propDisplayKeys[ict1]);
-                                propValues.Add(plnt11.PropValues[ict1]);
-                                ict1++;
-                            }
-                            int ict3 = 0;
-                            foreach (string s1 in propKeys) {
-                                plnt11.PropNames.Add(s1); plnt11.propDisplayKeys.Add(others[ict3]); plnt11.PropValues.Add(propValues[ict3]);
-                                ict3++;
-                            }
-
-                            EllaVioGV._EntityProps.Add(plnt11);
-                        }
-                    }
-                }
-
-            }
-            
-
-
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 
-using Autodesk.AutoCAD.GraphicsInterface;
 
 using AcadApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using IFCout_AS.HelperClasses;
