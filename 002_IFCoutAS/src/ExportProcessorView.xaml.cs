@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Windows;
+using EllaVio.Models;
 
 namespace IFCout_AS
 {

@@ -6,6 +6,7 @@
  */
 using Autodesk.AutoCAD.DatabaseServices;
 using System.Collections.Generic;
+using EllaVio.Models;
 
 namespace IFCout_AS.HelperClasses
 {

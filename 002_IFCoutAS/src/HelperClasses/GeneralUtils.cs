@@ -26,6 +26,7 @@ using System.Runtime.InteropServices;
 using System.Xml;
 using Transaction = Autodesk.AutoCAD.DatabaseServices.Transaction;
 using Feature = IFCout_AS.Models.Feature;
+using EllaVio.Models;
 
 namespace IFCout_AS.HelperClasses
 {

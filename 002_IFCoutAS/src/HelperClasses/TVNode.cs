@@ -9,6 +9,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
 using System.Xml.Serialization;
+using EllaVio.HelperClasses;
 
 namespace IFCout_AS.HelperClasses
 {

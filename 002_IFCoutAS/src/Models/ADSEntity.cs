@@ -15,6 +15,7 @@ using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using IFCout_AS.HelperClasses;
+using EllaVio.Models;
 
 
 namespace IFCout_AS.Models

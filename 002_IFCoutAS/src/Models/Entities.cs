@@ -27,6 +27,7 @@ using System.ComponentModel;
 using Autodesk.AdvanceSteel.DotNetRoots.Milestone.Services;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Http;
+using EllaVio.Models;
 
 namespace IFCout_AS.Models
 {

@@ -9,6 +9,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using System;
 using System.Xml.Serialization;
+using EllaVio.Models;
 
 namespace IFCout_AS.Models
 {

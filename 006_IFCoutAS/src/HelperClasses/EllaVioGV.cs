@@ -7,6 +7,8 @@ using System.Collections.ObjectModel;
 using System.Windows.Media.Imaging;
 using System;
 using Autodesk.Windows;
+using EllaVio.Models;
+using EllaVio.HelperClasses;
 
 namespace IFCout_AS.HelperClasses
 {

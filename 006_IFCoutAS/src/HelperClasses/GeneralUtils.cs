@@ -34,6 +34,7 @@ using AsoModlr = Autodesk.AdvanceSteel.Modeler;
 
 using AcCol = Autodesk.AutoCAD.Colors;
 using AcDbSrv = Autodesk.AutoCAD.DatabaseServices;
+using EllaVio.Models;
 
 namespace IFCout_AS.HelperClasses {
     public static partial class GeneralUtils {

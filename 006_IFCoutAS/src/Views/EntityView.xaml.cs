@@ -15,6 +15,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Xml.Serialization;
 using System.Collections.ObjectModel;
+using EllaVio.Models;
 
 namespace IFCout_AS.Views
 {

@@ -14,6 +14,7 @@ using Microsoft.Win32;
 
 using IFCout_AS.HelperClasses;
 using IFCout_AS.Models;
+using EllaVio.Models;
 
 namespace IFCout_AS.Views
 {
