@@ -15,14 +15,13 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public string Name { get; }
         public Database Database { get; }
         public Editor Editor { get; }
-        public Window Window { get; } = new Window();
+        public Autodesk.AutoCAD.Windows.Window Window { get; } = new Autodesk.AutoCAD.Windows.Window();
         public DocumentLock LockDocument() => new DocumentLock();
         public List<string> SentStrings { get; } = new List<string>();
         public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand) => SentStrings.Add(command);
         public void CloseAndDiscard() => Core.Application.DocumentManager.Close(this);
     }
 
-    public class Window { }
 
     public class DocumentLock : IDisposable { public void Dispose() { } }
 

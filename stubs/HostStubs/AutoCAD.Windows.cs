@@ -8,6 +8,8 @@ namespace Autodesk.AutoCAD.Windows
     [Flags]
     public enum DockSides { None = 0, Left = 0x1000, Right = 0x2000, Top = 0x4000, Bottom = 0x8000 }
 
+    public class Window { }
+
     public class PalettePersistEventArgs : EventArgs { }
 
     public delegate void PalettePersistEventHandler(object sender, PalettePersistEventArgs e);

@@ -10,6 +10,7 @@ using Autodesk.AutoCAD.Geometry;
 using System;
 using System.Xml.Serialization;
 using EllaVio.Models;
+using IFCout_AS.HelperClasses;
 
 namespace IFCout_AS.Models
 {

@@ -12,7 +12,7 @@ using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace EllaVio.Views
 {
-    public partial class ReportRunForFilesView : System.Windows.Window
+    public partial class ReportRunForFilesView : Window
     {
         private readonly bool _isquazi;
         private readonly List<Topic> _files = new List<Topic>();
