@@ -182,7 +182,7 @@ namespace IFCout_AS.HelperClasses
         /// created with the object.
         /// </summary>
         internal ExportFileData FileExport { get; set; }
-        internal List<Models.Plant3DPartData> _Plants = new List<Models.Plant3DPartData>();
+        internal List<Plant3DPartData> _Plants = new List<Plant3DPartData>();
 
         public DatabaseIds()
         {

@@ -24,7 +24,6 @@ using Autodesk.AdvanceSteel.Modelling;
 using Application = Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AdvanceSteel.CADAccess;
 using System.ComponentModel;
-using Autodesk.AdvanceSteel.DotNetRoots.Milestone.Services;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Http;
 using EllaVio.Models;

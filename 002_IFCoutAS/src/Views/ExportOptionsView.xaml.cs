@@ -8,7 +8,6 @@
  * generates the file, saving layer states beforehand and restoring them afterwards.
  */
 using Autodesk.AdvanceSteel.BuildingStructure;
-using Autodesk.AdvanceSteel.DocumentManagement;
 using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;

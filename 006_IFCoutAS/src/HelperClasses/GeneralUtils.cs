@@ -28,7 +28,6 @@ using AsoCADAcc = Autodesk.AdvanceSteel.CADAccess;
 using AsoCADLk = Autodesk.AdvanceSteel.CADLink;
 using AsoGeo = Autodesk.AdvanceSteel.Geometry;
 using AdDb = Autodesk.AutoCAD.DatabaseServices;
-using AsoAec = Autodesk.AdvanceSteel.Arrangement;
 using AsoPrf = Autodesk.AdvanceSteel.Profiles;
 using AsoModlr = Autodesk.AdvanceSteel.Modeler;
 
@@ -628,109 +627,6 @@ namespace IFCout_AS.HelperClasses {
             }
            
  
-
-        }
-        /// <summary>
-        /// Runs only when bolt holes are included, and only for plates and beams. Any exception
-        /// abandons the remaining features; those already added to plnt stay.
-        /// </summary>
-        private static void SetHoles(Autodesk.AdvanceSteel.ConstructionTypes.AtomicElement beam, ref Plant3DPartData plnt) {
-            try {
-                if (EllaVioGV._IncludeBoltHole == false) return;
-                if (beam is AsoBim.PlateBase || beam is AsoBim.Beam) {
-                    double ww = 0.0;
-                    AsoBim.PlateBase plt = beam as AsoBim.PlateBase;
-                    if (beam is AsoBim.PlateBase) ww = plt.Thickness;
-                    IEnumerable<AsoCADLk.Database.ObjectId> fetIDList = beam.GetFeatures(true);
-                    if (fetIDList != null) {
-                        int iNumHoles = beam.NumberOfHoles;
-
-                        foreach (AsoCADLk.Database.ObjectId fetID in fetIDList) {
-                            AsoCADAcc.FilerObject fetFiler = AsoCADAcc.DatabaseManager.Open(fetID);
-                            if (fetFiler is AsoCon.ConnectionHoleFeature) {
-                                AsoCon.ConnectionHoleFeature fetCHF = (AsoCon.ConnectionHoleFeature)fetFiler;
-                                AsoGeo.Point3d pt1 = fetCHF.GetPatternCenter();
-                                AsoGeo.Point3d pt2 = fetCHF.GetCenterPoint();
-                                double d1 = fetCHF.Hole.Diameter;
-                                double depth = fetCHF.Depth;
-
-                                // Only hole features named "Hole" are exported, one Feature per
-                                // element origin.
-                                if (fetCHF.Hole.Name.Equals("Hole")) {
-
-                                    AsoGeo.Point3d[] origins = null;
-                                    AsoGeo.Point3d[] points = null;
-
-                                    fetCHF.GetElementOrigins(ref points);
-                                    fetCHF.GetDefinitionPoints(ref origins);
-
-                                    for (int i = 0; i < points.Length; i++) {
-                                        Feature feat = new Feature();
-                                        feat.IsHole = true;
-                                        feat.Center = points[i];
-                                        feat.HoleDepthOrYDist = depth;
-                                        feat.HoleDimOrXDist = d1;
-
-                                        // The hole normal is the reverse of the feature's top
-                                        // direction.
-                                        feat.Normal = fetCHF.GetTopDirection().Negate();
-                                        bool v1 = feat.Normal.IsParallelTo(AsoGeo.Vector3d.kZAxis);
-                                        // PerpVector is the unit vector from this hole toward the
-                                        // pattern centre.
-                                        AsoGeo.Vector3d perpv = (pt1 - points[i]).GetNormal();
-                                        feat.PerpVector = perpv;
-                                        plnt.Features.Add(feat);
-                                    }
-                                }
-
-
-                            } else if (fetFiler is AsoBim.PlateContourNotch) {
-                                //this is not supported as IFC4
-                            } else if (fetFiler is AsoBim.PlateFeatWeldFillet) {
-
-                                Autodesk.AdvanceSteel.Modelling.PlateFeatWeldFillet f = (AsoBim.PlateFeatWeldFillet)fetFiler;
-                                Feature feat = new Feature();
-                                // Feature fields carry two meanings: for holes they hold depth and
-                                // diameter, for fillets the Y and X distances.
-                                feat.IsHole = false;
-                                feat.HoleDepthOrYDist = f.DistanceOnY;
-                                feat.HoleDimOrXDist = f.DistanceOnX;
-                                // A fillet type other than these three leaves feat.type at its
-                                // default.
-                                if (f.FilletType == Autodesk.AdvanceSteel.CADAccess.FilerObject.eFilletTypes.kFilletStraight)
-                                    feat.type = eFilletTypes.kFilletStraight;
-                                else if (f.FilletType == Autodesk.AdvanceSteel.CADAccess.FilerObject.eFilletTypes.kFilletConcav)
-                                    feat.type = eFilletTypes.kFilletConcav;
-                                else if (f.FilletType == Autodesk.AdvanceSteel.CADAccess.FilerObject.eFilletTypes.kFilletConvex)
-                                    feat.type = eFilletTypes.kFilletConvex;
-
-                                var points2 = f.ContextPolygon;
-                                feat.FeaturesPts = new List<Autodesk.AdvanceSteel.Geometry.Point3d>();
-
-                                foreach (Autodesk.AdvanceSteel.Geometry.Point3d p1 in points2.Vertices) {
-                                    feat.FeaturesPts.Add(p1);
-                                }
-                                // The fillet normal comes from the plane through the first three
-                                // polygon vertices. With fewer vertices the normal keeps its
-                                // default.
-                                if (feat.FeaturesPts.Count > 2) {
-                                    Autodesk.AutoCAD.Geometry.Point3d ptx = new Autodesk.AutoCAD.Geometry.Point3d(feat.FeaturesPts[0].x, feat.FeaturesPts[0].y, feat.FeaturesPts[0].z);
-                                    Autodesk.AutoCAD.Geometry.Point3d pty = new Autodesk.AutoCAD.Geometry.Point3d(feat.FeaturesPts[1].x, feat.FeaturesPts[1].y, feat.FeaturesPts[1].z);
-                                    Autodesk.AutoCAD.Geometry.Point3d ptz = new Autodesk.AutoCAD.Geometry.Point3d(feat.FeaturesPts[2].x, feat.FeaturesPts[2].y, feat.FeaturesPts[2].z);
-                                    Autodesk.AutoCAD.Geometry.Plane pp = new Autodesk.AutoCAD.Geometry.Plane(ptx, pty, ptz);
-
-                                    feat.Normal = new AsoGeo.Vector3d(pp.Normal.X, pp.Normal.Y, pp.Normal.Z);
-
-                                }
-                                plnt.Features.Add(feat);
-                            }
-
-                        }
-                    }
-
-                }
-            } catch {
-            }
 
         }
         /// <summary>
