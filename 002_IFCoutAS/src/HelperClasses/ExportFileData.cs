@@ -42,6 +42,11 @@ namespace IFCout_AS.HelperClasses
         }
     }
 
+    /// <summary>
+    /// Where a listed drawing comes from.
+    /// </summary>
+    public enum SourceType { Drawing }
+
     [System.Serializable()]
     public  class DrawingData
     {

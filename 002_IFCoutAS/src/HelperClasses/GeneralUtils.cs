@@ -25,7 +25,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml;
 using Transaction = Autodesk.AutoCAD.DatabaseServices.Transaction;
-using Feature = IFCout_AS.Models.Feature;
+using Feature = EllaVio.Models.Feature;
 using EllaVio.Models;
 
 namespace IFCout_AS.HelperClasses
@@ -865,7 +865,7 @@ namespace IFCout_AS.HelperClasses
                     Point3d pt = Point3d.Origin;
                     if (GetPoint(obj[i], ref pt))
                     {
-                        plane._points.Add(new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z));
+                        plane._points.Add(new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z));
                     }
                 }
                 plane._surfaceType = SurfaceType.Plane;
@@ -1026,8 +1026,8 @@ namespace IFCout_AS.HelperClasses
                         double r = 0;
                         if (GetDouble(obj[3], ref r))
                         {
-                            cecircle.Center = new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z);
-                            cecircle.Normal = new IFCout_AS.Models.VectorXYZ(v.X, v.Y, v.Z);
+                            cecircle.Center = new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z);
+                            cecircle.Normal = new EllaVio.Models.VectorXYZ(v.X, v.Y, v.Z);
                             cecircle.Radius = r;
                             brep._curves.Add(cecircle);
                         }
@@ -1052,8 +1052,8 @@ namespace IFCout_AS.HelperClasses
                 Point3d pt1 = Point3d.Origin;
                 if (GetPoint(obj[1], ref pt) && GetPoint(obj[2], ref pt1))
                 {
-                    meLine.StartPt = new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z);
-                    meLine.EndPt = new IFCout_AS.Models.PointXYZ(pt1.X, pt1.Y, pt1.Z);
+                    meLine.StartPt = new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z);
+                    meLine.EndPt = new EllaVio.Models.PointXYZ(pt1.X, pt1.Y, pt1.Z);
                     brep._curves.Add(meLine);
                 }
             }
@@ -1075,11 +1075,11 @@ namespace IFCout_AS.HelperClasses
                 Point3d c = Point3d.Origin;
                 if (GetPoint(obj[1], ref c))
                 {
-                    arc.Pt1 = new IFCout_AS.Models.PointXYZ(c.X, c.Y, c.Z);
+                    arc.Pt1 = new EllaVio.Models.PointXYZ(c.X, c.Y, c.Z);
                     Vector3d v = Vector3d.XAxis;
                     if (GetVector(obj[2], ref v))
                     {
-                        arc.Normal = new IFCout_AS.Models.VectorXYZ(v.X, v.Y, v.Z);
+                        arc.Normal = new EllaVio.Models.VectorXYZ(v.X, v.Y, v.Z);
                         double r = 0;
                         if (GetDouble(obj[3], ref r))
                         {
@@ -1087,8 +1087,8 @@ namespace IFCout_AS.HelperClasses
                             Point3d pt1 = Point3d.Origin;
                             if (GetPoint(obj[4], ref pt) && GetPoint(obj[5], ref pt1))
                             {
-                                arc.Pt2 = new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z);
-                                arc.Pt3 = new IFCout_AS.Models.PointXYZ(pt1.X, pt1.Y, pt1.Z);
+                                arc.Pt2 = new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z);
+                                arc.Pt3 = new EllaVio.Models.PointXYZ(pt1.X, pt1.Y, pt1.Z);
                                 arc.CalculatedRadius = r;
                                 brep._curves.Add(arc);
                             }
@@ -1128,8 +1128,8 @@ namespace IFCout_AS.HelperClasses
                         Point3d pt1 = Point3d.Origin;
                         if (GetPoint(obj[i + 1], ref pt) && GetPoint(obj[i + 2], ref pt1))
                         {
-                            meLine.StartPt = new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z);
-                            meLine.EndPt = new IFCout_AS.Models.PointXYZ(pt1.X, pt1.Y, pt1.Z);
+                            meLine.StartPt = new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z);
+                            meLine.EndPt = new EllaVio.Models.PointXYZ(pt1.X, pt1.Y, pt1.Z);
                             brep._curves.Add(meLine);
                         }
                         // Together with the loop's i++, this moves to i+3, the token after the
@@ -1145,12 +1145,12 @@ namespace IFCout_AS.HelperClasses
                         Point3d c = Point3d.Origin;
                         if (GetPoint(obj[i + 1], ref c))
                         {
-                            arc.Pt1 = new IFCout_AS.Models.PointXYZ(c.X, c.Y, c.Z);
+                            arc.Pt1 = new EllaVio.Models.PointXYZ(c.X, c.Y, c.Z);
 
                             Vector3d v = Vector3d.XAxis;
                             if (GetVector(obj[i + 2], ref v))
                             {
-                                arc.Normal = new IFCout_AS.Models.VectorXYZ(v.X, v.Y, v.Z);
+                                arc.Normal = new EllaVio.Models.VectorXYZ(v.X, v.Y, v.Z);
                                 double r = 0;
                                 if (GetDouble(obj[i + 3], ref r))
                                 {
@@ -1158,8 +1158,8 @@ namespace IFCout_AS.HelperClasses
                                     Point3d pt1 = Point3d.Origin;
                                     if (GetPoint(obj[i + 4], ref pt) && GetPoint(obj[i + 5], ref pt1))
                                     {
-                                        arc.Pt2 = new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z);
-                                        arc.Pt3 = new IFCout_AS.Models.PointXYZ(pt1.X, pt1.Y, pt1.Z);
+                                        arc.Pt2 = new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z);
+                                        arc.Pt3 = new EllaVio.Models.PointXYZ(pt1.X, pt1.Y, pt1.Z);
                                         arc.CalculatedRadius = r;
                                         brep._curves.Add(arc);
                                     }
@@ -1198,16 +1198,16 @@ namespace IFCout_AS.HelperClasses
                         double r1 = 0;
                         if (GetDouble(obj[3], ref r) && GetDouble(obj[4], ref r1))
                         {
-                            eleps.Center = new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z);
-                            eleps.Normal = new IFCout_AS.Models.VectorXYZ(v.X, v.Y, v.Z);
+                            eleps.Center = new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z);
+                            eleps.Normal = new EllaVio.Models.VectorXYZ(v.X, v.Y, v.Z);
                             Vector3d v1 = Vector3d.XAxis;
                             if (GetVector(obj[5], ref v1))
                             {
                                 Vector3d v2 = Vector3d.XAxis;
                                 if (GetVector(obj[6], ref v2))
                                 {
-                                    eleps.MajorAxis = new IFCout_AS.Models.PointXYZ(v1.X, v1.Y, v1.Z);
-                                    eleps.MinorAxis = new IFCout_AS.Models.PointXYZ(v2.X, v2.Y, v2.Z);
+                                    eleps.MajorAxis = new EllaVio.Models.PointXYZ(v1.X, v1.Y, v1.Z);
+                                    eleps.MinorAxis = new EllaVio.Models.PointXYZ(v2.X, v2.Y, v2.Z);
                                     eleps.MajorRadius = r;
                                     eleps.MinorRadius = r1;
                                     brep._curves.Add(eleps);
@@ -1305,7 +1305,7 @@ namespace IFCout_AS.HelperClasses
                             Vector3d refVec = Vector3d.ZAxis;
                             if (GetPoint(NewStrings[1], ref pt) && GetVector(NewStrings[2], ref refVec))
                             {
-                                ctext.Point = new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z);
+                                ctext.Point = new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z);
                                 double angle = 0;
                                 if (GetAngle(NewStrings[3], ref angle))
                                 {
@@ -1320,7 +1320,7 @@ namespace IFCout_AS.HelperClasses
                                             ctext.height = d;
                                             Vector3d t = Vector3d.YAxis;
                                             t = t.RotateBy(angle, new Vector3d(refVec.X, refVec.Y, refVec.Z));
-                                            ctext.Normal = new IFCout_AS.Models.VectorXYZ(t.X, t.Y, t.Z);
+                                            ctext.Normal = new EllaVio.Models.VectorXYZ(t.X, t.Y, t.Z);
                                             if (ctext.Text.Trim().Length > 0)
                                             {
                                                 brep.Texts.Add(ctext);
@@ -1421,7 +1421,7 @@ namespace IFCout_AS.HelperClasses
                     for (int j = 0; j < 3; j++)
                     {
                         Point3d pt = new Point3d(polyfaces[i][j].X, polyfaces[i][j].Y, polyfaces[i][j].Z);
-                        plane._points.Add(new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z));
+                        plane._points.Add(new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z));
                     }
                     plane._surfaceType = SurfaceType.Plane;
                     ifccys.Add(plane);
@@ -1449,7 +1449,7 @@ namespace IFCout_AS.HelperClasses
                             if (outcontourvertices[j] == k)
                             {
                                 Point3d pt = new Point3d(vertices[k].x, vertices[k].y, vertices[k].z);
-                                plane._points.Add(new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z));
+                                plane._points.Add(new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z));
                             }
                         }
                     }
@@ -1463,7 +1463,7 @@ namespace IFCout_AS.HelperClasses
                     {
                         for (int ij = 0; ij < innercontours.Length; ij++)
                         {
-                            List<IFCout_AS.Models.PointXYZ> tempor = new List<IFCout_AS.Models.PointXYZ>();
+                            List<EllaVio.Models.PointXYZ> tempor = new List<EllaVio.Models.PointXYZ>();
                             int[] innercontourvertices = innercontours[ij];
                             for (int ik = 0; ik < innercontourvertices.Length; ik++)
                             {
@@ -1472,7 +1472,7 @@ namespace IFCout_AS.HelperClasses
                                     if (innercontourvertices[ik] == il)
                                     {
                                         Point3d pt = new Point3d(vertices[il].x, vertices[il].y, vertices[il].z);
-                                        tempor.Add(new IFCout_AS.Models.PointXYZ(pt.X, pt.Y, pt.Z));
+                                        tempor.Add(new EllaVio.Models.PointXYZ(pt.X, pt.Y, pt.Z));
                                     }
                                 }
                             }
@@ -2104,7 +2104,7 @@ namespace IFCout_AS.HelperClasses
             Autodesk.AdvanceSteel.Geometry.Vector3d yaxis;
             Autodesk.AdvanceSteel.Geometry.Vector3d zaxis;
             mat.GetCoordSystem(out origin, out xaxis, out yaxis, out zaxis);
-            plnt.Normal = new IFCout_AS.Models.VectorXYZ(Math.Round(xaxis.x, 1), Math.Round(xaxis.y), Math.Round(xaxis.z));
+            plnt.Normal = new EllaVio.Models.VectorXYZ(Math.Round(xaxis.x, 1), Math.Round(xaxis.y), Math.Round(xaxis.z));
             var dval = gd.GetLevel();
 
             double[] ar = gd.AxisFrame;

@@ -62,6 +62,13 @@ namespace IFCout_AS.Models
         public ObjectId OID { get; set; }
     }
 
+    /// <summary>
+    /// The grid data handed through an Advance Steel export.
+    /// </summary>
+    public class IFCoutGrid
+    {
+    }
+
     public class GridData : ViewModelBase
     {
         private bool _IsSelected = false;

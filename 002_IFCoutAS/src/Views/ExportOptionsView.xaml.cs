@@ -38,7 +38,7 @@ namespace IFCout_AS.Views
         /// </summary>
         private string FilePath = "";
 
-        public ObservableCollection<PropertyTree> PropertyTreeElements { get; set; }
+        public ObservableCollection<TreeItemEx> PropertyTreeElements { get; set; }
 
         /// <summary>
         /// Captions and the colour and AutoCAD-entity boxes are set from EllaVioGV here;

@@ -38,6 +38,16 @@ namespace EllaVio.Models
 
         public string PnPGuid { get; set; } = "";
 
+        // Read and written by the Advance Steel export.
+        public string Category { get; set; } = "";
+        public string Mark { get; set; } = "";
+        public string RoleDescription { get; set; } = "";
+        public string LayerName { get; set; } = "";
+        public string PreRole { get; set; } = "";
+        public Autodesk.AdvanceSteel.Geometry.Point3d Origin { get; set; }
+        public List<Feature> Features { get; set; } = new List<Feature>();
+        public List<ModelBody> modelbodies { get; set; }
+
 
         /// <summary>
         /// Pairs keys[i] with vals[i] and adds only pairs whose value is not blank. For example,
