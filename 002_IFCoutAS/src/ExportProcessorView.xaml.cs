@@ -17,6 +17,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using EllaVio.Models;
+using EllaVio.HelperClasses;
 
 namespace IFCout_AS
 {

@@ -24,6 +24,8 @@ using IFCout_AS.HelperClasses;
 using IFCout_AS.Views;
 
 using IFCout_AS.Models;
+using EllaVio.HelperClasses;
+using UnitsView = EllaVio.Views.UnitsView;
 
 namespace IFCout_AS
 {

@@ -100,6 +100,16 @@ namespace Autodesk.AdvanceSteel.Connection
     public class ConnectionHoleBeam : ConnectionHoleFeature { }
 }
 
+namespace Autodesk.AdvanceSteel.DocumentManagement
+{
+    public class ProjectData { }
+
+    public static class ProjectDataManager
+    {
+        public static ProjectData GetProjectData() => new ProjectData();
+    }
+}
+
 namespace Autodesk.AdvanceSteel.Modeler
 {
     public class ModelerBody

@@ -27,6 +27,11 @@ using System.Xml;
 using Transaction = Autodesk.AutoCAD.DatabaseServices.Transaction;
 using Feature = EllaVio.Models.Feature;
 using EllaVio.Models;
+using EllaVio.HelperClasses;
+using MessageView = EllaVio.Views.MessageView;
+using MessageConfirmView = EllaVio.Views.MessageConfirmView;
+using UnitsView = EllaVio.Views.UnitsView;
+using static Autodesk.AdvanceSteel.CADAccess.FilerObject;
 
 namespace IFCout_AS.HelperClasses
 {

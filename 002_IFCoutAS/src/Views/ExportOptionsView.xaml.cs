@@ -22,6 +22,10 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using EllaVio.HelperClasses;
+using EllaVio.Models;
+using Autodesk.AdvanceSteel.DocumentManagement;
+using MessageView = EllaVio.Views.MessageView;
 
 namespace IFCout_AS.Views
 {

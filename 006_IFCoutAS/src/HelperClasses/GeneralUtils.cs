@@ -34,6 +34,10 @@ using AsoModlr = Autodesk.AdvanceSteel.Modeler;
 using AcCol = Autodesk.AutoCAD.Colors;
 using AcDbSrv = Autodesk.AutoCAD.DatabaseServices;
 using EllaVio.Models;
+using EllaVio.HelperClasses;
+using MessageView = EllaVio.Views.MessageView;
+using MessageConfirmView = EllaVio.Views.MessageConfirmView;
+using UnitsView = EllaVio.Views.UnitsView;
 
 namespace IFCout_AS.HelperClasses {
     public static partial class GeneralUtils {

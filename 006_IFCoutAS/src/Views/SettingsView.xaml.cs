@@ -15,6 +15,7 @@ using Microsoft.Win32;
 using IFCout_AS.HelperClasses;
 using IFCout_AS.Models;
 using EllaVio.Models;
+using ExportedPropertyMode = EllaVio.HelperClasses.ExportedPropertyMode;
 
 namespace IFCout_AS.Views
 {
