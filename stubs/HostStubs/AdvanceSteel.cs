@@ -23,6 +23,7 @@ namespace Autodesk.AdvanceSteel.CADAccess
         public enum eObjectType { kUnknown }
         public enum eContourTypes { kUnknown }
         public string Layer { get; set; } = "0";
+        public string Handle { get; set; } = "";
         public long UniqueId { get; set; }
         public long GetUniqueId() => UniqueId;
     }
@@ -44,6 +45,8 @@ namespace Autodesk.AdvanceSteel.CADAccess
             _objects.TryGetValue(id.OldIdPtr, out FilerObject o) ? new FilerObjectId(o) : null;
 
         public static FilerObject Open(FilerObjectId id) => id?.FilerObject;
+
+        public static FilerObject Open(CADLink.Database.ObjectId id) => Open(GetFilerObjectId(id, false));
     }
 }
 
@@ -236,7 +239,7 @@ namespace Autodesk.AdvanceSteel.Modelling
         public void GetAnchorAxis(out Geometry.Polyline3d[] axis) { axis = AnchorAxis; }
     }
 
-    public class WeldPattern : ConstructionTypes.ConstructionElement
+    public class WeldPattern : ConstructionTypes.AtomicElement
     {
         public enum eSeamPosition { kMain, kOpposite }
     }
@@ -288,7 +291,39 @@ namespace Autodesk.AdvanceSteel.Modelling
 
     public class Grid1D : Grid { }
 
-    public class PlateFeatWeldFillet : ConstructionTypes.ConstructionElement
+    public class FootingIsolated : PlateBase { }
+
+    public class FeatureObject : ConstructionTypes.ConstructionElement { }
+
+    public class PlateContourNotch : FeatureObject { }
+
+    public class PlateFeatShortening : FeatureObject { }
+
+    public class PlateFeatVertFillet : FeatureObject { }
+
+    public class BeamShortening : FeatureObject { }
+
+    public class BeamMultiContourNotch : FeatureObject { }
+
+    public class ConnectionHoleBeam : Connection.ConnectionHoleFeature { }
+
+    public class ConnectionHolePlate : Connection.ConnectionHoleFeature { }
+
+    public class PlateFoldRelation : ConstructionTypes.ConstructionElement { }
+
+    public class CompoundConstructionObject : ConstructionTypes.ConstructionElement { }
+
+    public class UserAutoConstructionObject : ConstructionTypes.ConstructionElement { }
+
+    public class UserDefinedPoint : ConstructionTypes.ConstructionElement { }
+
+    public class ModelViewObject : ConstructionTypes.ConstructionElement { }
+
+    public class AreaObject : ConstructionTypes.ConstructionElement { }
+
+    public class Camera : ConstructionHelper.Camera { }
+
+    public class PlateFeatWeldFillet : FeatureObject
     {
         public Geometry.Polyline3d ContextPolygon { get; set; } = new Geometry.Polyline3d();
         public double DistanceOnX { get; set; }
@@ -301,6 +336,7 @@ namespace Autodesk.AdvanceSteel.Connection
 {
     public class HoleDefinition
     {
+        public string Name { get; set; } = "";
         public double Diameter { get; set; }
     }
 
@@ -319,11 +355,20 @@ namespace Autodesk.AdvanceSteel.Connection
         public void GetElementOrigins(out Geometry.Point3d[] origins) { origins = ElementOrigins; }
     }
 
-    public class ConnectionHoleBeam : ConnectionHoleFeature { }
 }
 
 namespace Autodesk.AdvanceSteel.DocumentManagement
 {
+    public class Document { }
+
+    public static class DocumentManager
+    {
+        public static bool IsCurrentDocumentLocked { get; private set; }
+        public static void LockCurrentDocument() => IsCurrentDocumentLocked = true;
+        public static void UnlockCurrentDocument() => IsCurrentDocumentLocked = false;
+        public static Document GetCurrentDocument() => new Document();
+    }
+
     public class ProjectData
     {
         public enum eID { ID_ProjectData_FileName_Body }
@@ -353,6 +398,11 @@ namespace Autodesk.AdvanceSteel.Modeler
 namespace Autodesk.AdvanceSteel.BuildingStructure
 {
     public class WorkingPlane : ConstructionTypes.ConstructionElement { }
+
+    public class BuildingStructureManager
+    {
+        public static BuildingStructureManager getBuildingStructureManager() => new BuildingStructureManager();
+    }
 
     public class LevelObject : ConstructionTypes.ConstructionElement { }
 }
