@@ -28,12 +28,6 @@ namespace Autodesk.AdvanceSteel.CADAccess
         public long GetUniqueId() => UniqueId;
     }
 
-    public class FilerObjectId
-    {
-        public FilerObjectId(FilerObject filerObject) { FilerObject = filerObject; }
-        public FilerObject FilerObject { get; }
-    }
-
     /// <summary>Holds the steel object behind each drawing entity.</summary>
     public static class DatabaseManager
     {
@@ -41,12 +35,10 @@ namespace Autodesk.AdvanceSteel.CADAccess
 
         public static void Add(CADLink.Database.ObjectId id, FilerObject filerObject) => _objects[id.OldIdPtr] = filerObject;
 
-        public static FilerObjectId GetFilerObjectId(CADLink.Database.ObjectId id, bool includeErased) =>
-            _objects.TryGetValue(id.OldIdPtr, out FilerObject o) ? new FilerObjectId(o) : null;
+        public static CADLink.Database.ObjectId GetFilerObjectId(CADLink.Database.ObjectId id, bool includeErased) =>
+            _objects.ContainsKey(id.OldIdPtr) ? id : CADLink.Database.ObjectId.kNull;
 
-        public static FilerObject Open(FilerObjectId id) => id?.FilerObject;
-
-        public static FilerObject Open(CADLink.Database.ObjectId id) => Open(GetFilerObjectId(id, false));
+        public static FilerObject Open(CADLink.Database.ObjectId id) => _objects.TryGetValue(id.OldIdPtr, out FilerObject o) ? o : null;
     }
 }
 
@@ -371,7 +363,7 @@ namespace Autodesk.AdvanceSteel.DocumentManagement
 
     public class ProjectData
     {
-        public enum eID { ID_ProjectData_FileName_Body }
+        public enum eID { ID_ProjectData_FileName_Body, ID_ProjectData_BuildToPartID_ProjectName }
         public Dictionary<eID, string> Data { get; } = new Dictionary<eID, string>();
         public string GetData(eID id) => Data.TryGetValue(id, out string s) ? s : "";
     }

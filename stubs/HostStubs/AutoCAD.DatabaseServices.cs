@@ -32,6 +32,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsEffectivelyErased => IsErased;
         public bool IsWellBehaved => IsValid;
         public bool IsResident => IsValid;
+        /// <summary>The id as the pointer that Advance Steel ids are made from: its handle here.</summary>
+        public IntPtr OldIdPtr => new IntPtr(Handle.Value);
+        public ObjectId(IntPtr oldIdPtr) : this(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument?.Database, oldIdPtr.ToInt64()) { }
         public RXClass ObjectClass => IsValid ? Database.Objects[Handle.Value].GetRXClass() : null;
         public DBObject GetObject(OpenMode mode) => Database.Objects[Handle.Value];
         public static bool operator ==(ObjectId a, ObjectId b) => a.Database == b.Database && a.Handle.Value == b.Handle.Value;
@@ -80,6 +83,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Entity : DBObject
     {
         public string Layer { get; set; } = "0";
+        public ObjectId Id => ObjectId;
         public ObjectId LayerId => Database?.GetLayerId(Layer) ?? ObjectId.Null;
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByLayer, 256);
         public int ColorIndex { get => Color.ColorIndex; set => Color = Color.FromColorIndex(ColorMethod.ByAci, (short)value); }
@@ -248,8 +252,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ResultBuffer(params TypedValue[] values) { _values.AddRange(values); }
         public void Add(TypedValue value) => _values.Add(value);
         public TypedValue[] AsArray() => _values.ToArray();
-        public IEnumerator<TypedValue> GetEnumerator() => _values.GetEnumerator();
+        public ResultBufferEnumerator GetEnumerator() => new ResultBufferEnumerator(_values);
+        IEnumerator<TypedValue> IEnumerable<TypedValue>.GetEnumerator() => GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public void Dispose() { }
+    }
+
+    public class ResultBufferEnumerator : IEnumerator<TypedValue>
+    {
+        private readonly List<TypedValue> _values;
+        private int _index = -1;
+        internal ResultBufferEnumerator(List<TypedValue> values) { _values = values; }
+        public TypedValue Current => _values[_index];
+        object IEnumerator.Current => Current;
+        public bool MoveNext() => ++_index < _values.Count;
+        public void Reset() => _index = -1;
         public void Dispose() { }
     }
 

@@ -46,6 +46,12 @@ namespace Autodesk.AutoCAD.Geometry
         public double GetAngleTo(Vector3d v) => Math.Acos(Math.Max(-1, Math.Min(1, GetNormal().DotProduct(v.GetNormal()))));
         public bool IsParallelTo(Vector3d v) => CrossProduct(v).Length <= Tolerance.Global.EqualVector * Length * v.Length;
         public Vector3d Negate() => -this;
+        /// <summary>Rotated by angle around axis (Rodrigues' formula).</summary>
+        public Vector3d RotateBy(double angle, Vector3d axis)
+        {
+            Vector3d k = axis.GetNormal();
+            return this * Math.Cos(angle) + k.CrossProduct(this) * Math.Sin(angle) + k * (k.DotProduct(this) * (1 - Math.Cos(angle)));
+        }
         public Vector3d TransformBy(Matrix3d m) => m.Apply(new Point3d(X, Y, Z)) - m.Apply(Point3d.Origin);
         public static Vector3d operator *(Vector3d v, double d) => new Vector3d(v.X * d, v.Y * d, v.Z * d);
         public static Vector3d operator *(double d, Vector3d v) => v * d;
@@ -111,7 +117,7 @@ namespace Autodesk.AutoCAD.Geometry
     }
 
     /// <summary>A circular arc: its centre, normal, radius and end points.</summary>
-    public class CircularArc3d
+    public class CircularArc3d : Curve3d
     {
         /// <summary>The arc from p1 through p2 to p3.</summary>
         public CircularArc3d(Point3d p1, Point3d p2, Point3d p3)
@@ -148,5 +154,19 @@ namespace Autodesk.AutoCAD.Geometry
         public double Radius { get; }
         public Point3d StartPoint { get; }
         public Point3d EndPoint { get; }
+    }
+
+    public class Curve3d { }
+
+    /// <summary>The plane through three points, with its unit normal.</summary>
+    public class Plane
+    {
+        public Plane(Point3d p1, Point3d p2, Point3d p3)
+        {
+            PointOnPlane = p1;
+            Normal = (p2 - p1).CrossProduct(p3 - p1).GetNormal();
+        }
+        public Point3d PointOnPlane { get; }
+        public Vector3d Normal { get; }
     }
 }

@@ -10,7 +10,26 @@ namespace IFCoutCommon
 {
     public enum IFCVersion { IFC2x2, IFC2x3, IFC4 }
 
-    public enum ExportedPropertyMode { None, Standard, Tabbed, PerIFCEntity, LikePer, ExportCustomProp }
+    public enum ExportedPropertyMode { None, Standard, Tabbed, PerIFCEntity, LikePer, ExportCustomProp, NoAdderIFCOut }
+
+    /// <summary>The base of the parts that the plug-ins hand to the writer.</summary>
+    public class BrepSimpleClone { }
+
+    public class PointXYZ
+    {
+        public PointXYZ(double x, double y, double z) { X = x; Y = y; Z = z; }
+        public double X { get; }
+        public double Y { get; }
+        public double Z { get; }
+    }
+
+    /// <summary>A grid axis: its end points and its label.</summary>
+    public class Feature
+    {
+        public PointXYZ StartPt { get; set; }
+        public PointXYZ EndPt { get; set; }
+        public string Tag1 { get; set; } = "";
+    }
 
     public class PropData
     {
@@ -30,7 +49,7 @@ namespace IFCoutCommon
     {
         private readonly string _filePath;
         private readonly IFCVersion _version;
-        private readonly List<object> _models = new List<object>();
+        private readonly List<BrepSimpleClone> _models = new List<BrepSimpleClone>();
 
         public EntryPoint() { }
 
@@ -39,6 +58,9 @@ namespace IFCoutCommon
             _filePath = filePath;
             _version = version;
         }
+
+        public EntryPoint(int mode, string filePath, IFCVersion version, bool showColor, string project, string building, string storey)
+            : this(mode, filePath, version, showColor) { }
 
         public ExportedPropertyMode PropertyMode { get; private set; }
         public List<CustomizedProps> CustomProps { get; private set; } = new List<CustomizedProps>();
@@ -51,11 +73,13 @@ namespace IFCoutCommon
         public void SetGroupTabName(string name) { }
         public void SetcustomProps(List<CustomizedProps> props) => CustomProps = props;
         public void SetComponentSpecific(bool componentSpecific) { }
+        public List<Feature> GridAxes { get; } = new List<Feature>();
+        public void SetFeatures(List<Feature> first, List<Feature> second) { GridAxes.AddRange(first); GridAxes.AddRange(second); }
         public void SetLanguage() { }
         public string Translate(string s) => s;
         public void ReportError(string product, string message) { }
 
-        public void GenerateIFCModel(object model, bool isQuazi) => _models.Add(model);
+        public void GenerateIFCModel(BrepSimpleClone model, bool isQuazi) => _models.Add(model);
 
         public int Count() => _models.Count;
 

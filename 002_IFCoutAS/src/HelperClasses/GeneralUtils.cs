@@ -166,7 +166,7 @@ namespace IFCout_AS.HelperClasses
                 {
                     return true;
                 }
-                IFCout_AS.Views.UnitsView diag = new IFCout_AS.Views.UnitsView();
+                EllaVio.Views.UnitsView diag = new EllaVio.Views.UnitsView();
                 diag.ShowDialog();
                 if (diag.OK)
                 {
@@ -357,7 +357,7 @@ namespace IFCout_AS.HelperClasses
         /// </summary>
         public static bool MessageAsk(string s)
         {
-            IFCout_AS.Views.MessageConfirmView diag = new IFCout_AS.Views.MessageConfirmView(s);
+            EllaVio.Views.MessageConfirmView diag = new EllaVio.Views.MessageConfirmView(s);
             diag.ShowDialog();
             if (diag.OK)
             {
@@ -377,7 +377,7 @@ namespace IFCout_AS.HelperClasses
         /// </summary>
         public static void DisplayMessage(string s)
         {
-            IFCout_AS.Views.MessageView diag = new IFCout_AS.Views.MessageView(s);
+            EllaVio.Views.MessageView diag = new EllaVio.Views.MessageView(s);
             diag.ShowDialog();
 
             //sent to log if Error is generated

@@ -8,7 +8,7 @@ using System.Collections.Specialized;
 
 namespace EllaVio.Models
 {
-    public class BrepSimpleClone
+    public class BrepSimpleClone : IFCoutCommon.BrepSimpleClone
     {
         public Plant3DPartData _plnt { get; set; }
         public StringCollection entNames { get; set; } = new StringCollection();
@@ -19,6 +19,7 @@ namespace EllaVio.Models
         public int BLUE { get; set; }
 
         public List<IFCFlatPlane> _planes { get; set; } = new List<IFCFlatPlane>();
+        public List<List<IFCFlatPlane>> _Multiplanes { get; set; } = new List<List<IFCFlatPlane>>();
         public List<IFCSphere> _spheres { get; set; } = new List<IFCSphere>();
         public List<IFCCylinder> _cylinders { get; set; } = new List<IFCCylinder>();
         public List<IFCHalfCylinder> _halfCylinders { get; set; } = new List<IFCHalfCylinder>();

@@ -17,5 +17,7 @@ namespace EllaVio.Models
 
         public double rotation { get; set; }
 
+        public double height { get; set; }
+
     }
 }

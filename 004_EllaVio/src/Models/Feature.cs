@@ -21,6 +21,7 @@ namespace EllaVio.Models
         public double HoleDepthOrYDist { get; set; }
         public double HoleDimOrXDist { get; set; }
         public eFilletTypes type { get; set; }
+        public string Tag1 { get; set; } = "";
         public List<Point3d> FeaturesPts { get; set; } = new List<Point3d>();
     }
 

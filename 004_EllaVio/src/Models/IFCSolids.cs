@@ -11,6 +11,7 @@ namespace EllaVio.Models
     public class IFCFlatPlane : IFCSurface
     {
         public List<PointXYZ> _points { get; set; } = new List<PointXYZ>();
+        public List<List<PointXYZ>> _innerpoints { get; set; } = new List<List<PointXYZ>>();
     }
 
     public class IFCSphere : IFCSurface

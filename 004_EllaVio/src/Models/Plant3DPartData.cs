@@ -44,6 +44,7 @@ namespace EllaVio.Models
         public string RoleDescription { get; set; } = "";
         public string LayerName { get; set; } = "";
         public string PreRole { get; set; } = "";
+        public string PureRole { get; set; } = "";
         public Autodesk.AdvanceSteel.Geometry.Point3d Origin { get; set; }
         public List<Feature> Features { get; set; } = new List<Feature>();
         public List<ModelBody> modelbodies { get; set; }

@@ -15,6 +15,10 @@ namespace EllaVio.Views
             OKButton.Content = EllaVioGV.Translate("OK");
         }
 
+        public MessageView(string s, string s2) : this(s + s2)
+        {
+        }
+
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
             Close();

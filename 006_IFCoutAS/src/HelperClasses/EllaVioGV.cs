@@ -196,6 +196,13 @@ namespace IFCout_AS.HelperClasses
         static public ReleaseVersion _ReleaseVersion = ReleaseVersion.IFC4;
         static internal List<DatabaseIds> _databaseIds = new List<DatabaseIds>(); //new list for dictionary ids
         static public Boolean _ShowColor = true;
+        static public string CurrentVersion = "";
+        static public bool ExportGRID = false;
+        static public bool ExportWP = false;
+        static public bool ExportPropWithValues = false;
+        static public bool HolesWasTesselated = false;
+        static public List<TreeItemExport> SavedCategories = new List<TreeItemExport>();
+        static public IFCoutCommon.EntryPoint ep = null;
         static public List<Topic> PropertyList = new List<Topic>(); //list of topics saved in the properties.xml file
         static public bool bUseBooleanOperator = false;
 
