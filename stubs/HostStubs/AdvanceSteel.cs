@@ -62,6 +62,8 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
 
     public class AtomicElement : ConstructionElement
     {
+        public Modeler.ModelerBody Body { get; set; } = new Modeler.ModelerBody();
+        public Modeler.ModelerBody GetModelerBody() => Body;
         public Geometry.Point3d CenterPoint { get; set; }
         public string Denotation { get; set; } = "";
         public string ItemNumber { get; set; } = "";
@@ -120,6 +122,8 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
         public string RequisitionNumber { get; set; } = "";
         public string HeatNumber { get; set; } = "";
     }
+
+    public class FeatureObject : ConstructionElement { }
 }
 
 namespace Autodesk.AdvanceSteel.Modelling
@@ -285,17 +289,15 @@ namespace Autodesk.AdvanceSteel.Modelling
 
     public class FootingIsolated : PlateBase { }
 
-    public class FeatureObject : ConstructionTypes.ConstructionElement { }
+    public class PlateContourNotch : ConstructionTypes.FeatureObject { }
 
-    public class PlateContourNotch : FeatureObject { }
+    public class PlateFeatShortening : ConstructionTypes.FeatureObject { }
 
-    public class PlateFeatShortening : FeatureObject { }
+    public class PlateFeatVertFillet : ConstructionTypes.FeatureObject { }
 
-    public class PlateFeatVertFillet : FeatureObject { }
+    public class BeamShortening : ConstructionTypes.FeatureObject { }
 
-    public class BeamShortening : FeatureObject { }
-
-    public class BeamMultiContourNotch : FeatureObject { }
+    public class BeamMultiContourNotch : ConstructionTypes.FeatureObject { }
 
     public class ConnectionHoleBeam : Connection.ConnectionHoleFeature { }
 
@@ -315,7 +317,7 @@ namespace Autodesk.AdvanceSteel.Modelling
 
     public class Camera : ConstructionHelper.Camera { }
 
-    public class PlateFeatWeldFillet : FeatureObject
+    public class PlateFeatWeldFillet : ConstructionTypes.FeatureObject
     {
         public Geometry.Polyline3d ContextPolygon { get; set; } = new Geometry.Polyline3d();
         public double DistanceOnX { get; set; }
@@ -379,6 +381,9 @@ namespace Autodesk.AdvanceSteel.Modeler
 {
     public class ModelerBody
     {
+        public Geometry.Point3d[] Vertices { get; set; } = new Geometry.Point3d[0];
+        public FaceInfo[] Faces { get; set; } = new FaceInfo[0];
+
         public class FaceInfo
         {
             public int[] OuterContour { get; set; } = new int[0];

@@ -374,11 +374,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void RestoreLayerState(string name, ObjectId viewport, int restoreFlags, LayerStateMasks mask) { }
         public void DeleteLayerState(string name) => _states.Remove(name);
 
-        /// <summary>Imports the state saved in fileName under the file's name.</summary>
+        /// <summary>Writes the state's name to fileName; ImportLayerState reads it back.</summary>
+        public void ExportLayerState(string name, string fileName)
+        {
+            if (!HasLayerState(name)) throw new Runtime.Exception(ErrorStatus.InvalidInput);
+            System.IO.File.WriteAllText(fileName, name);
+        }
+
         public void ImportLayerState(string fileName)
         {
             if (!System.IO.File.Exists(fileName)) throw new Runtime.Exception(ErrorStatus.InvalidInput);
-            _states.Add(System.IO.Path.GetFileNameWithoutExtension(fileName));
+            _states.Add(System.IO.File.ReadAllText(fileName));
         }
     }
 

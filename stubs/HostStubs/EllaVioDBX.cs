@@ -25,6 +25,14 @@ namespace EllaVioDBX.ExplodedSolids
             _solids.Clear();
         }
 
+        public void ExplodeSolid(ObjectId id, double unitMultiplier, string className, int maxFaces, double minArea,
+            ref StringCollection entNames, bool exportMesh, bool createBrep, int cylinderState, bool explodeBlock,
+            bool isBlock, Vector3d translation, ref StringCollection records, bool combine, int solidIndex,
+            double insulationDiameter, ref List<int> indices)
+        {
+            _solids.Clear();
+        }
+
         public void ConvertFromMgdClass5(ref List<List<StringCollection>> solids)
         {
             solids = new List<List<StringCollection>>(_solids);

@@ -486,6 +486,19 @@ namespace IFCout_AS.HelperClasses
         }
 
         /// <summary>
+        /// Saves the layers' lock settings as the state CurrentLayerState and exports it to the
+        /// file that RestoreLayerState imports.
+        /// </summary>
+        public static void SaveLayerStates()
+        {
+            LayerStateManager layerMgr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.LayerStateManager;
+            string sLayoutName = "CurrentLayerState";
+            if (layerMgr.HasLayerState(sLayoutName))
+                layerMgr.DeleteLayerState(sLayoutName);
+            layerMgr.SaveLayerState(sLayoutName, LayerStateMasks.Locked, ObjectId.Null);
+            layerMgr.ExportLayerState(sLayoutName, Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\" + "CurrentLayerState.las");
+        }
+        /// <summary>
         /// Imports the layer state file CurrentLayerState.las from the local application data
         /// folder and restores the state named CurrentLayerState. Import errors are ignored, and
         /// the restore runs only if a state with that name exists in the drawing.
@@ -1966,6 +1979,54 @@ namespace IFCout_AS.HelperClasses
         }
 
         /// <summary>
+        /// Runs the conversion over every id inside one document lock and one transaction, with a
+        /// single exploder shared by all ids, and returns the collected breps. Per-entity
+        /// exceptions are swallowed and that entity is left out. An exception outside the loop
+        /// returns null instead of a list, so callers must handle null.
+        /// </summary>
+        internal static List<BrepSimpleClone> ProgressAllObjectIds(ObjectIdCollection _allids)
+        {
+            try
+            {
+                Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+
+                // Get the current database
+                Database acCurDb = acDoc.Database;
+                List<BrepSimpleClone> _AllBreps = new List<BrepSimpleClone>();
+                int cnt = _allids.Count;
+                int ind = 0;
+                using (EllaVioDBX.ExplodedSolids.MgExplodedSolids mgExplode = new EllaVioDBX.ExplodedSolids.MgExplodedSolids())
+                {
+                    using (acDoc.LockDocument())
+                    {
+                        using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
+                        {
+                            acedSetStatusBarProgressMeter("Processing... " + _allids.Count.ToString() + " Entities", 0, _allids.Count);
+                            foreach (ObjectId id in _allids)
+                            {
+                                acedSetStatusBarProgressMeterPos(ind);
+                                try
+                                {
+                                    ProcessOneEntity(id, acTrans, mgExplode, ref _AllBreps);
+                                    ind++;
+                                }
+                                catch
+                                {
+                                }
+                            }
+                            acedRestoreStatusBar();
+                        }
+                    }
+                }
+                return _AllBreps;
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Replaces plnt's property lists with only the properties listed in the customised groups,
         /// matched without regard to case. The output follows the order of groups and entries, not
         /// the entity's, and uses the group's spelling of each name. A property listed in several
@@ -2159,6 +2220,39 @@ namespace IFCout_AS.HelperClasses
                 plnt.Features.Add(f1);
             }
             bsuccess = true;
+        }
+
+        /// <summary>
+        /// Gives a part without features one model body, the vertices and faces of its modeler
+        /// body, which ProcessOneEntity turns into planes through AddOneModelBody.
+        /// </summary>
+        private static void GenerateBrepModel(AtomicElement atomic, Entity myEnt, ref Plant3DPartData plnt)
+        {
+            Autodesk.AdvanceSteel.Modeler.ModelerBody body = atomic.GetModelerBody();
+            ModelBody modelbody = new ModelBody();
+            modelbody.vertices = body.Vertices;
+            modelbody.faces = body.Faces;
+            plnt.modelbodies = new List<ModelBody> { modelbody };
+        }
+
+        /// <summary>
+        /// A working plane has no model body: with ExportWP its representation is tessellated by
+        /// ProcessOneEntity, and the empty body list leaves it out otherwise.
+        /// </summary>
+        private static void DoWorkingPlanes(ObjectId acadID, ref Plant3DPartData plnt, Entity myEnt, ref bool bsuccess, FilerObject partFiler)
+        {
+            plnt.PnPClassName = acadID.ObjectClass.DxfName;
+            plnt.modelbodies = new List<ModelBody>();
+            bsuccess = true;
+        }
+
+        /// <summary>
+        /// GetASData with its own exploder; a tessellated part's brep is not kept.
+        /// </summary>
+        public static bool GetASData(ObjectId acadID, ref Plant3DPartData plnt, Transaction acTrans, ref IFCoutGrid _IFCoutGrid)
+        {
+            List<BrepSimpleClone> _AllBreps = new List<BrepSimpleClone>();
+            return GetASData(acadID, ref plnt, acTrans, ref _IFCoutGrid, new EllaVioDBX.ExplodedSolids.MgExplodedSolids(), ref _AllBreps);
         }
 
         /// <summary>
