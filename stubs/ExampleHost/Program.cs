@@ -28,14 +28,19 @@ namespace ExampleHost
                 ((IExtensionApplication)Activator.CreateInstance(t)).Initialize();
             }
             MethodInfo command = types.SelectMany(t => t.GetMethods())
-                .FirstOrDefault(m => m.GetCustomAttributes<CommandMethodAttribute>().Any(a => a.GlobalName.Equals(args[1], StringComparison.OrdinalIgnoreCase)));
+                .FirstOrDefault(m => m.GetCustomAttributes<CommandMethodAttribute>().Any(a => a.GlobalName.TrimStart('_', '.').Equals(args[1], StringComparison.OrdinalIgnoreCase)));
             if (command == null)
             {
                 Console.WriteLine("Unknown command " + args[1]);
                 return 1;
             }
             Console.WriteLine("Command " + args[1]);
-            command.Invoke(command.IsStatic ? null : Activator.CreateInstance(command.DeclaringType), null);
+            try { command.Invoke(command.IsStatic ? null : Activator.CreateInstance(command.DeclaringType), null); }
+            catch (TargetInvocationException e)
+            {
+                Console.WriteLine("Cannot run here: " + e.InnerException.Message);
+                return 1;
+            }
             Autodesk.AutoCAD.ApplicationServices.Core.Application.RaiseIdle();
             Console.WriteLine(doc.Editor.Output);
             foreach (string alert in Autodesk.AutoCAD.ApplicationServices.Core.Application.Alerts) Console.WriteLine(alert);
