@@ -2252,7 +2252,10 @@ namespace IFCout_AS.HelperClasses
         public static bool GetASData(ObjectId acadID, ref Plant3DPartData plnt, Transaction acTrans, ref IFCoutGrid _IFCoutGrid)
         {
             List<BrepSimpleClone> _AllBreps = new List<BrepSimpleClone>();
-            return GetASData(acadID, ref plnt, acTrans, ref _IFCoutGrid, new EllaVioDBX.ExplodedSolids.MgExplodedSolids(), ref _AllBreps);
+            using (EllaVioDBX.ExplodedSolids.MgExplodedSolids mgExplode = new EllaVioDBX.ExplodedSolids.MgExplodedSolids())
+            {
+                return GetASData(acadID, ref plnt, acTrans, ref _IFCoutGrid, mgExplode, ref _AllBreps);
+            }
         }
 
         /// <summary>
