@@ -32,8 +32,17 @@ namespace Autodesk.AutoCAD.EditorInput
 
     public class PromptResult
     {
-        internal PromptResult(PromptStatus status) { Status = status; }
+        internal PromptResult(PromptStatus status, string stringResult = null) { Status = status; StringResult = stringResult; }
         public PromptStatus Status { get; }
+        public string StringResult { get; }
+    }
+
+    public class PromptKeywordOptions
+    {
+        public PromptKeywordOptions(string message) { Message = message; }
+        public string Message { get; set; }
+        public List<string> Keywords { get; } = new List<string>();
+        public bool AllowNone { get; set; }
     }
 
     public class PromptSelectionResult : PromptResult
@@ -69,6 +78,9 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>The point the user picks at the next GetPoint; none means the pick is cancelled.</summary>
         public Point3d? PickedPoint { get; set; }
 
+        /// <summary>What the user types at the next keyword prompt; none, or a word not offered, cancels it.</summary>
+        public string TypedKeyword { get; set; }
+
         public void WriteMessage(string message) => Output.Append(message);
         public void WriteMessage(string format, params object[] args) => Output.Append(string.Format(format, args));
 
@@ -80,6 +92,13 @@ namespace Autodesk.AutoCAD.EditorInput
         }
 
         public PromptSelectionResult GetSelection() => new PromptSelectionResult(new SelectionSet(PickedObjects));
+
+        public PromptResult GetKeywords(PromptKeywordOptions options)
+        {
+            WriteMessage("\n" + options.Message + " [" + string.Join("/", options.Keywords) + "]");
+            string word = options.Keywords.Find(k => k.Equals(TypedKeyword, System.StringComparison.OrdinalIgnoreCase));
+            return word != null ? new PromptResult(PromptStatus.OK, word) : new PromptResult(PromptStatus.Cancel);
+        }
 
         public PromptPointResult GetPoint(PromptPointOptions options)
         {
