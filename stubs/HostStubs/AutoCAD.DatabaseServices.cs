@@ -160,9 +160,34 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d Position { get; set; }
     }
 
+    /// <summary>A box or a frustum about the origin (as the host makes them), moved by its transform.</summary>
     public class Solid3d : Entity
     {
         protected override string ClassName => "AcDb3dSolid";
+        public bool IsBox { get; private set; }
+        /// <summary>The box's lengths along x, y and z, or the frustum's height.</summary>
+        public double[] Lengths { get; private set; } = new double[0];
+        public double BottomRadius { get; private set; }
+        public double TopRadius { get; private set; }
+        public Matrix3d Transform { get; private set; } = Matrix3d.Identity;
+
+        public void CreateBox(double lengthAlongX, double lengthAlongY, double lengthAlongZ)
+        {
+            IsBox = true;
+            Lengths = new[] { lengthAlongX, lengthAlongY, lengthAlongZ };
+            Transform = Matrix3d.Identity;
+        }
+
+        public void CreateFrustum(double height, double xRadius, double yRadius, double topXRadius)
+        {
+            IsBox = false;
+            Lengths = new[] { height };
+            BottomRadius = xRadius;
+            TopRadius = topXRadius;
+            Transform = Matrix3d.Identity;
+        }
+
+        public override void TransformBy(Matrix3d transform) => Transform = transform * Transform;
     }
 
     public class Dimension : Entity { }

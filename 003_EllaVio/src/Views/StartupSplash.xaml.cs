@@ -1964,7 +1964,7 @@ namespace EllaVio.Views
             StringCollection entNames = new StringCollection();
             StringCollection retCollection = new StringCollection();
             int iCylinder = iEllipCylinder;
-            obj.ExplodeSolid(objid, EllaVioCurrentGlobalVars.UnitMultiplier(), plnt.PnPClassName, 1000, 0, ref entNames, EllaVioGV.m_bExportMesh, true, ref iCylinder, EllaVioGV.bExplodeBlock, plnt.IsBlock, plnt.Mat.Translation, ref retCollection, false);
+            obj.ExplodeSolid(objid, EllaVioCurrentGlobalVars.UnitMultiplier(), plnt.PnPClassName, GeneralUtils.GetMaxNumber(), 0, ref entNames, EllaVioGV.m_bExportMesh, true, ref iCylinder, EllaVioGV.bExplodeBlock, plnt.IsBlock, plnt.Mat.Translation, ref retCollection, false);
             List<List<StringCollection>> objData5 = new List<List<StringCollection>>();
             obj.ConvertFromMgdClass5(ref objData5);
             entNames = RemoveAnynumousBlks(entNames);
