@@ -2066,6 +2066,7 @@ namespace EllaVio.HelperClasses
                 EllaVioGV.AcadVer = (string)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("ACADVER");
                 var acadver = (string)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("PIDPAINTERMODE");
                 EllaVioGV.AcadPlant = true;
+                EllaVioGV._AcadVersionType = EllaVioGV.AcadVersionType.Plant3D;
                 EllaVioGV.bCadTypeSet = true;
                 return true;
             }

@@ -61,7 +61,8 @@ namespace EllaVio.Views
             if (Path.Text.Trim().Length == 0 || entityfilter.Count == 0)
                 return;
             Close();
-            GeneralUtils.SelectAll();
+            if (GeneralUtils.IsAcadPlant()) GeneralUtils.SelectAll();
+            else GeneralUtils.SelectAllAcad();
             GeneralUtils.ProcessExport(Path.Text, SavedReleaseVersion(), true, entityfilter, true, false, _isquazi);
         }
 

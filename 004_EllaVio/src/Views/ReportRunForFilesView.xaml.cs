@@ -52,7 +52,8 @@ namespace EllaVio.Views
                     continue;
                 Document doc = docs.Open(_paths[i], true);
                 docs.MdiActiveDocument = doc;
-                GeneralUtils.SelectAll();
+                if (GeneralUtils.IsAcadPlant()) GeneralUtils.SelectAll();
+                else GeneralUtils.SelectAllAcad();
                 GeneralUtils.ProcessExport("", releaseVersion, false, new List<string>(), false, true, _isquazi);
                 doc.CloseAndDiscard();
             }
