@@ -60,11 +60,13 @@ namespace EllaVio.HelperClasses
         internal static int G = 0;
         internal static int B = 0;
 
-        internal static ExportedPropertyMode _ExportedPropertyMode = ExportedPropertyMode.Component;
+        /// <summary>The settings window's choice: its custom tabs (AlwaysUseCustom), else its standard list.</summary>
+        internal static ExportedPropertyMode _ExportedPropertyMode => AlwaysUseCustom ? ExportedPropertyMode.Tabbed : ExportedPropertyMode.Standard;
         internal static List<Topic> PropertyList = new List<Topic>();
         internal static List<CustomizedProps> _customProps = new List<CustomizedProps>();
         internal static List<CustomizedProps> _PropListData = new List<CustomizedProps>();
-        internal static CustomizedPropsFile _CustomizedPropsFile = new CustomizedPropsFile();
+        /// <summary>The tabs that the settings window saved (.iftp), as the export reads them.</summary>
+        internal static CustomizedPropsFile _CustomizedPropsFile => new CustomizedPropsFile() { _CustomizedProps = _customProps };
 
         internal static List<DatabaseIds> _databaseIds = new List<DatabaseIds>();
         internal static List<BrepSimpleClone> combinedbreps = new List<BrepSimpleClone>();
