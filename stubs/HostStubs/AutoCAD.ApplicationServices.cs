@@ -93,7 +93,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         private static readonly Dictionary<string, object> _variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
         {
             ["ACADVER"] = "25.0s (LMS Tech)",
-            ["PIDPAINTERMODE"] = (short)0,
+            ["PIDPAINTERMODE"] = "0",
             ["INSUNITS"] = (short)4,
             ["LUNITS"] = (short)2,
             ["DWGPREFIX"] = "",
