@@ -91,7 +91,7 @@ namespace IFCoutCommon
         private StringBuilder _data;
         private int _lastId;
         private Dictionary<string, int> _sharedPoints;
-        private int _ownerHistory, _context;
+        private int _ownerHistory, _context, _world;
 
         public EntryPoint() { }
 
@@ -229,7 +229,7 @@ namespace IFCoutCommon
             int units = Add("IFCUNITASSIGNMENT((" + Ref(Add("IFCSIUNIT(*,.LENGTHUNIT.,.MILLI.,.METRE.)")) + ","
                 + Ref(Add("IFCSIUNIT(*,.AREAUNIT.,$,.SQUARE_METRE.)")) + "," + Ref(Add("IFCSIUNIT(*,.VOLUMEUNIT.,$,.CUBIC_METRE.)")) + ","
                 + Ref(Add("IFCSIUNIT(*,.PLANEANGLEUNIT.,$,.RADIAN.)")) + "))");
-            int world = Placement(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis);
+            int world = _world = Placement(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis);
             _context = Add("IFCGEOMETRICREPRESENTATIONCONTEXT($,'Model',3,1.E-05," + Ref(world) + ",$)");
             int project = Add("IFCPROJECT(" + Guid() + "," + Ref(_ownerHistory) + "," + Str(Name(_project, "Project")) + ",$,$,$,$,(" + Ref(_context) + ")," + Ref(units) + ")");
 
@@ -287,7 +287,7 @@ namespace IFCoutCommon
             }
 
             string className = data.PnPClassName ?? "";
-            int placement = Add("IFCLOCALPLACEMENT(" + Ref(storeyPlacement) + "," + Ref(Placement(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis)) + ")");
+            int placement = Add("IFCLOCALPLACEMENT(" + Ref(storeyPlacement) + "," + Ref(_world) + ")");
             string shape = "$";
             if (solids.Count > 0)
             {
@@ -303,7 +303,7 @@ namespace IFCoutCommon
             foreach (int item in voids)
             {
                 int representation = Add("IFCSHAPEREPRESENTATION(" + Ref(_context) + ",'Body','SolidModel',(" + Ref(item) + "))");
-                int opening = Add("IFCOPENINGELEMENT(" + Guid() + "," + Ref(_ownerHistory) + ",'Opening',$,$," + Ref(Add("IFCLOCALPLACEMENT(" + Ref(placement) + "," + Ref(Placement(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis)) + ")")) + ","
+                int opening = Add("IFCOPENINGELEMENT(" + Guid() + "," + Ref(_ownerHistory) + ",'Opening',$,$," + Ref(Add("IFCLOCALPLACEMENT(" + Ref(placement) + "," + Ref(_world) + ")")) + ","
                     + Ref(Add("IFCPRODUCTDEFINITIONSHAPE($,$,(" + Ref(representation) + "))")) + ",$" + (_version == IFCVersion.IFC4 ? ",$" : "") + ")");
                 Add("IFCRELVOIDSELEMENT(" + Guid() + "," + Ref(_ownerHistory) + ",$,$," + Ref(element) + "," + Ref(opening) + ")");
             }
@@ -377,7 +377,7 @@ namespace IFCoutCommon
             }).ToList());
             string u = axes(_uAxes), v = axes(_vAxes);
             int representation = Add("IFCSHAPEREPRESENTATION(" + Ref(_context) + ",'FootPrint','GeometricCurveSet',(" + Ref(Add("IFCGEOMETRICCURVESET(" + List(curves) + ")")) + "))");
-            int placement = Add("IFCLOCALPLACEMENT(" + Ref(storeyPlacement) + "," + Ref(Placement(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis)) + ")");
+            int placement = Add("IFCLOCALPLACEMENT(" + Ref(storeyPlacement) + "," + Ref(_world) + ")");
             return Add("IFCGRID(" + Guid() + "," + Ref(_ownerHistory) + ",'Grid',$,$," + Ref(placement) + "," + Ref(Add("IFCPRODUCTDEFINITIONSHAPE($,$,(" + Ref(representation) + "))")) + "," + u + "," + v + ",$" + (_version == IFCVersion.IFC4 ? ",$" : "") + ")");
         }
 
