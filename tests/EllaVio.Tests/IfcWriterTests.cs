@@ -124,6 +124,9 @@ namespace EllaVio.Tests
                 Assert.Contains("[English/Deutsch]", doc.Editor.Output.ToString());
                 Assert.Equal("Schließen", writer.Translate("Close"));
                 Assert.Equal("Unknown", writer.Translate("Unknown"));
+                string stored = "";
+                Assert.True(IFCout_AS.HelperClasses.EllaVioGV.ReadLangRegistry("Language", "Key", ref stored));
+                Assert.Equal("Deutsch", stored);
             }
             finally
             {
@@ -131,6 +134,9 @@ namespace EllaVio.Tests
                 writer.SetLanguage();
             }
             Assert.Equal("Close", writer.Translate("Close"));
+            string english = "";
+            Assert.False(IFCout_AS.HelperClasses.EllaVioGV.ReadLangRegistry("Language", "Key", ref english));
+            Assert.Equal("en", english);
         }
     }
 }

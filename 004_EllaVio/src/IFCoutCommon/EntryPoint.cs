@@ -9,7 +9,8 @@
  * Not written: half cylinders, tori, eccentric reducers, curves, NURBS surfaces, the grouped
  * planes of _Multiplanes and texts.
  * It also translates the plug-ins' texts: SetLanguage offers the languages whose translation file
- * (LANGUAGE.lang, one "text=translation" a line) lies beside the plug-in.
+ * (LANGUAGE.lang, one "text=translation" a line) lies beside the plug-in, and stores the choice
+ * for later sessions.
  */
 using System;
 using System.Collections.Generic;
@@ -64,6 +65,8 @@ namespace IFCoutCommon
     public class EntryPoint
     {
         private const string Alphabet = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz_$";
+        /// <summary>Where the chosen language is stored between sessions ("en" for English).</summary>
+        private const string LanguageKey = @"HKEY_CURRENT_USER\SOFTWARE\VELRENIA Software Solutions LLC\VELRENIALanguages\Settings\Language";
         private static string _language = "";
         private static Dictionary<string, string> _translations = new Dictionary<string, string>();
 
@@ -154,7 +157,14 @@ namespace IFCoutCommon
             PromptResult result = ed.GetKeywords(options);
             if (result.Status != PromptStatus.OK)
                 return;
-            _language = result.StringResult;
+            LoadLanguage(result.StringResult);
+            Microsoft.Win32.Registry.SetValue(LanguageKey, "Key", _language == "English" ? "en" : _language);
+        }
+
+        /// <summary>Reads the translations of LANGUAGE.lang beside the plug-in; none for English.</summary>
+        private static void LoadLanguage(string language)
+        {
+            _language = language;
             _translations = new Dictionary<string, string>();
             string file = Path.Combine(PluginFolder(), _language + ".lang");
             if (!File.Exists(file))
@@ -167,9 +177,15 @@ namespace IFCoutCommon
             }
         }
 
-        /// <summary>The translation of s in the chosen language, else s.</summary>
+        /// <summary>The translation of s in the chosen language, else s. With no choice made in this
+        /// session, the stored language is loaded first.</summary>
         public string Translate(string s)
         {
+            if (_language == "")
+            {
+                string stored = Microsoft.Win32.Registry.GetValue(LanguageKey, "Key", "") as string;
+                LoadLanguage(string.IsNullOrEmpty(stored) ? "en" : stored);
+            }
             return s != null && _translations.TryGetValue(s, out string t) ? t : s;
         }
 

@@ -218,7 +218,8 @@ namespace IFCout_AS.HelperClasses {
         public static void SaveLanguage() {
         }
         public static void ReadLanguageFile() {
-
+            string language = "";
+            EllaVioGV.ReadLangRegistry("Language", "Key", ref language);
         }
 
         public static void DeleteRegistry(string csSection) {
