@@ -9,6 +9,8 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
@@ -171,13 +173,15 @@ namespace IFCout_AS
                     // A read or parse error is ignored and leaves SavedCategories as it was.
                     try
                     {
-                        XmlSerializer ser = new XmlSerializer(typeof(List<TreeItemExport>));
+                        XmlSerializer ser = new XmlSerializer(typeof(ObservableCollection<TreeViewModel>));
                         if (ser != null)
                         {
                             StreamReader reader = new StreamReader(EllaVioGV.sFullPath);
                             if (reader != null)
                             {
-                                EllaVioGV.SavedCategories = ser.Deserialize(reader) as List<TreeItemExport>;
+                                // The settings window saves its property tree: each property under its group.
+                                EllaVioGV.SavedCategories = ((ObservableCollection<TreeViewModel>)ser.Deserialize(reader))[0].Children.SelectMany(g => g.Children)
+                                    .Select(p => new TreeItemExport() { Name = p.Name, ParentName = p.ParentName, _isSelected = p._isChecked == true }).ToList();
                                 reader.Close();
                             }
                         }

@@ -1,10 +1,12 @@
 /*
  * One node of the property tree that the settings view shows and stores as XML: a group or a
- * property, its map name, the name of its group and whether it is exported. SetTree starts a tree
- * with a single root; the groups and properties come from the stored settings file.
+ * property, its map name, the name of its group and whether it is exported. SetTree builds the
+ * default tree: one root holding ADSPropertyTree's groups, each with its properties.
  */
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using IFCout_AS.Models;
 
 namespace IFCout_AS.HelperClasses
 {
@@ -18,7 +20,17 @@ namespace IFCout_AS.HelperClasses
 
         public static void SetTree(string rootName, ref ObservableCollection<TreeViewModel> treeModels, bool isChecked)
         {
-            treeModels.Add(new TreeViewModel() { Name = rootName, _isChecked = isChecked });
+            TreeViewModel root = new TreeViewModel() { Name = rootName, _isChecked = isChecked };
+            foreach (TreeItemEx group in new ADSPropertyTree().GetTreeItems())
+            {
+                root.Children.Add(new TreeViewModel()
+                {
+                    Name = group.Name,
+                    _isChecked = isChecked,
+                    Children = group.Children.Select(p => new TreeViewModel() { Name = p.Name, ParentName = group.Name, _isChecked = isChecked }).ToList(),
+                });
+            }
+            treeModels.Add(root);
         }
     }
 }

@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using System.Linq;
+using IFCout_AS.HelperClasses;
+using Xunit;
+
+namespace EllaVio.Tests
+{
+    public class SettingsTreeTests
+    {
+        [Fact]
+        public void WithNoSavedFileTheTreeHoldsEveryGroupWithItsPropertiesChecked()
+        {
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+            try
+            {
+                GeneralUtils.SetInitialProp();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            }
+            TreeViewModel root = Assert.Single(EllaVioGV._treeModels);
+            var groups = new ADSPropertyTree().GetTreeItems();
+            Assert.Equal(groups.Select(g => g.Name), root.Children.Select(g => g.Name));
+            Assert.Equal(groups.SelectMany(g => g.Children.Select(p => g.Name + "/" + p.Name)),
+                root.Children.SelectMany(g => g.Children.Select(p => p.ParentName + "/" + p.Name)));
+            Assert.All(root.Children.SelectMany(g => g.Children), p => Assert.True(p._isChecked));
+        }
+    }
+}
