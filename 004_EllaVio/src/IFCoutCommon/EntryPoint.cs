@@ -245,15 +245,15 @@ namespace IFCoutCommon
             int units = Add("IFCUNITASSIGNMENT((" + Ref(Add("IFCSIUNIT(*,.LENGTHUNIT.,.MILLI.,.METRE.)")) + ","
                 + Ref(Add("IFCSIUNIT(*,.AREAUNIT.,$,.SQUARE_METRE.)")) + "," + Ref(Add("IFCSIUNIT(*,.VOLUMEUNIT.,$,.CUBIC_METRE.)")) + ","
                 + Ref(Add("IFCSIUNIT(*,.PLANEANGLEUNIT.,$,.RADIAN.)")) + "))");
-            int world = _world = Placement(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis);
-            _context = Add("IFCGEOMETRICREPRESENTATIONCONTEXT($,'Model',3,1.E-05," + Ref(world) + ",$)");
+            _world = Placement(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis);
+            _context = Add("IFCGEOMETRICREPRESENTATIONCONTEXT($,'Model',3,1.E-05," + Ref(_world) + ",$)");
             int project = Add("IFCPROJECT(" + Guid() + "," + Ref(_ownerHistory) + "," + Str(Name(_project, "Project")) + ",$,$,$,$,(" + Ref(_context) + ")," + Ref(units) + ")");
 
-            int sitePlacement = Add("IFCLOCALPLACEMENT($," + Ref(world) + ")");
+            int sitePlacement = Add("IFCLOCALPLACEMENT($," + Ref(_world) + ")");
             int site = Add("IFCSITE(" + Guid() + "," + Ref(_ownerHistory) + ",'Site',$,$," + Ref(sitePlacement) + ",$,$,.ELEMENT.,$,$,$,$,$)");
-            int buildingPlacement = Add("IFCLOCALPLACEMENT(" + Ref(sitePlacement) + "," + Ref(world) + ")");
+            int buildingPlacement = Add("IFCLOCALPLACEMENT(" + Ref(sitePlacement) + "," + Ref(_world) + ")");
             int building = Add("IFCBUILDING(" + Guid() + "," + Ref(_ownerHistory) + "," + Str(Name(_building, "Building")) + ",$,$," + Ref(buildingPlacement) + ",$,$,.ELEMENT.,$,$,$)");
-            storeyPlacement = Add("IFCLOCALPLACEMENT(" + Ref(buildingPlacement) + "," + Ref(world) + ")");
+            storeyPlacement = Add("IFCLOCALPLACEMENT(" + Ref(buildingPlacement) + "," + Ref(_world) + ")");
             int storey = Add("IFCBUILDINGSTOREY(" + Guid() + "," + Ref(_ownerHistory) + "," + Str(Name(_storey, "Storey")) + ",$,$," + Ref(storeyPlacement) + ",$,$,.ELEMENT.,0.)");
 
             Add("IFCRELAGGREGATES(" + Guid() + "," + Ref(_ownerHistory) + ",$,$," + Ref(project) + ",(" + Ref(site) + "))");
