@@ -17,10 +17,13 @@ namespace ExampleHost
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Add(
                 new Document("Drawing1.dwg", new Database(true, false) { Filename = "Drawing1.dwg" }));
             Assembly plugin = Assembly.LoadFrom(args[0]);
-            Type[] types;
-            try { types = plugin.GetTypes(); }
-            // Types that need WPF, which this machine lacks, are left out.
-            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            // The host takes the classes a plug-in declares; one that declares none is scanned.
+            Type[] types = plugin.GetCustomAttributes<ExtensionApplicationAttribute>().Select(a => a.Type)
+                .Concat(plugin.GetCustomAttributes<CommandClassAttribute>().Select(a => a.Type)).ToArray();
+            if (types.Length == 0)
+                try { types = plugin.GetTypes(); }
+                // Types that need WPF, which this machine lacks, are left out.
+                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
             types = types.Where(Loads).ToArray();
             foreach (Type t in types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t)))
             {
