@@ -86,7 +86,7 @@ namespace EllaVio.Views
         private HashSet<string> PLNTPropNames = new HashSet<string>();
 
         /// <summary>
-        /// Set by edits to tabs or to exported names, and cleared by saves. Window_Closing reads it
+        /// Set by edits to tabs or to exported names, and cleared by tab saves. Window_Closing reads it
         /// to decide whether to offer saving the tabs.
         /// </summary>
         private bool _bmodified = false;
@@ -676,13 +676,11 @@ namespace EllaVio.Views
 
         /// <summary>
         /// Writes the tabs to _filename, or asks for a path when that file does not exist; with no
-        /// tabs, SaveGroups deletes the file instead. The modified flag is cleared even when the
-        /// user cancels the dialog.
+        /// tabs, SaveGroups deletes the file instead. The modified flag is cleared only by a save.
         /// </summary>
         private void SaveGroupButton_Click(object sender, RoutedEventArgs e)
         {
             SaveGroups(false);
-            _bmodified = false;
         }
 
         /// <summary>
@@ -719,13 +717,12 @@ namespace EllaVio.Views
         }
 
         /// <summary>
-        /// Always asks for a new tab file path. As with Save, the modified flag is cleared even if
-        /// the dialog is cancelled.
+        /// Always asks for a new tab file path. As with Save, the modified flag is cleared only by a
+        /// save.
         /// </summary>
         private void SaveAsGroupButton_Click(object sender, RoutedEventArgs e)
         {
             SaveGroups(true);
-            _bmodified = false;
         }
 
         /// <summary>
@@ -748,7 +745,7 @@ namespace EllaVio.Views
         }
 
         /// <summary>
-        /// After confirmation, keeps every entry of the selected tab whose Property does not match,
+        /// After confirmation, keeps every entry of the selected tab whose ModifiedProperty does not match,
         /// ignoring case, the text of any selected item. The filtered list is stored back into the
         /// tab and then relisted.
         /// </summary>
@@ -772,7 +769,7 @@ namespace EllaVio.Views
                     bool recheck = false;
                     foreach (var si in stItems)
                     {
-                        if (si.ToString().Equals(d.Property, StringComparison.OrdinalIgnoreCase))
+                        if (si.ToString().Equals(d.ModifiedProperty, StringComparison.OrdinalIgnoreCase))
                         {
                             recheck = true;
                             break;
@@ -898,10 +895,11 @@ namespace EllaVio.Views
         /// SaveProps(false) overwrites sFullPath when that file exists and otherwise asks for a
         /// path. It then stores the insulation settings. The property source is checked last:
         /// custom mode needs at least one tab and standard mode at least one exported property. A
-        /// failed check shows a message and skips the rest of this method; otherwise the choice is
-        /// stored, and in standard mode EllaVioGV.PropertyList is refilled from the exported list.
+        /// failed check shows a message, skips the rest of this method and returns false, so the
+        /// window stays open; otherwise the choice is stored, and in standard mode
+        /// EllaVioGV.PropertyList is refilled from the exported list.
         /// </summary>
-        private void DoPlant()
+        private bool DoPlant()
         {
             SaveProps(false);
 
@@ -932,7 +930,7 @@ namespace EllaVio.Views
                 if (EllaVioGV._customProps.Count == 0)
                 {
                     GeneralUtils.DisplayMessage("You have selected 'Use Customized Tabs Properties' but no properties have been spedified.");
-                    return;
+                    return false;
                 }
 
                 GeneralUtils.WriteToRegistry("Settings", "AlwaysUseCustom", "YES");
@@ -946,7 +944,7 @@ namespace EllaVio.Views
                 if (ExportedPropertiesList.Count == 0)
                 {
                     GeneralUtils.DisplayMessage("There are no properties to export specified. It is either you have selected 'Use Customized Tabs Properties' or you must specify at least one 'Standard Property'.");
-                    return;
+                    return false;
                 }
 
                 EllaVioGV.PropertyList.Clear();
@@ -955,11 +953,12 @@ namespace EllaVio.Views
                     EllaVioGV.PropertyList.Add(p);
                 }
             }
+            return true;
         }
         /// <summary>
         /// Applies the shared options in order. The show-colour, nested-entity and layer flags go
         /// to EllaVioGV and the registry first, then the faces limit is checked, then the Plant or
-        /// AutoCAD properties are stored. A rejected limit returns with the window still open, but
+        /// AutoCAD properties are stored. A rejected limit or Plant check returns with the window still open, but
         /// the flags above are already stored. Any exception shows a message and also keeps the
         /// window open.
         /// </summary>
@@ -1027,7 +1026,7 @@ namespace EllaVio.Views
 
                 if (GeneralUtils.IsAcadPlant())
                 {
-                    DoPlant();
+                    if (!DoPlant()) return;
                 }
                 else
                 {
@@ -1182,12 +1181,11 @@ namespace EllaVio.Views
 
         /// <summary>
         /// Overwrites the current .ifsp file, or asks for a path when it does not exist. The
-        /// modified flag is cleared even if that dialog is cancelled.
+        /// modified flag stays, since Window_Closing offers to save the tabs.
         /// </summary>
         private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
             SaveProps(false);
-            _bmodified = false;
         }
 
         /// <summary>
@@ -1402,7 +1400,7 @@ namespace EllaVio.Views
                                 if (acSSObj.ObjectId.IsErased) continue;
                                 if (acSSObj.ObjectId.IsEffectivelyErased) continue;
 
-                                GeneralUtils.acedSetStatusBarProgressMeterPos(sscount);
+                                GeneralUtils.acedSetStatusBarProgressMeterPos(sscount++);
 
                                 Autodesk.AutoCAD.DatabaseServices.Entity acEnt = acCurTrans.GetObject(acSSObj.ObjectId, OpenMode.ForRead, false, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
                                 // Points are left out of the scan.
@@ -1511,6 +1509,7 @@ namespace EllaVio.Views
         private void ListStandardRadio_Checked(object sender, RoutedEventArgs e)
         {
             if (!_bIntialized) return;
+            EllaVioGV.bUseActualProperties = false;
             ListStandardProps();
             SetStandardGroupPropertyList();
         }
@@ -1780,9 +1779,6 @@ namespace EllaVio.Views
         {
             try
             {
-                ExportedPropertiesListBox.ItemsSource = null;
-
-                ExportedPropertiesList.Clear();
                 OpenFileDialog saveFileDialog1 = new OpenFileDialog();
                 saveFileDialog1.Filter = "Property File(*.ifsp) | *.ifsp";
                 saveFileDialog1.FilterIndex = 2;
@@ -1792,6 +1788,7 @@ namespace EllaVio.Views
                 {
                     sFullPath = saveFileDialog1.FileName;
 
+                    ExportedPropertiesListBox.ItemsSource = null;
                     ExportedPropertiesList.Clear();
                     GeneralUtils.SetSTDProps(sFullPath, ref ExportedPropertiesList);
 
@@ -1832,8 +1829,9 @@ namespace EllaVio.Views
         }
 
         /// <summary>
-        /// Adds each selected candidate to the selected tab unless PropertyExists finds it there.
-        /// The candidate list shows display names, so each one is mapped back through PropertyList:
+        /// Adds each selected candidate to the selected tab unless PropertyExists finds the Name of a
+        /// Topic with that Value there. The candidate list shows display names, so each one is
+        /// mapped back through PropertyList:
         /// every Topic whose Value equals the text adds one entry, with that Topic's Name as
         /// Property and the text as ModifiedProperty. The tab's entries are then sorted by display
         /// name and relisted.
@@ -1850,7 +1848,7 @@ namespace EllaVio.Views
 
                 foreach (var c in AllPropertyListBox.SelectedItems)
                 {
-                    if (!PropertyExists(c.ToString()))
+                    if (!PropertyList.Any(t => c.ToString().Equals(t.Value.ToString()) && PropertyExists(t.Name.ToString())))
                     {
                         PropData p = new PropData();
                         p.ModifiedProperty = c.ToString();

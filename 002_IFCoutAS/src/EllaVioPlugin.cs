@@ -95,8 +95,9 @@ namespace IFCout_AS
             EllaVioGV.DocumentsActivated.Clear();
             DocumentCollection doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager;
             // The ribbon palette set may not exist yet at load time, so the tab is built from the
-            // events that this subscription attaches.
+            // events that this subscription attaches, or on Idle when the ribbon already exists.
             Autodesk.AutoCAD.Ribbon.RibbonServices.RibbonPaletteSetCreated += RibbonServices_RibbonPaletteSetCreated;
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.Idle += LoadRibbonOnIdle;
 
             doc.DocumentToBeDestroyed += callback_DocumentTobeDestroyed;
             GeneralUtils.ReadLanguageFile();
@@ -175,13 +176,14 @@ namespace IFCout_AS
         }
 
         /// <summary>
-        /// Waits on Idle until the ribbon exists, then rebuilds the tab on each workspace change
-        /// and removes itself so the subscription is made once.
+        /// Waits on Idle until the ribbon exists, then builds the tab, rebuilds it on each workspace
+        /// change and removes itself so the subscription is made once.
         /// </summary>
         private void LoadRibbonOnIdle(object sender, EventArgs e)
         {
             if (Autodesk.Windows.ComponentManager.Ribbon != null)
             {
+                LoadRibbon();
                 Autodesk.AutoCAD.ApplicationServices.Core.Application.SystemVariableChanged += (o, ev) =>
                 {
                     // WSCURRENT holds the current workspace name; ToUpper makes the name match

@@ -38,8 +38,8 @@ namespace IFCout_AS
         /// </summary>
         int imode;
         /// <summary>
-        /// Number of selected ids; used as the progress bar maximum and as the total in the "n /
-        /// total" label.
+        /// Number of selected ids, then of solids while they are written; used as the progress bar
+        /// maximum and as the total in the "n / total" label.
         /// </summary>
         int _iCount;
         
@@ -151,11 +151,12 @@ namespace IFCout_AS
             ep.SetExportLayer(true);
             ep.SetExportWithValueOnly(EllaVioGV.ExportPropWithValues);
             int i = 0;
+            _iCount = _AllBreps.Count;
             // When ExportGRID is set, the grid goes to the entry point before any part.
             if (EllaVioGV.ExportGRID)
                 GeneralUtils.ExportGrid(ep, _AllBreps);
-            // A part that throws is skipped; because i is not advanced, that part adds nothing to
-            // the reported count.
+            // A part that throws is reported and skipped; because i is not advanced, that part adds
+            // nothing to the reported count.
             foreach (BrepSimpleClone brepc in _AllBreps)
             {
                 // On cancellation, the solids are cleared and the method returns before
@@ -185,6 +186,7 @@ namespace IFCout_AS
                 }
                 catch (System.Exception ex)
                 {
+                    Dispatcher.Invoke(() => GeneralUtils.DisplayMessage("Error IFCout : " + ex.Message));
                 }
             }
             if (ep.CreateTheIFCFile())
@@ -200,6 +202,7 @@ namespace IFCout_AS
         /// </summary>
         private void worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
+            ProgressBar.Maximum = _iCount;
             ProgressBar.Value = e.ProgressPercentage;
             if (imode == 1)
                 TextLabel.Text = sproc + "...  [" + Path.GetFileName(_filename) + "]  " + e.ProgressPercentage.ToString() + " / " + _iCount.ToString() + " [ " + _name + " ]";
@@ -281,10 +284,11 @@ namespace IFCout_AS
                 OK = _AllBreps.Count != 0;
                 return _AllBreps;
             }
-            catch 
+            catch (System.Exception ex)
             {
-                // Any error outside the per-id handler returns null, which makes DoWork skip the
-                // IFC write.
+                // Any error outside the per-id handler is shown and returns null, which makes
+                // DoWork skip the IFC write.
+                Dispatcher.Invoke(() => GeneralUtils.DisplayMessage("Error IFCout : " + ex.Message));
                 return null;
             }
         }

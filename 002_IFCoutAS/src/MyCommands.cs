@@ -176,7 +176,7 @@ namespace IFCout_AS
                         XmlSerializer ser = new XmlSerializer(typeof(ObservableCollection<TreeViewModel>));
                         if (ser != null)
                         {
-                            StreamReader reader = new StreamReader(EllaVioGV.sFullPath);
+                            using (StreamReader reader = new StreamReader(EllaVioGV.sFullPath))
                             if (reader != null)
                             {
                                 // The settings window saves its property tree: each property under its group.

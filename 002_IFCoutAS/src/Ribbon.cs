@@ -253,8 +253,12 @@ namespace IFCout_AS
         {
             Width = width;
             MinWidth = width;
-            // Class handlers apply to every WPF TextBox in the application, not only this one, and
-            // each new NotifyingTextBox registers another pair.
+        }
+
+        static NotifyingTextBox()
+        {
+            // Class handlers apply to every WPF TextBox in the application, not only this one, so
+            // the pair is registered once for the class.
             EventManager.RegisterClassHandler(typeof(TextBox), UIElement.GotKeyboardFocusEvent,
                       new RoutedEventHandler(OnGotFocus));
             EventManager.RegisterClassHandler(typeof(TextBox), UIElement.LostKeyboardFocusEvent,
@@ -269,10 +273,10 @@ namespace IFCout_AS
             this.TextValue = "";
         }
 
-        void OnGotFocus(object sender, RoutedEventArgs e)
+        static void OnGotFocus(object sender, RoutedEventArgs e)
         { OnFocusChange(sender, e, "\nTextbox got focus :)\n"); }
 
-        void OnLostFocus(object sender, RoutedEventArgs e)
+        static void OnLostFocus(object sender, RoutedEventArgs e)
         { OnFocusChange(sender, e, "\nTextbox lost focus :(\n"); }
 
         /// <summary>
@@ -280,7 +284,7 @@ namespace IFCout_AS
         /// then reads that TextBox's DataContext as a NotifyingTextBox; the result is null when the
         /// context is of any other type.
         /// </summary>
-        void OnFocusChange(object sender, RoutedEventArgs e, string msg)
+        static void OnFocusChange(object sender, RoutedEventArgs e, string msg)
         {
             if (e != null)
             {

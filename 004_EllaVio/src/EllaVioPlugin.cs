@@ -98,16 +98,16 @@ namespace EllaVio
 
                 // Activate the RibbonPaletteSet creation integration
                 EllaVioGV.DocumentsActivated.Clear();
-                // Subscriptions happen last. Any exception in Initialize is swallowed so AutoCAD
+                // Subscriptions happen last. Any exception in Initialize is shown, and AutoCAD
                 // keeps loading.
                 DocumentCollection docMgr = Application.DocumentManager;
                 Autodesk.AutoCAD.Ribbon.RibbonServices.RibbonPaletteSetCreated += new System.EventHandler(RibbonServices_RibbonPaletteSetCreated);
                 docMgr.DocumentToBeDestroyed += new DocumentCollectionEventHandler(callback_DocumentTobeDestroyed);
                 
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-
+                GeneralUtils.DisplayMessage("Error IFCout : " + ex.Message);
             }
 
 

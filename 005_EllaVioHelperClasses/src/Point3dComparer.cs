@@ -1,7 +1,7 @@
 /*
  * Lets hash-based collections treat AutoCAD points as equal when every coordinate differs by less
- * than a tolerance. Equals does the tolerance test, and GetHashCode hashes the coordinates rounded
- * to a multiple of that tolerance.
+ * than a tolerance. Equals does the tolerance test, and GetHashCode gives every point the same
+ * hash, since points within the tolerance can lie on either side of any rounding step.
  */
 using System;
 using System.Collections.Generic;
@@ -28,22 +28,8 @@ namespace EllaVio.HelperClasses
 
         public int GetHashCode(Point3d p)
         {
-            unchecked
-            {
-                int hash = 17;
-                // Round to epsilon before hashing to ensure nearby points have same hash
-                hash = hash * 31 + RoundToEpsilon(p.X).GetHashCode();
-                hash = hash * 31 + RoundToEpsilon(p.Y).GetHashCode();
-                hash = hash * 31 + RoundToEpsilon(p.Z).GetHashCode();
-                return hash;
-            }
-        }
-
-        private double RoundToEpsilon(double value)
-        {
-            // Example with 1e-6: 2.3e-6 becomes round(2.3) * 1e-6 = 2e-6. Math.Round rounds a .5
-            // midpoint to the even neighbor.
-            return Math.Round(value / _epsilon) * _epsilon;
+            // Equal points must hash alike, so Equals alone tells points apart.
+            return 17;
         }
     }
 }

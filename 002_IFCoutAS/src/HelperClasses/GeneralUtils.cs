@@ -82,13 +82,15 @@ namespace IFCout_AS.HelperClasses
                 EllaVioGV._customProps.Clear();
 
 
-                // Reads through an XmlReader over the open stream; the stream is closed after a
-                // successful read, and the empty catch below absorbs any read or format error.
+                // Reads through an XmlReader over the open stream; the stream is closed after any
+                // read, and the empty catch below absorbs any read or format error.
                 System.Xml.Serialization.XmlSerializer reader = new System.Xml.Serialization.XmlSerializer(typeof(List<CustomizedProps>));
-                FileStream file = new FileStream(FileName, FileMode.Open);
-                XmlReader xmlReader = XmlReader.Create(file);
-                EllaVioGV._customProps = (List<CustomizedProps>)reader.Deserialize(xmlReader);
-                file.Close();
+                using (FileStream file = new FileStream(FileName, FileMode.Open))
+                {
+                    XmlReader xmlReader = XmlReader.Create(file);
+                    EllaVioGV._customProps = (List<CustomizedProps>)reader.Deserialize(xmlReader);
+                    file.Close();
+                }
             }
             catch
             {
@@ -405,8 +407,8 @@ namespace IFCout_AS.HelperClasses
             try
             {
                 Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.CurrentUser;
-                rk.CreateSubKey("SOFTWARE\\VELRENIA Software Solutions LLC\\EllaVioAS\\Settings" + "\\" + csSection).SetValue(csKey, Microsoft.Win32.RegistryValueKind.String);
-                rk.CreateSubKey("SOFTWARE\\VELRENIA Software Solutions LLC\\EllaVioAS\\Settings" + "\\" + csSection).SetValue(csKey, csValue, Microsoft.Win32.RegistryValueKind.String);
+                using (Microsoft.Win32.RegistryKey sk = rk.CreateSubKey("SOFTWARE\\VELRENIA Software Solutions LLC\\EllaVioAS\\Settings" + "\\" + csSection)) sk.SetValue(csKey, Microsoft.Win32.RegistryValueKind.String);
+                using (Microsoft.Win32.RegistryKey sk = rk.CreateSubKey("SOFTWARE\\VELRENIA Software Solutions LLC\\EllaVioAS\\Settings" + "\\" + csSection)) sk.SetValue(csKey, csValue, Microsoft.Win32.RegistryValueKind.String);
             }
             catch
             {
@@ -1276,7 +1278,7 @@ namespace IFCout_AS.HelperClasses
                     {
                         AddCone(NewStrings, ref brep);
                     }
-                    else if (NewStrings[0].Equals("TORUS") && NewStrings.Count >= 9)
+                    else if (NewStrings[0].Equals("TORUS") && NewStrings.Count > 9)
                     {
                         AddTorus(NewStrings, ref brep);
                     }
@@ -1523,9 +1525,7 @@ namespace IFCout_AS.HelperClasses
             totalcount = 0;
             System.Collections.Specialized.StringCollection entNames = new System.Collections.Specialized.StringCollection();
 
-            // This using block disposes mgExplode, the instance passed in by the caller, when the
-            // method exits.
-            using (mgExplode)
+            // mgExplode is the caller's instance, so the caller disposes it.
             {
                 int nCrossVerifyHandle = 1;
                 bExportMesh = true; // Irrespective config file, we are exporting in Mesh
@@ -2170,7 +2170,7 @@ namespace IFCout_AS.HelperClasses
             Autodesk.AdvanceSteel.Geometry.Vector3d yaxis;
             Autodesk.AdvanceSteel.Geometry.Vector3d zaxis;
             mat.GetCoordSystem(out origin, out xaxis, out yaxis, out zaxis);
-            plnt.Normal = new EllaVio.Models.VectorXYZ(Math.Round(xaxis.x, 1), Math.Round(xaxis.y), Math.Round(xaxis.z));
+            plnt.Normal = new EllaVio.Models.VectorXYZ(Math.Round(xaxis.x, 1), Math.Round(xaxis.y, 1), Math.Round(xaxis.z, 1));
             var dval = gd.GetLevel();
 
             double[] ar = gd.AxisFrame;

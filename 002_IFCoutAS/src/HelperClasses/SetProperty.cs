@@ -52,10 +52,7 @@ namespace IFCout_AS.HelperClasses
 
         public static string MainPartUsedForBOM(AtomicElement beam)
         {
-            int i;
-            // Uses the same GetName call as GetName and Name, so all three return identical text
-            // for one element.
-            return beam.GetName(out i).ToString();
+            return beam.MainPartUsedForBOM.ToString();
         }
 
         public static string MainPartPrefix(AtomicElement beam)

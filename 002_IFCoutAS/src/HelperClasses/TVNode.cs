@@ -174,7 +174,7 @@ namespace IFCout_AS.HelperClasses
         /// Compare this to another node
         /// </summary>
         /// <param name="obj"></param>
-        /// <returns>1 if match</returns>
+        /// <returns>0 if match</returns>
         public int CompareTo(object obj)
         {
             // obj must be a non-null TVNode: another type makes the cast throw
@@ -182,13 +182,13 @@ namespace IFCout_AS.HelperClasses
             TVNode tvNode = (TVNode)obj;
 
             // String.Equals here is ordinal and case-sensitive, so Name "Col" against "col" gives
-            // 0. Two nodes with equal SpecType, FullPath, Name and IsType give 1 even if their EID
+            // 1. Two nodes with equal SpecType, FullPath, Name and IsType give 0 even if their EID
             // differs.
             if (tvNode.SpecType == SpecType && tvNode.FullPath.Equals(FullPath) && tvNode.Name.Equals(Name) && tvNode.IsType == IsType)
             {
-                return 1;
+                return 0;
             }
-            return 0;
+            return 1;
         }
         #endregion
     }

@@ -88,15 +88,15 @@ namespace IFCout_AS.Models
             propValues.Add(beam.Denotation);
         }
         /// <summary>
-        /// Assembly mark is read from MainPartNumber; the single part and preliminary marks come
-        /// from their prefix members.
+        /// Single part and assembly marks are read from their number members; the preliminary mark
+        /// comes from its prefix member.
         /// </summary>
         internal void SetPartMark(AtomicElement beam)
         {
             PropNames.Add("Single part mark");
             PropNames.Add("Assembly mark");
             PropNames.Add("Preliminary mark");
-            propValues.Add(beam.SinglePartPrefix);
+            propValues.Add(beam.SinglePartNumber);
             propValues.Add(beam.MainPartNumber );
             propValues.Add(beam.PreliminaryPartPrefix);
         }

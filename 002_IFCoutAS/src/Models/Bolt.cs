@@ -83,7 +83,7 @@ namespace IFCout_AS.Models
             SetMaterial(pattern);
             SetNote(pattern);
             propValues.Add(pattern.AnchorPartName);
-            propValues.Add(pattern.Radius.ToString());
+            propValues.Add((pattern.Radius * 2).ToString());
             PropNames.Add("Anchor Part Name");
             PropNames.Add("Diameter");
             SetParentData(pattern);

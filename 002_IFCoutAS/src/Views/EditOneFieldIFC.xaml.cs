@@ -65,8 +65,8 @@ namespace IFCout_AS.Views
         {
             try
             {
-                // The trimmed text drives the empty and duplicate checks, but ModeValue 0 stores
-                // the untrimmed text in Value.
+                // The trimmed text drives the empty and duplicate checks, and ModeValue 0 stores
+                // it in Value.
                 string str = EditValue.Text.Trim();
                 if (str.Length == 0)
                 {
@@ -88,7 +88,7 @@ namespace IFCout_AS.Views
                 }
                 if (ModeValue == 0)
                 {
-                    Value = EditValue.Text;
+                    Value = str;
                 }
                 else if (ModeValue == 1)
                 {
@@ -129,9 +129,8 @@ namespace IFCout_AS.Views
                 return;
             }
             ApplyToAll.Visibility = Visibility.Visible;
-            // The comparison uses the title after translation and after the version suffix was
-            // appended.
-            if (DlgTitle.Equals("Custom Member Name"))
+            // The title is compared in the same form: translated, with the version suffix.
+            if (DlgTitle.Equals(EllaVioGV.Translate("Custom Member Name") + EllaVioGV.CurrentVersion))
             {
                 ApplyToAll.Visibility = Visibility.Collapsed;
             }

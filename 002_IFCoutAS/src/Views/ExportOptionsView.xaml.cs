@@ -448,10 +448,10 @@ namespace IFCout_AS.Views
             {
                 return false;
             }
-            // A path containing ".ifc" in any case is kept as it is; otherwise the extension is
+            // A path ending in ".ifc" in any case is kept as it is; otherwise the extension is
             // appended, e.g. D:\out\frame becomes D:\out\frame.ifc. The folder check above ran on
             // the path before this step.
-            if (!FilePath.ToUpper().Contains(".IFC"))
+            if (!FilePath.ToUpper().EndsWith(".IFC"))
             {
                 FilePath += ".ifc";
             }

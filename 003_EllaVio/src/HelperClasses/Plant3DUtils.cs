@@ -457,12 +457,17 @@ namespace EllaVio.HelperClasses
                         }
                         catch (System.Exception ex)
                         {
-                            // Clearing _dlm makes the next SetPlantLink call fetch the manager
-                            // again from the current project. Every other error just skips this
-                            // entity.
+                            // Clearing _dlm makes SetPlantLink fetch the manager again from the
+                            // current project for the remaining entities; without one the method
+                            // returns false. Every other error just skips this entity.
                             if (ex.Message.Contains("Cannot access a disposed object"))
                             {
                                 _dlm = null;
+                                if (!SetPlantLink())
+                                {
+                                    GeneralUtils.acedRestoreStatusBar();
+                                    return false;
+                                }
                             }
                         }
                     }

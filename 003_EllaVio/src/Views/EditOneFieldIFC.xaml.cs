@@ -72,11 +72,11 @@ namespace EllaVio.Views
                         }
                     }
                 }
-                // Mode 0 stores the untrimmed text. Mode 1 parses the trimmed text, and a
+                // Mode 0 stores the trimmed text. Mode 1 parses the trimmed text, and a
                 // non-integer throws into the catch below, so the dialog stays open. Other modes
                 // set neither value.
                 if (ModeValue == 0)
-                    Value = EditValue.Text;
+                    Value = s1;
                 else if (ModeValue == 1)
                     IntValue = Convert.ToInt32(s1);
 
@@ -111,8 +111,8 @@ namespace EllaVio.Views
             else
                 this.ApplyToAll.Visibility = Visibility.Visible;
 
-            // The comparison runs against the translated title.
-            if (DlgTitle.Equals("Custom Member Name"))
+            // The translated title is compared with the translated name.
+            if (DlgTitle.Equals(EllaVioGV.Translate("Custom Member Name")))
                 this.ApplyToAll.Visibility = Visibility.Hidden;
         }
 

@@ -532,9 +532,9 @@ namespace EllaVio.Views
                 {
                     return;
                 }
-                // A fresh file object carries only the remaining groups. Other fields of the file
-                // take whatever a new CustomizedPropsFile holds.
-                CustomizedPropsFile C = new CustomizedPropsFile();
+                // A fresh file object carries only the remaining groups, under the same group name
+                // and tab type.
+                CustomizedPropsFile C = new CustomizedPropsFile { GroupName = _CustomizedPropsFile.GroupName, TabType = _CustomizedPropsFile.TabType };
                 for (int i = 0; i < _CustomizedPropsFile._CustomizedProps.Count; i++)
                 {
                     if (i != n)
@@ -556,8 +556,6 @@ namespace EllaVio.Views
            try
             {
                 SaveGroups(false);
-
-                _bmodified = false;
             }
             catch
             {
@@ -569,8 +567,6 @@ namespace EllaVio.Views
            try
             {
                 SaveGroups(true);
-
-                _bmodified = false;
             }
             catch
             {
@@ -613,13 +609,13 @@ namespace EllaVio.Views
         }
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // Only the custom tab groups are saved here, even when the flag was set by a standard
-            // property edit. If the group list is empty, SaveGroups deletes the file at _filename.
+            // In standard mode the exported list is saved, otherwise the custom tab groups. If the
+            // group list is empty, SaveGroups deletes the file at _filename.
             if (_bmodified)
             {
                 if (GeneralUtils.MessageAsk("You have made changes to the current settings, do you want to save these changes?"))
                 {
-                    SaveGroups( false);
+                    if (UseStandard.IsChecked == true) SaveProps(false); else SaveGroups( false);
                 }
             }
         }
@@ -1162,13 +1158,13 @@ namespace EllaVio.Views
 
             }
         }
-        private void DoPlant()
+        private bool DoPlant()
         {
             try
             {
                 if (IncludeInsulation.IsChecked == true)
                 {
-                    EllaVioGV.AddInsulation = false;
+                    EllaVioGV.AddInsulation = true;
                     GeneralUtils.WriteToRegistry("Settings", "AddInsulation", "YES");
                 }
                 else
@@ -1211,9 +1207,8 @@ namespace EllaVio.Views
                     {
                         GeneralUtils.DisplayMessage("You have selected 'Use Customized Tabs Properties' but no properties have been specified.");
                         // Returning here skips only the rest of DoPlant. The registry values above
-                        // are already written, and OKButton_Click_1 still sets OK and closes the
-                        // dialog.
-                        return;
+                        // are already written, and OKButton_Click_1 keeps the dialog open.
+                        return false;
                     }
                     EllaVioGV._ExportedPropertyMode = ExportedPropertyMode.Tabbed;
                 }
@@ -1227,7 +1222,7 @@ namespace EllaVio.Views
                     }
                     // Standard mode with no exported properties falls back to Component for this
                     // session, although the registry keeps PropertiesMode "1".
-                    if (EllaVioGV.PropertyList.Count > 0)
+                    if (UseStandard.IsChecked == true && EllaVioGV.PropertyList.Count > 0)
                     {
                         EllaVioGV._ExportedPropertyMode = ExportedPropertyMode.Standard;
                     }
@@ -1241,7 +1236,7 @@ namespace EllaVio.Views
             {
                 GeneralUtils.DisplayMessage("Error IFCout : 194 " + ex.Message);
             }
-
+            return true;
         }
         private void OKButton_Click_1(object sender, RoutedEventArgs e)
         {
@@ -1328,12 +1323,12 @@ namespace EllaVio.Views
                 if (IncludeAcad.IsChecked == true)
                 {
                     EllaVioGV._bIncludeAcadEntities = true;
-                    GeneralUtils.WriteToRegistry("Settings", "ExportNestedEntities", "YES");
+                    GeneralUtils.WriteToRegistry("Settings", "IncludeAcad", "YES");
                 }
                 else
                 {
                     EllaVioGV._bIncludeAcadEntities = false;
-                    GeneralUtils.WriteToRegistry("Settings", "ExportNestedEntities", "NO");
+                    GeneralUtils.WriteToRegistry("Settings", "IncludeAcad", "NO");
                 }
 
                 GeneralUtils.WriteToRegistry("Settings", "ExportLayer", ExportLayerCheck.IsChecked == true ? "YES" : "NO");
@@ -1349,7 +1344,7 @@ namespace EllaVio.Views
                 if (EllaVioGV._AcadVersionType == AcadVersionType.Plant)
                 {
 
-                    DoPlant();
+                    if (!DoPlant()) return;
                 }
                 else
                 {
@@ -1808,7 +1803,7 @@ namespace EllaVio.Views
 
             }
         }
-        private void SaveGroupsToXML()
+        private bool SaveGroupsToXML()
         {
             try
             {
@@ -1816,9 +1811,12 @@ namespace EllaVio.Views
                 StreamWriter WriteFileStream = new StreamWriter(this._filename);
                 SerializerObj.Serialize(WriteFileStream, _CustomizedPropsFile);
                 WriteFileStream.Close();
+                return true;
             }
-            catch
+            catch (Exception ex)
             {
+                GeneralUtils.DisplayMessage("Error IFCout : " + ex.Message);
+                return false;
             }
         }
         private void ShowSaveAs(string sname="")
@@ -1834,7 +1832,7 @@ namespace EllaVio.Views
             {
                 this._filename = saveFileDialog1.FileName;
                 // SaveGroupsToXML writes to _filename, so _filename must be assigned first.
-                SaveGroupsToXML();
+                if (!SaveGroupsToXML()) return;
                 GeneralUtils.DisplayMessage("File: " + saveFileDialog1.FileName + " has been saved");
                 GeneralUtils.WriteToRegistry("Settings", "CustomizedPropFilePath", saveFileDialog1.FileName);
                 _bmodified = false;
@@ -1851,7 +1849,7 @@ namespace EllaVio.Views
                     }
                     else if (File.Exists(_filename))
                     {
-                        SaveGroupsToXML();
+                        if (!SaveGroupsToXML()) return;
                         GeneralUtils.DisplayMessage("File: " + _filename + " has been saved");
                         _bmodified = false;
                     }
@@ -1879,11 +1877,6 @@ namespace EllaVio.Views
         {
             try
             {
-                // The exported list is cleared before the dialog opens, so cancelling leaves it
-                // empty.
-                ExportedPropertiesListBox.ItemsSource = null;
-
-                ExportedPropertiesList.Clear();
                 OpenFileDialog openFileDialog1 = new OpenFileDialog();
                 openFileDialog1.Filter = "Property File(*.ifsp) | *.ifsp";
                 openFileDialog1.FilterIndex = 2;
@@ -1892,6 +1885,7 @@ namespace EllaVio.Views
                 if (openFileDialog1.ShowDialog() == true)
                 {
                     sFullPath = openFileDialog1.FileName;
+                    ExportedPropertiesListBox.ItemsSource = null;
                     ExportedPropertiesList.Clear();
                     GeneralUtils.SetSTDProps(sFullPath, ref _CustomizedPropsFile);
                     TabNameEdit.Text = _CustomizedPropsFile.GroupName;

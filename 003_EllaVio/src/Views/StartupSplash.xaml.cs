@@ -1434,7 +1434,7 @@ namespace EllaVio.Views
                     }
                     else if (obj[0].Equals("TORUS"))
                     {
-                        if (obj.Count  >= 9)
+                        if (obj.Count  > 9)
                         {
                             AddTorus(obj, ref brep);
                         }
@@ -1569,7 +1569,7 @@ namespace EllaVio.Views
                                     {
                                         cet.Point = new PointXYZ(pt.X, pt.Y, pt.Z);
                                         double rotation = 0;
-                                        if (GetDouble(obj[3], ref rotation))
+                                        if (GetDoubleNoScale(obj[3], ref rotation))
                                         {
                                             cet.rotation = rotation;
                                             cet.Text = obj[4];
@@ -1590,9 +1590,8 @@ namespace EllaVio.Views
 
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
-            // The flag is raised before the question is asked, so the worker stops at its next
-            // check whatever the answer. The answer only decides whether the window closes now.
-            CancellationPending = true;
+            // The flag is raised only when the user confirms, so the worker stops at its next
+            // check.
 
             // Once a worker loop has stopped on the flag, a further click closes the window
             // without asking.
@@ -1603,6 +1602,7 @@ namespace EllaVio.Views
             }
             if (MessageBox.Show("Are you sure you want to end export now?","Close Confirmation", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
+                CancellationPending = true;
                 Close();
             }
         }

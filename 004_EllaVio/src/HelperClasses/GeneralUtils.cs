@@ -152,8 +152,7 @@ namespace EllaVio.HelperClasses
                 EllaVioGV._customProps.Clear();
                 XmlSerializer reader = new XmlSerializer(typeof(List<CustomizedProps>));
 
-                StreamReader file = new StreamReader(FileName);
-
+                using (StreamReader file = new StreamReader(FileName))
                 if (file != null)
                 {
                     // The deserialized list replaces the shared one. The result is true only when
@@ -187,7 +186,8 @@ namespace EllaVio.HelperClasses
 
                 if (allowRelativePaths)
                 {
-                    isValid = Path.IsPathRooted(path);
+                    // GetFullPath accepted it, so a relative path is as valid as a rooted one.
+                    isValid = true;
                 }
                 else
                 {
@@ -978,15 +978,12 @@ namespace EllaVio.HelperClasses
                             }
                         }
                         if (
-                            (resBul.TypeCode.Equals(1003))
-                            || (resBul.TypeCode.Equals(1005))
-                            || (resBul.TypeCode.Equals(1010))
+                            (resBul.TypeCode.Equals(1005))
                             || (resBul.TypeCode.Equals(1040))
                             )
                         {
 
-                            // Non-string values such as points, reals and integers are stored
-                            // through ToString, so a point is kept as text like (1,2,3).
+                            // Non-string values such as reals are stored through ToString.
                             if (resBul.Value is string)
                             {
                                 strVal = (string)resBul.Value;
@@ -2108,10 +2105,10 @@ namespace EllaVio.HelperClasses
             try
             {
                 RegistryKey rkApp = Registry.CurrentUser;
-                rkApp.CreateSubKey("SOFTWARE\\" + "VELRENIA Software Solutions LLC" + "\\" + "EllaVio" + "\\Settings\\" + csSection).SetValue(csKey, RegistryValueKind.String);
+                using (RegistryKey sk = rkApp.CreateSubKey("SOFTWARE\\" + "VELRENIA Software Solutions LLC" + "\\" + "EllaVio" + "\\Settings\\" + csSection)) sk.SetValue(csKey, RegistryValueKind.String);
 
-                rkApp.CreateSubKey("SOFTWARE\\" + "VELRENIA Software Solutions LLC" +
-                    "\\" + "EllaVio" + "\\Settings\\" + csSection).SetValue(
+                using (RegistryKey sk = rkApp.CreateSubKey("SOFTWARE\\" + "VELRENIA Software Solutions LLC" +
+                    "\\" + "EllaVio" + "\\Settings\\" + csSection)) sk.SetValue(
                     csKey, csValue, RegistryValueKind.String);
             }
             catch
@@ -2278,7 +2275,7 @@ namespace EllaVio.HelperClasses
                                 {
                                     continue;
                                 }
-                                GeneralUtils.acedSetStatusBarProgressMeterPos(i);
+                                GeneralUtils.acedSetStatusBarProgressMeterPos(i++);
                                 ObjectId id = acSSObj.ObjectId;
                                 Entity acEnt = acTrans.GetObject(id, OpenMode.ForRead, false, true) as Entity;
 
@@ -2500,7 +2497,7 @@ namespace EllaVio.HelperClasses
             {
                 ExportedPropertiesList.Clear();
                 XmlSerializer reader = new XmlSerializer(typeof(List<CustomizedProps>));
-                StreamReader file = new StreamReader(s1);
+                using (StreamReader file = new StreamReader(s1))
                 if (file != null)
                 {
                     List<CustomizedProps> temps = (List<CustomizedProps>)reader.Deserialize(file);

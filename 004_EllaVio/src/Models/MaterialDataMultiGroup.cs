@@ -3,7 +3,7 @@
  * bound view, and keeps a unit-price table in parallel lists. PricingXML stores each price entry
  * at the same index in all nine of its lists. AddItem appends to every list together, and SetPrice
  * depends on that alignment to read and overwrite a row. SetPrice finds a row by category plus
- * nominal size, or by name when either of those is blank. It then either updates that row's price
+ * nominal size and one more shared field, or by name when either of those is blank. It then either updates that row's price
  * and cost type or appends a new row.
  */
 using EllaVio.HelperClasses;
@@ -164,12 +164,16 @@ namespace EllaVio.Models
             // matches the row is appended instead.
             foreach (string s in Category)
             {
-                // When both category and size are non-blank, only they decide the match. Name is
-                // tried only otherwise: Category "Pipe" with a blank NominalSize falls to name
-                // matching.
+                // When both category and size are non-blank, they decide the match together with one
+                // more non-blank field that the row shares. Name is tried only otherwise: Category
+                // "Pipe" with a blank NominalSize falls to name matching.
                 if (MatData.Category.Trim().Length > 0 && MatData.NominalSize.Trim().Length > 0)
                 {
-                    if (MatData.Category.Equals(s) && MatData.NominalSize.Equals(NominalSize[i]))
+                    if (MatData.Category.Equals(s) && MatData.NominalSize.Equals(NominalSize[i])
+                        && ((MatData.LongDescription.Trim().Length > 0 && LongDescription[i].Equals(MatData.LongDescription))
+                        || (MatData.Standard.Trim().Length > 0 && Standard[i].Equals(MatData.Standard))
+                        || (MatData.Schedule.Trim().Length > 0 && Schedule[i].Equals(MatData.Schedule))
+                        || (MatData.MaterialName.Trim().Length > 0 && Material[i].Equals(MatData.MaterialName))))
                     {
                         bFound = true;
                         break;

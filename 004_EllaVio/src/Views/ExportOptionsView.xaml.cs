@@ -305,7 +305,7 @@ public partial class ExportOptionsView : Window
             }
 
             if (!GeneralUtils.isValidFolder(FilePath)) return;
-            if (!FilePath.ToUpper().Contains(".IFC")) FilePath = FilePath + ".ifc";
+            if (!FilePath.ToUpper().EndsWith(".IFC")) FilePath = FilePath + ".ifc";
             // These flags are copied into EllaVioGV before the export runs.
             EllaVioGV.bMoveToOrigin = false;
             if (MoveToOrigin.IsChecked == true) EllaVioGV.bMoveToOrigin = true;

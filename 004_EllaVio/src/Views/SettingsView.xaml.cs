@@ -646,7 +646,6 @@ namespace EllaVio.Views
         private void SaveGroupButton_Click(object sender, RoutedEventArgs e)
         {
             SaveGroups(false);
-            _bmodified = false;
         }
 
         /// <summary>
@@ -689,7 +688,6 @@ namespace EllaVio.Views
         private void SaveAsGroupButton_Click(object sender, RoutedEventArgs e)
         {
             SaveGroups(true);
-            _bmodified = false;
         }
         /// <summary>
         /// Tells whether the current group already holds an entry whose Property equals the given
@@ -861,9 +859,9 @@ namespace EllaVio.Views
         /// the insulation, transparency and colour values, and finally checks that the chosen
         /// property source has content. Transparency is stored twice, as the percent
         /// (TransparencyValue) and as the combo index (Transparency); GetInsulationSettings reads
-        /// back the index.
+        /// back the index. It returns false, and the window stays open, when that check fails.
         /// </summary>
-        void DoPlant()
+        bool DoPlant()
         {
             SaveProps(false);
 
@@ -894,7 +892,7 @@ namespace EllaVio.Views
                 if (EllaVioGV._customProps.Count == 0)
                 {
                     GeneralUtils.DisplayMessage("You have selected 'Use Customized Tabs Properties' but no properties have been spedified.");
-                    return;
+                    return false;
                 }
                 GeneralUtils.WriteToRegistry("Settings", "AlwaysUseCustom", "YES");
                 EllaVioGV.AlwaysUseCustom = true;
@@ -910,7 +908,7 @@ namespace EllaVio.Views
                 if (ExportedPropertiesList.Count == 0)
                 {
                     GeneralUtils.DisplayMessage("There are no properties to export specified. It is either you have selected 'Use Customized Tabs Properties' or you must specify at least one 'Standard Property'.");
-                    return;
+                    return false;
                 }
                 // The Topic references are copied, so EllaVioGV.PropertyList holds the same
                 // objects as the exported list.
@@ -921,7 +919,7 @@ namespace EllaVio.Views
                     EllaVioGV.PropertyList.Add(t);
                 }
             }
-
+            return true;
         }
 
         /// <summary>
@@ -992,7 +990,8 @@ namespace EllaVio.Views
 
                 if (GeneralUtils.IsAcadPlant())
                 {
-                    DoPlant();
+                    if (!DoPlant())
+                        return;
                 }
                 else
                 {
@@ -1139,7 +1138,6 @@ namespace EllaVio.Views
         private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
             SaveProps(false);
-            _bmodified = false;
         }
 
         /// <summary>
@@ -1355,7 +1353,7 @@ namespace EllaVio.Views
                                     continue;
                                 }
 
-                                GeneralUtils.acedSetStatusBarProgressMeterPos(i);
+                                GeneralUtils.acedSetStatusBarProgressMeterPos(i++);
 
                                 Entity Acent;
                                 Acent = acTr.GetObject(acSSObj.ObjectId, OpenMode.ForRead, false, true) as Entity;
@@ -1470,6 +1468,7 @@ namespace EllaVio.Views
         {
             if (!_bIntialized)
                 return;
+            EllaVioGV.bUseActualProperties = false;
             ListStandardProps();
             SetStandardGroupPropertyList();
 
@@ -1748,8 +1747,6 @@ namespace EllaVio.Views
 
             try
             {
-                ExportedPropertiesListBox.ItemsSource = null;
-                ExportedPropertiesList.Clear();
                 OpenFileDialog openFileDialog = new OpenFileDialog();
                 openFileDialog.Filter = "Property File(*.ifsp) | *.ifsp";
                 openFileDialog.FilterIndex = 2;
@@ -1759,6 +1756,7 @@ namespace EllaVio.Views
                 {
                     sFullPath = openFileDialog.FileName;
 
+                    ExportedPropertiesListBox.ItemsSource = null;
                     ExportedPropertiesList.Clear();
                     GeneralUtils.SetSTDProps(sFullPath, ref ExportedPropertiesList);
                     ExportedPropertiesList = ExportedPropertiesList.OrderBy(n => n.Name).ToList();
@@ -1800,8 +1798,8 @@ namespace EllaVio.Views
         }
 
         /// <summary>
-        /// Adds each selected label to the current group unless PropertyExists reports it present.
-        /// Each label is paired with the Name of the PropertyList Topic whose Value equals it, and
+        /// Adds each selected label to the current group unless PropertyExists reports the Name of
+        /// a Topic with that Value present. Each label is paired with the Name of the PropertyList Topic whose Value equals it, and
         /// a label with no matching Topic adds nothing. The group is then sorted by label and
         /// written back at the selected index.
         /// </summary>
@@ -1818,7 +1816,7 @@ namespace EllaVio.Views
 
                 foreach (Object o in AllPropertyListBox.SelectedItems)
                 {
-                    if (PropertyExists(o.ToString()))
+                    if (PropertyList.Any(t => o.ToString().Equals(t.Value.ToString()) && PropertyExists(t.Name.ToString())))
                         continue;
                     PropData pd = new PropData();
                     pd.ModifiedProperty = o.ToString();

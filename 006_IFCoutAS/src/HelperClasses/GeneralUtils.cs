@@ -52,7 +52,8 @@ namespace IFCout_AS.HelperClasses {
                 string fullPath = Path.GetFullPath(path);
                 
                 if (allowRelativePaths) {
-                    isValid = Path.IsPathRooted(path);
+                    // GetFullPath accepted it, so a relative path is as valid as a rooted one.
+                    isValid = true;
                 } else {
                     string root = Path.GetPathRoot(path);
                     // The root must hold more than slashes. "C:\data\a.ifc" has root "C:\", which
@@ -123,7 +124,7 @@ namespace IFCout_AS.HelperClasses {
                             continue;
                         }
                         Plant3DPartData plnt1 = new Plant3DPartData();
-                        GetASData(id, ref plnt1, acTrans, ref grid);
+                        GetASData(objid, ref plnt1, acTrans, ref grid);
                         plnt1.IsBlock = true;
                         // Direct children of the block carry the outer block's transform.
                         plnt1.Mat = blRef.BlockTransform;
@@ -229,9 +230,8 @@ namespace IFCout_AS.HelperClasses {
 
                 RegistryKey my_key1 = Registry.CurrentUser;
                 // DeleteSubKey throws when the subkey is missing or still has child keys, and the
-                // catch turns both into a silent no-op. The product subkey here differs from the
-                // one WriteToRegistry and ReadFromRegistry use.
-                my_key1.DeleteSubKey(@"SOFTWARE\VELRENIA Software Solutions LLC\REVMo8\Settings\" + csSection);
+                // catch turns both into a silent no-op.
+                my_key1.DeleteSubKey(@"SOFTWARE\VELRENIA Software Solutions LLC\EllaVioAS\Settings\" + csSection);
             } catch { }
 
         }
@@ -561,7 +561,7 @@ namespace IFCout_AS.HelperClasses {
                         try {
                             if (objNext != null) {
                                 if (objNext.ObjectId.IsErased || objNext.ObjectId.IsEffectivelyErased) continue;
-                                acedSetStatusBarProgressMeterPos(ictx);
+                                acedSetStatusBarProgressMeterPos(ictx++);
                                 AdDb.ObjectId id = objNext.ObjectId;
                                 Autodesk.AutoCAD.DatabaseServices.Entity acadEnt = acTrans.GetObject(id, AdDb.OpenMode.ForRead, false, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
 
@@ -843,12 +843,13 @@ namespace IFCout_AS.HelperClasses {
             EllaVioGV.sFullPath = Path.Combine(folderpath, EllaVioGV.sFile);
             if (File.Exists(EllaVioGV.sFullPath)) {
                 XmlSerializer xsSubmit1 = new XmlSerializer(typeof(ObservableCollection<TreeViewModel>));
-                var subReq = new FileStream(EllaVioGV.sFullPath, FileMode.Open);
+                using (var subReq = new FileStream(EllaVioGV.sFullPath, FileMode.Open)) {
 
                 XmlReader xmlReader = XmlReader.Create(subReq);
 
                 EllaVioGV._treeModels = (ObservableCollection<TreeViewModel>)xsSubmit1.Deserialize(xmlReader);
                 subReq.Close();
+                }
             } else {
                 EllaVioGV._treeModels = new ObservableCollection<TreeViewModel>();
                 TreeViewModel.SetTree("All Properties", ref EllaVioGV._treeModels, true);
@@ -937,7 +938,7 @@ namespace IFCout_AS.HelperClasses {
             SetCheckedProp(ref propKeys, ref propValues, "Welds", "Weld Type",mbWp.GetWeldType(AsoBim.WeldPattern.eSeamPosition.kMain) + " | " + mbWp.GetWeldType(AsoBim.WeldPattern.eSeamPosition.kOpposite));
             SetCheckedProp(ref propKeys, ref propValues, "Welds", "Length",mbWp.Length.ToString());
             SetCheckedProp(ref propKeys, ref propValues, "Welds", "Weld Thickness",mbWp.Thickness.ToString());
-            SetCheckedProp(ref propKeys, ref propValues, "Welds", "Surfcae Shape",mbWp.GetFaceShape(AsoBim.WeldPattern.eSeamPosition.kMain) + " | "+ mbWp.GetFaceShape(AsoBim.WeldPattern.eSeamPosition.kMain));
+            SetCheckedProp(ref propKeys, ref propValues, "Welds", "Surfcae Shape",mbWp.GetFaceShape(AsoBim.WeldPattern.eSeamPosition.kMain) + " | "+ mbWp.GetFaceShape(AsoBim.WeldPattern.eSeamPosition.kOpposite));
             SetCheckedProp(ref propKeys, ref propValues, "Welds", "Weld Preparation",mbWp.MainPreparationDepth + " | " + mbWp.DoublePreparationDepth);
             SetCheckedProp(ref propKeys, ref propValues, "Welds", "Additional data",mbWp.AdditionalData);
             SetCheckedProp(ref propKeys, ref propValues, "Welds", "Model Role",mbWp.PureRole + " | " + mbWp.Role + " | " + mbWp.RoleDescription);
@@ -1244,9 +1245,8 @@ namespace IFCout_AS.HelperClasses {
                                         Autodesk.AutoCAD.Geometry.Vector3d Rad_Axis = new Autodesk.AutoCAD.Geometry.Vector3d();
                                         if (GetVector(obj[7], ref Rad_Axis)) {
                                             int smlen = 0;
-                                            // Ten entries are read. A nine-entry record passes the
-                                            // caller's count check, but obj[9] throws and the
-                                            // catch drops the torus.
+                                            // Ten entries are read; the caller's count check asks
+                                            // for all ten.
                                             if (GetInt(obj[8], ref smlen)) {
                                                 int ivoid = 0;
                                                 if (GetInt(obj[9], ref ivoid)) {
@@ -1427,11 +1427,14 @@ namespace IFCout_AS.HelperClasses {
             Autodesk.AutoCAD.Colors.Color ee = acadEnt.Color;
             if (ee != null) { // colors
                 propKeys.Add("Color");
-                // 192 is written as "ByLayer", and 195 as its R,G,B values, for example "255,0,0".
+                // 192 is written as "ByLayer", 195 as its R,G,B values, for example "255,0,0", and any
+                // other method as the colour's own text.
                 if ((int)ee.ColorMethod == 192) {
                     propValues.Add("ByLayer");
                 } else if ((int)ee.ColorMethod == 195) {
                     propValues.Add(ee.ColorValue.R.ToString() + "," + ee.ColorValue.G.ToString() + "," + ee.ColorValue.B.ToString());
+                } else {
+                    propValues.Add(ee.ToString());
                 }
 
             }

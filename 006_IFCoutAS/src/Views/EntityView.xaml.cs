@@ -165,6 +165,7 @@ namespace IFCout_AS.Views
             _listIds.Clear();
             if (_AllEntities == null) return;
             _SelectedEntities.Clear();
+            _entDataList.Clear();
 
             int iind = TypeComboBox.SelectedIndex;
             if (iind < 0) return;
@@ -190,11 +191,13 @@ namespace IFCout_AS.Views
                     NumEntities.Text = _listIds.Count.ToString();
                 }
             }
+            EntityList.ItemsSource = null;
+            EntityList.ItemsSource = _entDataList;
         }
 
         /// <summary>
-        /// Rebuilds the type and mark lists. "ALL" is added first so index 0 is the unfiltered
-        /// choice.
+        /// Empties the entity lists, then rebuilds the type and mark lists. "ALL" is added first so
+        /// index 0 is the unfiltered choice.
         /// </summary>
         private void ListAllEntities()
         {
@@ -202,6 +205,11 @@ namespace IFCout_AS.Views
             allids.Clear();
             _marks.Clear();
             _lineNumbers.Clear();
+            _AllEntities = null;
+            _entDataList.Clear();
+            _SelectedEntities.Clear();
+            _listIds.Clear();
+            EntityList.ItemsSource = null;
             List<int> Re = new List<int>();
             List<int> Pred = new List<int>();
             List<int> Vis = new List<int>();

@@ -630,7 +630,8 @@ namespace IFCout_AS.Views
                     {
                         continue;
                     }
-                    _CustomizedProps._PropData.Add(pd);
+                    // A copy, so renaming it in this tab leaves the standard entry as it is.
+                    _CustomizedProps._PropData.Add(new PropData { ClassName = pd.ClassName, Property = pd.Property, ModifiedProperty = pd.ModifiedProperty });
                     EllaVioGV._customProps[iprop] = _CustomizedProps;
 
                 }
