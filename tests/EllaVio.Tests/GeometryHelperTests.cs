@@ -17,9 +17,12 @@ namespace EllaVio.Tests
                 new Point3d(1, 2, 3),
                 new Point3d(1.0001, 2, 3),
                 new Point3d(1.5, 2, 3),
+                // Within the tolerance, on either side of a rounding step.
+                new Point3d(2.0004, 0, 0),
+                new Point3d(2.0006, 0, 0),
             };
 
-            Assert.Equal(2, set.Count);
+            Assert.Equal(3, set.Count);
         }
 
         [Fact]
