@@ -34,6 +34,32 @@ namespace EllaVio.Tests
         }
 
         [Fact]
+        public void EachPartInsideASelectedBlockIsReadFromItself()
+        {
+            Database db = new Database(true, false);
+            ObjectId definition, child;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                var frame = new BlockTableRecord() { Name = "Frame" };
+                definition = blocks.Add(frame);
+                child = frame.AppendEntity(new Line() { Layer = "Beams" });
+                tr.Commit();
+            }
+            ObjectId block = ExportJobTests.AddToModelSpace(db, new BlockReference(Autodesk.AutoCAD.Geometry.Point3d.Origin, definition));
+            AsDatabaseManager.Add(new AsObjectId(child.OldIdPtr), new AtomicElement());
+            var dbs = new DatabaseIds();
+
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                GeneralUtils.SetSelectionData(ref dbs, tr, block, false);
+            }
+
+            Plant3DPartData entry = Assert.Single(dbs._Plants);
+            Assert.Equal("Beams", entry.LayerName);
+        }
+
+        [Fact]
         public void EachPropertyValueStaysBesideItsName()
         {
             Database db = new Database(true, false);
