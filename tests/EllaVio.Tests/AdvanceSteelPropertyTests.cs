@@ -60,6 +60,25 @@ namespace EllaVio.Tests
         }
 
         [Fact]
+        public void AGridTurnedOffTheWorldAxesKeepsItsDirection()
+        {
+            Database db = new Database(true, false);
+            ObjectId axis = ExportJobTests.AddToModelSpace(db, new Line());
+            // Turned 30 degrees about Z.
+            var grid = new Grid1D { CS = new Autodesk.AdvanceSteel.Geometry.Matrix3d(new[] { 0.866, -0.5, 0, 0, 0.5, 0.866, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 }) };
+            AsDatabaseManager.Add(new AsObjectId(axis.OldIdPtr), grid);
+            var plnt = new Plant3DPartData();
+            var grids = new IFCoutGrid();
+
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                GeneralUtils.GetASData(axis, ref plnt, tr, ref grids);
+            }
+
+            Assert.Equal(new[] { 0.9, 0.5, 0 }, new[] { plnt.Normal.x, plnt.Normal.y, plnt.Normal.z });
+        }
+
+        [Fact]
         public void EachPropertyValueStaysBesideItsName()
         {
             Database db = new Database(true, false);
