@@ -28,6 +28,22 @@ namespace EllaVio.Tests
             AssertNotLocked(path);
             Assert.False(AsUtils.SetGroups(path, false));
             AssertNotLocked(path);
+
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            string home = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string tree = Path.Combine(home, "IFCoutADS", IFCout_AS.HelperClasses.EllaVioGV.sFile);
+            Directory.CreateDirectory(Path.GetDirectoryName(tree));
+            File.Copy(path, tree);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => AsUtils.SetInitialProp());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            }
+            AssertNotLocked(tree);
         }
 
         [Fact]
