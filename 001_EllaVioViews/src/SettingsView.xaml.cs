@@ -86,8 +86,8 @@ namespace EllaVio.Views
         private HashSet<string> PLNTPropNames = new HashSet<string>();
 
         /// <summary>
-        /// Set by edits to tabs or to exported names, and cleared by tab saves. Window_Closing reads it
-        /// to decide whether to offer saving the tabs.
+        /// Set by edits to tabs or to exported names, and cleared by tab saves. Window_Closing
+        /// reads it to decide whether to offer saving the tabs.
         /// </summary>
         private bool _bmodified = false;
 
@@ -717,8 +717,8 @@ namespace EllaVio.Views
         }
 
         /// <summary>
-        /// Always asks for a new tab file path. As with Save, the modified flag is cleared only by a
-        /// save.
+        /// Always asks for a new tab file path. As with Save, the modified flag is cleared only by
+        /// a save.
         /// </summary>
         private void SaveAsGroupButton_Click(object sender, RoutedEventArgs e)
         {
@@ -745,9 +745,9 @@ namespace EllaVio.Views
         }
 
         /// <summary>
-        /// After confirmation, keeps every entry of the selected tab whose ModifiedProperty does not match,
-        /// ignoring case, the text of any selected item. The filtered list is stored back into the
-        /// tab and then relisted.
+        /// After confirmation, keeps every entry of the selected tab whose ModifiedProperty does
+        /// not match, ignoring case, the text of any selected item. The filtered list is stored
+        /// back into the tab and then relisted.
         /// </summary>
         private void RemovePropButton_Click(object sender, RoutedEventArgs e)
         {
@@ -958,9 +958,9 @@ namespace EllaVio.Views
         /// <summary>
         /// Applies the shared options in order. The show-colour, nested-entity and layer flags go
         /// to EllaVioGV and the registry first, then the faces limit is checked, then the Plant or
-        /// AutoCAD properties are stored. A rejected limit or Plant check returns with the window still open, but
-        /// the flags above are already stored. Any exception shows a message and also keeps the
-        /// window open.
+        /// AutoCAD properties are stored. A rejected limit or Plant check returns with the window
+        /// still open, but the flags above are already stored. Any exception shows a message and
+        /// also keeps the window open.
         /// </summary>
         private void OKButton_Click_1(object sender, RoutedEventArgs e)
         {
@@ -1829,12 +1829,11 @@ namespace EllaVio.Views
         }
 
         /// <summary>
-        /// Adds each selected candidate to the selected tab unless PropertyExists finds the Name of a
-        /// Topic with that Value there. The candidate list shows display names, so each one is
-        /// mapped back through PropertyList:
-        /// every Topic whose Value equals the text adds one entry, with that Topic's Name as
-        /// Property and the text as ModifiedProperty. The tab's entries are then sorted by display
-        /// name and relisted.
+        /// Adds each selected candidate to the selected tab unless PropertyExists finds the Name of
+        /// a Topic with that Value there. The candidate list shows display names, so each one is
+        /// mapped back through PropertyList: every Topic whose Value equals the text adds one
+        /// entry, with that Topic's Name as Property and the text as ModifiedProperty. The tab's
+        /// entries are then sorted by display name and relisted.
         /// </summary>
         private void AddPropButton_Click(object sender, RoutedEventArgs e)
         {

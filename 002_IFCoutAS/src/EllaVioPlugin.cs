@@ -176,8 +176,8 @@ namespace IFCout_AS
         }
 
         /// <summary>
-        /// Waits on Idle until the ribbon exists, then builds the tab, rebuilds it on each workspace
-        /// change and removes itself so the subscription is made once.
+        /// Waits on Idle until the ribbon exists, then builds the tab, rebuilds it on each
+        /// workspace change and removes itself so the subscription is made once.
         /// </summary>
         private void LoadRibbonOnIdle(object sender, EventArgs e)
         {

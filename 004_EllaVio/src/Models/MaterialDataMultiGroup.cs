@@ -3,8 +3,8 @@
  * bound view, and keeps a unit-price table in parallel lists. PricingXML stores each price entry
  * at the same index in all nine of its lists. AddItem appends to every list together, and SetPrice
  * depends on that alignment to read and overwrite a row. SetPrice finds a row by category plus
- * nominal size and one more shared field, or by name when either of those is blank. It then either updates that row's price
- * and cost type or appends a new row.
+ * nominal size and one more shared field, or by name when either of those is blank. It then either
+ * updates that row's price and cost type or appends a new row.
  */
 using EllaVio.HelperClasses;
 using Newtonsoft.Json;
@@ -164,9 +164,9 @@ namespace EllaVio.Models
             // matches the row is appended instead.
             foreach (string s in Category)
             {
-                // When both category and size are non-blank, they decide the match together with one
-                // more non-blank field that the row shares. Name is tried only otherwise: Category
-                // "Pipe" with a blank NominalSize falls to name matching.
+                // When both category and size are non-blank, they decide the match together with
+                // one more non-blank field that the row shares. Name is tried only otherwise:
+                // Category "Pipe" with a blank NominalSize falls to name matching.
                 if (MatData.Category.Trim().Length > 0 && MatData.NominalSize.Trim().Length > 0)
                 {
                     if (MatData.Category.Equals(s) && MatData.NominalSize.Equals(NominalSize[i])

@@ -1799,9 +1799,9 @@ namespace EllaVio.Views
 
         /// <summary>
         /// Adds each selected label to the current group unless PropertyExists reports the Name of
-        /// a Topic with that Value present. Each label is paired with the Name of the PropertyList Topic whose Value equals it, and
-        /// a label with no matching Topic adds nothing. The group is then sorted by label and
-        /// written back at the selected index.
+        /// a Topic with that Value present. Each label is paired with the Name of the PropertyList
+        /// Topic whose Value equals it, and a label with no matching Topic adds nothing. The group
+        /// is then sorted by label and written back at the selected index.
         /// </summary>
         private void AddPropButton_Click(object sender, RoutedEventArgs e)
         {

@@ -1427,8 +1427,8 @@ namespace IFCout_AS.HelperClasses {
             Autodesk.AutoCAD.Colors.Color ee = acadEnt.Color;
             if (ee != null) { // colors
                 propKeys.Add("Color");
-                // 192 is written as "ByLayer", 195 as its R,G,B values, for example "255,0,0", and any
-                // other method as the colour's own text.
+                // 192 is written as "ByLayer", 195 as its R,G,B values, for example "255,0,0", and
+                // any other method as the colour's own text.
                 if ((int)ee.ColorMethod == 192) {
                     propValues.Add("ByLayer");
                 } else if ((int)ee.ColorMethod == 195) {
