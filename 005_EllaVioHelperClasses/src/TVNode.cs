@@ -79,9 +79,9 @@ namespace EllaVio.HelperClasses
         private Color _ItemColor;
 
         /// <summary>
-        /// Returns 1 when SpecType, FullPath, Name and IsType all match and 0 otherwise; it never
+        /// Returns 0 when SpecType, FullPath, Name and IsType all match and 1 otherwise; it never
         /// returns a negative value. Example: two nodes with SpecType 2, the same path and name and
-        /// IsType true give 1, while a different Name gives 0. A null or non-TVNode argument
+        /// IsType true give 0, while a different Name gives 1. A null or non-TVNode argument
         /// throws, as does a null FullPath or Name on the argument.
         /// </summary>
         public int CompareTo(Object obj)
@@ -92,9 +92,9 @@ namespace EllaVio.HelperClasses
                 aView.FullPath.Equals(this.FullPath) &&
                 aView.Name.Equals(this.Name) &&
                 aView.IsType == this.IsType)
-                return 1;
-            else
                 return 0;
+            else
+                return 1;
         }
 
     }
