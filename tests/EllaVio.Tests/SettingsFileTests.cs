@@ -8,6 +8,7 @@ using Utils = EllaVio.HelperClasses.GeneralUtils;
 
 namespace EllaVio.Tests
 {
+    [Collection("Host")]
     public class SettingsFileTests
     {
         private static void AssertNotLocked(string path)
@@ -29,20 +30,11 @@ namespace EllaVio.Tests
             Assert.False(AsUtils.SetGroups(path, false));
             AssertNotLocked(path);
 
-            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             string home = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             string tree = Path.Combine(home, "IFCoutADS", IFCout_AS.HelperClasses.EllaVioGV.sFile);
             Directory.CreateDirectory(Path.GetDirectoryName(tree));
             File.Copy(path, tree);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
-            try
-            {
-                Assert.ThrowsAny<Exception>(() => AsUtils.SetInitialProp());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
-            }
+            SettingsTreeTests.WithConfigHome(home, () => Assert.ThrowsAny<Exception>(() => AsUtils.SetInitialProp()));
             AssertNotLocked(tree);
         }
 

@@ -6,21 +6,28 @@ using Xunit;
 
 namespace EllaVio.Tests
 {
+    [Collection("Host")]
     public class SettingsTreeTests
     {
-        [Fact]
-        public void WithNoSavedFileTheTreeHoldsEveryGroupWithItsPropertiesChecked()
+        /// <summary>Runs action with the application-data folder pointed at home.</summary>
+        internal static void WithConfigHome(string home, Action action)
         {
             string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
             try
             {
-                GeneralUtils.SetInitialProp();
+                action();
             }
             finally
             {
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             }
+        }
+
+        [Fact]
+        public void WithNoSavedFileTheTreeHoldsEveryGroupWithItsPropertiesChecked()
+        {
+            WithConfigHome(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()), GeneralUtils.SetInitialProp);
             TreeViewModel root = Assert.Single(EllaVioGV._treeModels);
             var groups = new ADSPropertyTree().GetTreeItems();
             Assert.Equal(groups.Select(g => g.Name), root.Children.Select(g => g.Name));
