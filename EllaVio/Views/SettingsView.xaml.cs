@@ -127,7 +127,7 @@ namespace EllaVio.Views
             OpenButton.Content = EllaVioGV.Translate("Open...");
             SaveButton.Content = EllaVioGV.Translate("Save");
             SaveAs.Content = EllaVioGV.Translate("Save As...");
-            g1.Header = EllaVioGV.Translate("All Standard Properties");
+            AllStandardPropertiesGroup.Header = EllaVioGV.Translate("All Standard Properties");
             AddStdPropertyButton.Content = EllaVioGV.Translate("Add >>");
             RemoveStdPropertyButton.Content = EllaVioGV.Translate("<< Remove");
 
@@ -151,13 +151,13 @@ namespace EllaVio.Views
             InsulationGroup.Header = EllaVioGV.Translate("Insulation");
             IncludeInsulation.Content = EllaVioGV.Translate("Export Insulation Graphics?");
 
-            g3.Header = EllaVioGV.Translate("Transparency %");
+            TransparencyGroup.Header = EllaVioGV.Translate("Transparency %");
             UsePipeColor.Content = EllaVioGV.Translate("Use Pipe Color?");
 
             SetColorButton.Content = EllaVioGV.Translate("Select Color");
             ShowColorCheck.Content = EllaVioGV.Translate("Show Color?");
 
-            h123.Header = EllaVioGV.Translate("Exported Properties");
+            ExportedPropertiesGroup.Header = EllaVioGV.Translate("Exported Properties");
 
             // The save and modify buttons start disabled. ListExportedProps and the add handlers
             // enable them once the exported list has items.
@@ -259,10 +259,10 @@ namespace EllaVio.Views
                 ShowColorCheck.IsChecked = true;
             }
 
-            string sExportNestedEntities = "";
-            if (GeneralUtils.ReadFromRegistry("Settings", "ExportNestedEntities", ref sExportNestedEntities))
+            string value = "";
+            if (GeneralUtils.ReadFromRegistry("Settings", "ExportNestedEntities", ref value))
             {
-                if (sExportNestedEntities.Equals("YES"))
+                if (value.Equals("YES"))
                 {
                     EllaVioGV.ExportNestedEntities = true;
                     ExportNestedEntities.IsChecked = true;
@@ -274,10 +274,10 @@ namespace EllaVio.Views
                 }
             }
 
-            sExportNestedEntities = "";
-            if (GeneralUtils.ReadFromRegistry("Settings", "ExportLayer", ref sExportNestedEntities))
+            value = "";
+            if (GeneralUtils.ReadFromRegistry("Settings", "ExportLayer", ref value))
             {
-                if (sExportNestedEntities.Equals("YES"))
+                if (value.Equals("YES"))
                 {
                     EllaVioGV.ExportLayer = true;
                     ExportLayerCheck.IsChecked = true;
@@ -288,12 +288,12 @@ namespace EllaVio.Views
                 }
             }
 
-            sExportNestedEntities = "";
+            value = "";
             // The faces limit is restored as raw text without checking; OKButton_Click_1 validates
             // whatever the box holds when Set is pressed.
-            if (GeneralUtils.ReadFromRegistry("Settings", "MaxNumFaces", ref sExportNestedEntities))
+            if (GeneralUtils.ReadFromRegistry("Settings", "MaxNumFaces", ref value))
             {
-                MaxNumFaces.Text = sExportNestedEntities;
+                MaxNumFaces.Text = value;
             }
         }
 
@@ -753,8 +753,7 @@ namespace EllaVio.Views
         {
             try
             {
-                int index = 0;
-                index = GroupListBox.SelectedIndex;
+                int index = GroupListBox.SelectedIndex;
                 if (index == -1) return;
 
                 var stItems = GroupPropertyListBox.SelectedItems;
@@ -1465,7 +1464,7 @@ namespace EllaVio.Views
                 PropertiesListBox.ItemsSource = PropertyListFiltered;
             }
 
-            g1.Header = EllaVioGV.Translate("All Standard Properties [" + PropertyListFiltered.Count.ToString() + "]");
+            AllStandardPropertiesGroup.Header = EllaVioGV.Translate("All Standard Properties [" + PropertyListFiltered.Count.ToString() + "]");
 
         }
 
@@ -1593,15 +1592,15 @@ namespace EllaVio.Views
         {
             try
             {
-                OpenFileDialog saveFileDialog1 = new OpenFileDialog();
-                saveFileDialog1.Filter = "Custom Property File(*.iftp) | *.iftp";
-                saveFileDialog1.FilterIndex = 2;
-                saveFileDialog1.RestoreDirectory = true;
+                OpenFileDialog openFileDialog1 = new OpenFileDialog();
+                openFileDialog1.Filter = "Custom Property File(*.iftp) | *.iftp";
+                openFileDialog1.FilterIndex = 2;
+                openFileDialog1.RestoreDirectory = true;
 
-                if (saveFileDialog1.ShowDialog() == true)
+                if (openFileDialog1.ShowDialog() == true)
                 {
-                    _filename = saveFileDialog1.FileName;
-                    SetGroups(saveFileDialog1.FileName,true);
+                    _filename = openFileDialog1.FileName;
+                    SetGroups(openFileDialog1.FileName,true);
                     GeneralUtils.WriteToRegistry("Settings", "UseCustomizedPropFilePath", _filename);
                     FilePathLabel1.Text = _filename;
                 }
@@ -1617,10 +1616,10 @@ namespace EllaVio.Views
         /// </summary>
         private void SaveGroupsToXML()
         {
-            var reader1 = new XmlSerializer(EllaVioGV._customProps.GetType());
-            var file1 = new StreamWriter(_filename);
-            reader1.Serialize(file1, EllaVioGV._customProps);
-            file1.Close();
+            var serializer = new XmlSerializer(EllaVioGV._customProps.GetType());
+            var writer = new StreamWriter(_filename);
+            serializer.Serialize(writer, EllaVioGV._customProps);
+            writer.Close();
         }
         /// <summary>
         /// Asks for a tab file path. On confirmation the path becomes _filename, the tabs are
@@ -1763,10 +1762,10 @@ namespace EllaVio.Views
                 ct._PropData.Add(pp);
             }
             _customProps.Add(ct);
-            var reader1 = new XmlSerializer(_customProps.GetType());
-            var file1 = new StreamWriter(sFullPath);
-            reader1.Serialize(file1, _customProps);
-            file1.Close();
+            var serializer = new XmlSerializer(_customProps.GetType());
+            var writer = new StreamWriter(sFullPath);
+            serializer.Serialize(writer, _customProps);
+            writer.Close();
 
 
         }
@@ -1779,14 +1778,14 @@ namespace EllaVio.Views
         {
             try
             {
-                OpenFileDialog saveFileDialog1 = new OpenFileDialog();
-                saveFileDialog1.Filter = "Property File(*.ifsp) | *.ifsp";
-                saveFileDialog1.FilterIndex = 2;
-                saveFileDialog1.RestoreDirectory = true;
+                OpenFileDialog openFileDialog1 = new OpenFileDialog();
+                openFileDialog1.Filter = "Property File(*.ifsp) | *.ifsp";
+                openFileDialog1.FilterIndex = 2;
+                openFileDialog1.RestoreDirectory = true;
 
-                if (saveFileDialog1.ShowDialog() == true)
+                if (openFileDialog1.ShowDialog() == true)
                 {
-                    sFullPath = saveFileDialog1.FileName;
+                    sFullPath = openFileDialog1.FileName;
 
                     ExportedPropertiesListBox.ItemsSource = null;
                     ExportedPropertiesList.Clear();
@@ -1839,8 +1838,7 @@ namespace EllaVio.Views
         {
             try
             {
-                int index = 0;
-                index = GroupListBox.SelectedIndex;
+                int index = GroupListBox.SelectedIndex;
                 if (index == -1) return;
 
                 if (AllPropertyListBox.SelectedIndex < 0) return;
@@ -1856,7 +1854,7 @@ namespace EllaVio.Views
                         {
                             if (c.ToString().Equals(t.Value.ToString()))
                             {
-                                p.Property = t.Name.ToString();
+                                p.Property = t.Name;
                                 _CustomizedProps._PropData.Add(p);
                                 _bmodified = true;
                             }
