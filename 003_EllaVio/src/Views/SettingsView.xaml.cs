@@ -56,9 +56,9 @@ namespace EllaVio.Views
             SaveButton.Content = EllaVioGV.Translate("Save");
             SaveAs.Content = EllaVioGV.Translate("Save As...");
             ExportWithValueOnly.Content = EllaVioGV.Translate("Export Only Properties With Values?");
-            g3.Text = EllaVioGV.Translate("Trancparency %");
+            TransparencyLabel.Text = EllaVioGV.Translate("Trancparency %");
             TabNameEdit.ToolTip = EllaVioGV.Translate("Type in here new Tab name. If left blank, component name will be displayed");
-            g1.Header = EllaVioGV.Translate("All Standard Properties");
+            AllStandardPropertiesGroup.Header = EllaVioGV.Translate("All Standard Properties");
             UseCustom.Content = EllaVioGV.Translate("Export Custom Tabs Properties");
             AddButtontxt.Text = EllaVioGV.Translate("Add");
             RemoveButtontxt.Text =  EllaVioGV.Translate("Remove");
@@ -74,7 +74,7 @@ namespace EllaVio.Views
             UsePipeColor.Content = EllaVioGV.Translate("Use Pipe Color?");
             SetColorButton.Content = EllaVioGV.Translate("Select Color");
             ShowColorCheck.Content = EllaVioGV.Translate("Show Color?");
-            h123.Header = EllaVioGV.Translate("Exported Properties");
+            ExportedPropertiesGroup.Header = EllaVioGV.Translate("Exported Properties");
             SaveButton.IsEnabled = false;
             SaveAs.IsEnabled = false;
             moveButton.IsEnabled = false;
@@ -1437,7 +1437,7 @@ namespace EllaVio.Views
                 PropertyListFiltered = PropertyListFiltered.OrderBy(n => n.Property).ToList();
                 PropertiesListBox.ItemsSource = null;
                 PropertiesListBox.ItemsSource = PropertyListFiltered;
-                g1.Header = EllaVioGV.Translate("All Standard Properties [" + PropertyListFiltered.Count.ToString() + "]");
+                AllStandardPropertiesGroup.Header = EllaVioGV.Translate("All Standard Properties [" + PropertyListFiltered.Count.ToString() + "]");
             }
             catch
             {
@@ -1568,7 +1568,7 @@ namespace EllaVio.Views
             PropertyListFiltered = PropertyListFiltered.OrderBy(n => n.Property).ToList();
             PropertiesListBox.ItemsSource = null;
             PropertiesListBox.ItemsSource = PropertyListFiltered;
-                g1.Header = EllaVioGV.Translate("All Standard Properties [" + PropertyListFiltered.Count.ToString() + "]");
+                AllStandardPropertiesGroup.Header = EllaVioGV.Translate("All Standard Properties [" + PropertyListFiltered.Count.ToString() + "]");
 
             }
             catch
