@@ -63,10 +63,8 @@ namespace EllaVio
                 if (!_bDBXLoaded)
                 {
                     string productionPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                    string assemblyPath = "";
-                    string moduleName = "";
-                    assemblyPath = productionPath + "\\EllaVioDBX.dll";
-                    moduleName = "EllaVioDBX.dll";
+                    string assemblyPath = productionPath + "\\EllaVioDBX.dll";
+                    string moduleName = "EllaVioDBX.dll";
 
                     bool bFound = false;
                     if (File.Exists(assemblyPath))

@@ -158,7 +158,6 @@ namespace EllaVio.HelperClasses
                     // The deserialized list replaces the shared one. The result is true only when
                     // the XML held at least one CustomizedProps entry.
                     EllaVioGV._customProps = (List<CustomizedProps>)reader.Deserialize(file);
-                    List<CustomizedProps> temps = EllaVioGV._customProps;
                     file.Close();
                 }
                 return EllaVioGV._customProps.Count > 0;
@@ -459,7 +458,6 @@ namespace EllaVio.HelperClasses
                 PnPDatabase iDb = dlm.GetPnPDatabase();
                 PnPTable tblPipeRun = iDb.Tables["PipeRunComponent"];
                 StringCollection strDerivedTables = tblPipeRun.DerivedTables;
-                StringCollection sCol1 = tblPipeRun.DerivedTables;
                 PropDataUinq uniquedata = new PropDataUinq();
                 foreach (string s in strDerivedTables)
                 {
@@ -731,10 +729,10 @@ namespace EllaVio.HelperClasses
             {
                 // An exception while building or showing the gathering dialog is swallowed. breps
                 // then stays the empty list, which leads to the no-entities message.
-                StartupSplash view2s = new StartupSplash(bManual, entityfilter, _ReleaseVersion, isquazi);
+                StartupSplash collectSplash = new StartupSplash(bManual, entityfilter, _ReleaseVersion, isquazi);
 
-                view2s.ShowDialog();
-                breps = view2s.GetBrep();
+                collectSplash.ShowDialog();
+                breps = collectSplash.GetBrep();
             }
             catch (System.Exception)
             {
@@ -756,20 +754,20 @@ namespace EllaVio.HelperClasses
                 }
                 else if (FilePath.Trim().Length > 0)
                 {
-                    StartupSplash view2 = new StartupSplash(_ReleaseVersion, breps,
+                    StartupSplash writeSplash = new StartupSplash(_ReleaseVersion, breps,
                         FilePath, isquazi);
-                    view2.ShowDialog();
+                    writeSplash.ShowDialog();
                     // A failed write is reported only when csMessage has text and OK is false. On
                     // success the entity count, the multiplier and the path are shown. Both
                     // messages appear only when bShowMessage is set.
-                    if ((view2.csMessage.Length > 0) && (!view2.OK))
+                    if ((writeSplash.csMessage.Length > 0) && (!writeSplash.OK))
                     {
                         if (bShowMessage)
                         {
-                            GeneralUtils.DisplayMessage(view2.csMessage);
+                            GeneralUtils.DisplayMessage(writeSplash.csMessage);
                         }
                     }
-                    if (view2.OK)
+                    if (writeSplash.OK)
                     {
                         if (bShowMessage)
                         {
@@ -889,7 +887,6 @@ namespace EllaVio.HelperClasses
         {
             try
             {
-                var doccur = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Document document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database dbCurrent = document.Database;
 
@@ -944,7 +941,7 @@ namespace EllaVio.HelperClasses
         /// the values whose codes match the second test. An empty result tells SetAcadProp to keep
         /// no group.
         /// </summary>
-        private static List<string> DisplayAllXData1(Entity obj, ref List<XDATAList> xds)
+        private static List<string> DisplayAllXData(Entity obj, ref List<XDATAList> xds)
         {
             List<string> propvals = new List<string>();
             try
@@ -1050,7 +1047,7 @@ namespace EllaVio.HelperClasses
         /// <summary>
         /// Copies the XData groups of a plain AutoCAD entity into plnt. A group is kept when
         /// EllaVioGV.PropertyList is empty, or when it holds a checked Topic with the group's
-        /// application name. No group is kept unless DisplayAllXData1 returned at least one value.
+        /// application name. No group is kept unless DisplayAllXData returned at least one value.
         /// PnPClassName is set to the DXF name in every case, so plnt.ObjectId must be assigned
         /// before the call.
         /// </summary>
@@ -1058,7 +1055,7 @@ namespace EllaVio.HelperClasses
         {
 
             List<XDATAList> xds = new List<XDATAList>();
-            List<string> PropertyList = DisplayAllXData1(acEnt, ref xds);
+            List<string> PropertyList = DisplayAllXData(acEnt, ref xds);
 
 
 
@@ -1191,7 +1188,7 @@ namespace EllaVio.HelperClasses
                         XrefGraph xrg = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.GetHostDwgXrefGraph(true);
                         Database db1 = xrg.HostDrawing.Database;
                         filename = db1.Filename;
-                        XrefGraphNode colNode = xrg.GetXrefNode(((DBObject)acBlkTblRec).ObjectId);
+                        XrefGraphNode colNode = xrg.GetXrefNode(acBlkTblRec.ObjectId);
                         if (colNode.Database != null)
                         {
                             filename = colNode.Database.Filename;
@@ -1421,7 +1418,6 @@ namespace EllaVio.HelperClasses
         {
             double dist = pt1.DistanceTo(pt2) * 0.5;
             Vector3d v1 = (pt1 - pt2).GetNormal() * (val / 2.0 * dist + dist);
-            double vlen = v1.Length;
             Point3d pt = GeneralUtils.GetMidPoint(pt1, pt2);
             pt1 = pt - v1;
             pt2 = pt + v1;
@@ -1435,7 +1431,6 @@ namespace EllaVio.HelperClasses
         {
             double dist = pt1.DistanceTo(pt2);
             Vector3d v1 = (pt2 - pt1).GetNormal() * (dist * val);
-            double vlen = v1.Length;
             Point3d pt = GeneralUtils.GetMidPoint(pt1, pt2);
             pt2 = pt + v1;
         }
@@ -1532,9 +1527,9 @@ namespace EllaVio.HelperClasses
                         return true;
                     }
                 }
-                UnitsView view7 = new UnitsView();
-                view7.ShowDialog();
-                if (view7.OK)
+                UnitsView unitsView = new UnitsView();
+                unitsView.ShowDialog();
+                if (unitsView.OK)
                 {
                     return true;
                 }
@@ -1748,7 +1743,7 @@ namespace EllaVio.HelperClasses
         /// </summary>
         public static double MultBy(double val)
         {
-            return Math.Round((double)val * EllaVioCurrentGlobalVars.UnitMultiplier(), EllaVioGV.RoundVal);
+            return Math.Round(val * EllaVioCurrentGlobalVars.UnitMultiplier(), EllaVioGV.RoundVal);
         }
 
         /// <summary>
@@ -1844,9 +1839,7 @@ namespace EllaVio.HelperClasses
 
             try
             {
-                object acadApp;
-
-                acadApp = Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication;
+                object acadApp = Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication;
                 acadApp.GetType().InvokeMember("ZoomExtents", System.Reflection.BindingFlags.InvokeMethod, null, acadApp, null);
             }
             catch (System.Exception)
@@ -2001,8 +1994,8 @@ namespace EllaVio.HelperClasses
         /// </summary>
         internal static bool MessageAsk(string s)
         {
-            MessageConfirmView view1 = new MessageConfirmView(s); view1.ShowDialog();
-            if (view1.OK)
+            MessageConfirmView confirmView = new MessageConfirmView(s); confirmView.ShowDialog();
+            if (confirmView.OK)
             {
                 return true;
             }
@@ -2061,7 +2054,7 @@ namespace EllaVio.HelperClasses
                     return EllaVioGV.AcadPlant;
                 }
                 EllaVioGV.AcadVer = (string)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("ACADVER");
-                var acadver = (string)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("PIDPAINTERMODE");
+                var pidPainterMode = (string)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("PIDPAINTERMODE");
                 EllaVioGV.AcadPlant = true;
                 EllaVioGV._AcadVersionType = EllaVioGV.AcadVersionType.Plant3D;
                 EllaVioGV.bCadTypeSet = true;
@@ -2128,9 +2121,7 @@ namespace EllaVio.HelperClasses
                         "\\SOFTWARE\\" + "VELRENIA Software Solutions LLC" +
                         "\\" + "EllaVio" + "\\Settings\\" + csSection;
 
-                string strVal = (string)Registry.GetValue(r1, csKey, "");
-
-                csValue = strVal;
+                csValue = (string)Registry.GetValue(r1, csKey, "");
 
                 if (csValue == null)
                 {
@@ -2146,7 +2137,7 @@ namespace EllaVio.HelperClasses
             }
             catch
             {
-                return false; ;
+                return false;
             }
         }
 

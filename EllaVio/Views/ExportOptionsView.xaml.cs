@@ -49,13 +49,13 @@ public partial class ExportOptionsView : Window
         InitializeComponent();
         Icon = (ImageSource)EllaVioGV.GetEmbeddedImage("EllaVio.Image.ifcout.png");
         Title = "[IFCout] " + EllaVioGV.Translate("Export Options");
-        h1.Header = EllaVioGV.Translate("Export File Location");
-        h2.Header = EllaVioGV.Translate("Export Options");
+        ExportFileLocationGroup.Header = EllaVioGV.Translate("Export File Location");
+        ExportOptionsGroup.Header = EllaVioGV.Translate("Export Options");
         IncludeAcad.Content = EllaVioGV.Translate("Include AutoCAD Primitive Entities?");
         All.Content = EllaVioGV.Translate("All");
         Select.Content = EllaVioGV.Translate("Select");
         Visible.Content = EllaVioGV.Translate("Visible");
-        h4.Header = EllaVioGV.Translate("IFC Format");
+        IfcFormatGroup.Header = EllaVioGV.Translate("IFC Format");
         OKButton.Content = EllaVioGV.Translate("OK");
         CancelButton.Content = EllaVioGV.Translate("Close");
         browse.Content = EllaVioGV.Translate("Browse...");
@@ -149,7 +149,6 @@ public partial class ExportOptionsView : Window
     {
         try
         {
-            var doc = Application.DocumentManager.MdiActiveDocument;
             var dd = Application.DocumentManager.MdiActiveDocument;
             var db = dd.Database;
             DataLinksManager? dataLinksManager = null;
@@ -157,7 +156,6 @@ public partial class ExportOptionsView : Window
             if (dataLinksManager == null)
                 return false;
             EllaVioGV._databaseIds.Clear();
-            var objs = new DBObjectCollection();
             using (var tr = db.TransactionManager.StartTransaction())
             {
                 // The transaction is handed to SetSelectionData and never committed, so it is
@@ -372,11 +370,9 @@ public partial class ExportOptionsView : Window
     {
         try
         {
-            var doc = Application.DocumentManager.MdiActiveDocument;
             var dd = Application.DocumentManager.MdiActiveDocument;
             var db = dd.Database;
             EllaVioGV._databaseIds.Clear();
-            var objs = new DBObjectCollection();
             using (var tr = db.TransactionManager.StartTransaction())
             {
                 var res = dd.Editor.GetSelection();

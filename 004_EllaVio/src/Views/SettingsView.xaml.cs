@@ -108,7 +108,7 @@ namespace EllaVio.Views
             SaveButton.Content = EllaVioGV.Translate("Save");
             SaveAs.Content = EllaVioGV.Translate("Save As...");
 
-            g1.Header = EllaVioGV.Translate("All Standard Properties");
+            AllStandardPropertiesGroup.Header = EllaVioGV.Translate("All Standard Properties");
             AddStdPropertyButton.Content = EllaVioGV.Translate("Add >>");
             RemoveStdPropertyButton.Content = EllaVioGV.Translate("<< Remove");
 
@@ -125,11 +125,11 @@ namespace EllaVio.Views
             ExportLayerCheck.Content = EllaVioGV.Translate("Export Layer?");
             InsulationGroup.Header = EllaVioGV.Translate("Insulation");
             IncludeInsulation.Content = EllaVioGV.Translate("Export Insulation Graphics?");
-            g3.Header = EllaVioGV.Translate("Transparency %");
+            TransparencyGroup.Header = EllaVioGV.Translate("Transparency %");
             UsePipeColor.Content = EllaVioGV.Translate("Use Pipe Color?");
             SetColorButton.Content = EllaVioGV.Translate("Select Color");
             ShowColorCheck.Content = EllaVioGV.Translate("Show Color?");
-            h123.Header = EllaVioGV.Translate("Exported Properties");
+            ExportedPropertiesGroup.Header = EllaVioGV.Translate("Exported Properties");
 
 
 
@@ -1427,7 +1427,7 @@ namespace EllaVio.Views
                 PropertiesListBox.ItemsSource = null;
                 PropertiesListBox.ItemsSource = PropertyListFiltered;
             }
-            g1.Header = EllaVioGV.Translate("All Standard Properties [" + PropertyListFiltered.Count.ToString() + "]");
+            AllStandardPropertiesGroup.Header = EllaVioGV.Translate("All Standard Properties [" + PropertyListFiltered.Count.ToString() + "]");
 
 
         }
