@@ -61,10 +61,8 @@ namespace IFCout_AS
             if (_bDBXLoaded == false)
             {
                 string RootPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                string fullPath = "";
-                string modulename = "";
-                fullPath = RootPath + "\\EllaVioDBX.dll";
-                modulename = "EllaVioDBX.dll";
+                string fullPath = RootPath + "\\EllaVioDBX.dll";
+                string modulename = "EllaVioDBX.dll";
                 bool bExists = false;
 
                 if (File.Exists(fullPath))
@@ -110,7 +108,6 @@ namespace IFCout_AS
         {
             try
             {
-                var count = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Count;
                 if (e.Document != null && e.Document.Window != null)
                 {
                     LoadRibbon();
@@ -129,7 +126,7 @@ namespace IFCout_AS
         void RibbonServices_RibbonPaletteSetCreated(object sender, EventArgs e)
         {
             (sender as Autodesk.AutoCAD.Ribbon.RibbonPaletteSet).WorkspaceLoaded += new EventHandler(RibbonPaletteSet_WorkspaceLoaded);
-            ((sender as Autodesk.AutoCAD.Ribbon.RibbonPaletteSet) as PaletteSet).PaletteActivated += new PaletteActivatedEventHandler(Ribbon_PaletteActivated);
+            (sender as Autodesk.AutoCAD.Ribbon.RibbonPaletteSet).PaletteActivated += new PaletteActivatedEventHandler(Ribbon_PaletteActivated);
         }
 
         void Ribbon_PaletteActivated(object sender, PaletteActivatedEventArgs e)

@@ -232,12 +232,12 @@ namespace IFCout_AS
                 {
                     //v1.0.8 - check for settings
 
-                    string bValid = "";
-                    if (GeneralUtils.ReadFromRegistry("Settings", "UseCustomizedProp", ref bValid))
+                    string value = "";
+                    if (GeneralUtils.ReadFromRegistry("Settings", "UseCustomizedProp", ref value))
                     {
                         // The match is case-sensitive; _ExportedPropertyMode is not reset here, so
                         // it keeps its current value when the setting is absent or not "YES".
-                        if (bValid.Equals("YES"))
+                        if (value.Equals("YES"))
                         {
                             EllaVioGV._ExportedPropertyMode = ExportedPropertyMode.Tabbed;
                             string sFilePath = "";

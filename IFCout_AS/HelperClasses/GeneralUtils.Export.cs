@@ -252,7 +252,6 @@ namespace IFCout_AS.HelperClasses
         public static void ShowAll(bool bval)
         {
             Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction acTrans = acDoc.Database.TransactionManager.StartTransaction())
             {
                 PromptSelectionResult selRes = acDoc.Editor.SelectAll();
@@ -289,7 +288,6 @@ namespace IFCout_AS.HelperClasses
         public static void ShowElements(ObjectIdCollection allids, bool bval)
         {
             Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction acTrans = acDoc.Database.TransactionManager.StartTransaction())
             {
                 foreach (ObjectId ent_id in allids)
@@ -509,9 +507,7 @@ namespace IFCout_AS.HelperClasses
         /// </summary>
         public static void RestoreLayerState()
         {
-            Database acCurDb;
-
-            acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
+            Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
 
             LayerStateManager layerMgr = acCurDb.LayerStateManager;
 
@@ -1647,7 +1643,6 @@ namespace IFCout_AS.HelperClasses
         {
             _EntityProps.Clear();
             Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction acTrans = acDoc.Database.TransactionManager.StartTransaction())
             {
                 PromptSelectionResult selRes = acDoc.Editor.SelectAll();
@@ -1698,7 +1693,6 @@ namespace IFCout_AS.HelperClasses
         {
             EllaVioGV._EntityProps.Clear();
             Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction acTrans = acDoc.Database.TransactionManager.StartTransaction())
             {
                 PromptSelectionResult selRes = acDoc.Editor.SelectAll();

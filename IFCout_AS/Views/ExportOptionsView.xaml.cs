@@ -53,7 +53,7 @@ namespace IFCout_AS.Views
             InitializeComponent();
             Icon = (ImageSource)EllaVioGV.GetEmbeddedImage("IFCout_AS.Image.ifcoutn.png");
             Title = "[IFCout-AS] " + EllaVioGV.Translate("Export to IFC") + EllaVioGV.CurrentVersion;
-            h1.Header = EllaVioGV.Translate("Export File Location");
+            ExportFileLocationGroup.Header = EllaVioGV.Translate("Export File Location");
             All.Content = EllaVioGV.Translate("All");
             Select.Content = EllaVioGV.Translate("Select");
             Visible.Content = EllaVioGV.Translate("Visible");
@@ -61,7 +61,7 @@ namespace IFCout_AS.Views
             CancelButton.Content = EllaVioGV.Translate("Close");
             browse.Content = EllaVioGV.Translate("Browse...");
             ShowColorCheck.Content = EllaVioGV.Translate("Show Object Color?");
-            h4.Header = EllaVioGV.Translate("IFC Format");
+            IfcFormatGroup.Header = EllaVioGV.Translate("IFC Format");
             string str = "";
             // The suffix appears only in tabbed property mode with at least one custom property.
             if (EllaVioGV._ExportedPropertyMode == ExportedPropertyMode.Tabbed && EllaVioGV._customProps.Count > 0)
@@ -75,7 +75,7 @@ namespace IFCout_AS.Views
             // dialog only sets it.
             EllaVioGV.sFullPath = System.IO.Path.Combine(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "IFCoutADS"), EllaVioGV.sFile);
             ShowColorCheck.IsChecked = EllaVioGV._ShowColor;
-            IncludeAcad.IsChecked = new bool?(EllaVioGV._bIncludeAcadEntities);
+            IncludeAcad.IsChecked = EllaVioGV._bIncludeAcadEntities;
             _isquazi = isquazi;
             // The document stays locked while the project data is read and is unlocked in the
             // finally block even when a read throws; the exception itself is discarded, so the
@@ -348,8 +348,7 @@ namespace IFCout_AS.Views
                 // directory back after the dialog closes.
                 string fileName = System.IO.Path.GetFileName(Path.Text);
                 saveFileDialog.FileName = fileName;
-                bool? flag = saveFileDialog.ShowDialog();
-                if (flag.GetValueOrDefault())
+                if (saveFileDialog.ShowDialog() == true)
                 {
                     Stream stream = saveFileDialog.OpenFile();
                     if (stream != null)
@@ -560,16 +559,16 @@ namespace IFCout_AS.Views
                 }
                 // Cleared on every export before the objects are converted.
                 EllaVioGV._bWithKnots = false;
-                List<BrepSimpleClone> list = GeneralUtils.ProgressAllObjectIds(objectIdCollection);
+                List<BrepSimpleClone> breps = GeneralUtils.ProgressAllObjectIds(objectIdCollection);
                 // If conversion yields no clones, no file is written and no message is shown, yet
                 // layer states are still restored and the dialog closes.
-                if (list.Count > 0)
+                if (breps.Count > 0)
                 {
-                    int errortype = 0;
-                    // GenerateIFC fills errortype, which GetUnitsUsed and Translate turn into the
+                    int count = 0;
+                    // GenerateIFC fills count, which GetUnitsUsed and Translate turn into the
                     // message text.
-                    GeneralUtils.GenerateIFC(FilePath, list, ref errortype, _isquazi, ProjectName.Text, BuildingName.Text, SoreyName.Text);
-                    new MessageView(EllaVioGV.Translate(GeneralUtils.GetUnitsUsed(errortype.ToString())), "  " + FilePath).ShowDialog();
+                    GeneralUtils.GenerateIFC(FilePath, breps, ref count, _isquazi, ProjectName.Text, BuildingName.Text, SoreyName.Text);
+                    new MessageView(EllaVioGV.Translate(GeneralUtils.GetUnitsUsed(count.ToString())), "  " + FilePath).ShowDialog();
                 }
                 GeneralUtils.RestoreLayerState();
             }
