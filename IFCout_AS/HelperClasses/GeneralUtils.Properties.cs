@@ -189,7 +189,6 @@ namespace IFCout_AS.HelperClasses {
             Vector3d V1 = (pt1 - pt2).GetNormal();
             Vector3d V2 = V1 * (val / 2.0 * hald + hald);
 
-            double dist = V2.Length;
 
             Point3d midpoint = IFCout_AS.HelperClasses.GeneralUtils.GetMidPoint(pt1, pt2);
 
@@ -210,7 +209,6 @@ namespace IFCout_AS.HelperClasses {
             Vector3d V1 = (pt2 - pt1).GetNormal();
             Vector3d V2 = V1 * (dDis * val);
 
-            double dist = V2.Length;
             Point3d midpoint = IFCout_AS.HelperClasses.GeneralUtils.GetMidPoint(pt1, pt2);
 
             pt2 = midpoint + V2;
@@ -259,7 +257,7 @@ namespace IFCout_AS.HelperClasses {
         public static List<Point3d> ConvertLineSegArrayToPointArray(List<LineSegment3d> lineSegArray, ref bool bClosed) {
             List<Point3d> sortedArray = new List<Point3d>();
             try {
-                if (lineSegArray.Count < 3) return null; ;
+                if (lineSegArray.Count < 3) return null;
                 // bClosed is reset only after the count check, so a null return leaves the
                 // caller's value in place.
                 bClosed = false;
@@ -544,8 +542,7 @@ namespace IFCout_AS.HelperClasses {
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             using (AdDb.Transaction acTrans = doc.Database.TransactionManager.StartTransaction()) {
 
-                Autodesk.AutoCAD.EditorInput.PromptSelectionResult acSSPrompt;
-                acSSPrompt = doc.Editor.SelectAll();
+                Autodesk.AutoCAD.EditorInput.PromptSelectionResult acSSPrompt = doc.Editor.SelectAll();
                 if (acSSPrompt.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK) {
                     int ictx = 0;
                     HashSet<string> all_key = new HashSet<string>();
@@ -610,8 +607,7 @@ namespace IFCout_AS.HelperClasses {
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             using (AdDb.Transaction acTrans = doc.Database.TransactionManager.StartTransaction()) {
 
-                Autodesk.AutoCAD.EditorInput.PromptSelectionResult acSSPrompt;
-                acSSPrompt = doc.Editor.SelectAll();
+                Autodesk.AutoCAD.EditorInput.PromptSelectionResult acSSPrompt = doc.Editor.SelectAll();
                 if (acSSPrompt.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK) {
                        foreach (Autodesk.AutoCAD.EditorInput.SelectedObject objNext in acSSPrompt.Value) {
                         try {
@@ -1368,7 +1364,7 @@ namespace IFCout_AS.HelperClasses {
                     // comes when ii exceeds MaxQuaziNum. So at most MaxQuaziNum + 1 entities are
                     // written: with a limit of 10, entities 0 to 10 make 11.
                     if (isQuazi == true) if (ii > EllaVioGV.MaxQuaziNum) break;
-                    aEntryPoint.GenerateIFCModel((IFCoutCommon.BrepSimpleClone)bc, isQuazi);
+                    aEntryPoint.GenerateIFCModel(bc, isQuazi);
                     ii++;
                 } catch (Exception obj) {
                 }
@@ -1427,11 +1423,11 @@ namespace IFCout_AS.HelperClasses {
             Autodesk.AutoCAD.Colors.Color ee = acadEnt.Color;
             if (ee != null) { // colors
                 propKeys.Add("Color");
-                // 192 is written as "ByLayer", 195 as its R,G,B values, for example "255,0,0", and
-                // any other method as the colour's own text.
-                if ((int)ee.ColorMethod == 192) {
+                // ByLayer is written as "ByLayer", ByAci as its R,G,B values, for example "255,0,0",
+                // and any other method as the colour's own text.
+                if (ee.ColorMethod == Autodesk.AutoCAD.Colors.ColorMethod.ByLayer) {
                     propValues.Add("ByLayer");
-                } else if ((int)ee.ColorMethod == 195) {
+                } else if (ee.ColorMethod == Autodesk.AutoCAD.Colors.ColorMethod.ByAci) {
                     propValues.Add(ee.ColorValue.R.ToString() + "," + ee.ColorValue.G.ToString() + "," + ee.ColorValue.B.ToString());
                 } else {
                     propValues.Add(ee.ToString());

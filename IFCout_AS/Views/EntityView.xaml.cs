@@ -210,10 +210,10 @@ namespace IFCout_AS.Views
             _SelectedEntities.Clear();
             _listIds.Clear();
             EntityList.ItemsSource = null;
-            List<int> Re = new List<int>();
-            List<int> Pred = new List<int>();
-            List<int> Vis = new List<int>();
-            GeneralUtils.SetAllEntities(ref allids, ref Re, ref Pred, ref Vis);
+            List<int> reds = new List<int>();
+            List<int> blues = new List<int>();
+            List<int> greens = new List<int>();
+            GeneralUtils.SetAllEntities(ref allids, ref reds, ref blues, ref greens);
 
             TypeComboBox.ItemsSource = null;
             ElementListView.ItemsSource = null;

@@ -183,7 +183,6 @@ namespace IFCout_AS.Views
                             }
                             else
                             {
-                                p.Name = "";
                                 p.Name = s + "   [" + p.MapName + "]";
                             }
 
