@@ -912,7 +912,7 @@ namespace IFCout_AS.HelperClasses
                         int inttype = 0;
                         if (GetInt(obj[3], ref inttype))
                         {
-                            sphere.bIsVoid = (inttype == 1) ? true : false;
+                            sphere.bIsVoid = inttype == 1;
                             //sphere
                             sphere._surfaceType = SurfaceType.Sphere;
                             sphere.Radius = r;
@@ -958,7 +958,7 @@ namespace IFCout_AS.HelperClasses
                                         cylinder.startPt = (pt + v * len);
                                         cylinder.endPt = (pt + v * hei);
                                         cylinder.Radius = r;
-                                        cylinder.bIsVoid = (inttype == 1) ? true : false;
+                                        cylinder.bIsVoid = inttype == 1;
                                         cylinder._surfaceType = SurfaceType.Cylinder;
                                         brep.AddToCylinders(cylinder);
                                     }
@@ -986,7 +986,6 @@ namespace IFCout_AS.HelperClasses
             {
                 IFCHalfCylinder halfcylinder = new IFCHalfCylinder();
                 halfcylinder._isReducer = true;
-                List<Autodesk.AutoCAD.Geometry.Curve3d> temp3dlist = new List<Autodesk.AutoCAD.Geometry.Curve3d>();
 
                 Point3d pt = Point3d.Origin;
                 Point3d pt1 = Point3d.Origin;
@@ -1518,7 +1517,6 @@ namespace IFCout_AS.HelperClasses
                 SetColor(myEnt, ref plnt, acTrans);
             }
 
-            totalcount = 0;
             System.Collections.Specialized.StringCollection entNames = new System.Collections.Specialized.StringCollection();
 
             // mgExplode is the caller's instance, so the caller disposes it.
@@ -1556,15 +1554,15 @@ namespace IFCout_AS.HelperClasses
                                             plnt.InsulationDiameter,
                                             ref retIndices);
 
-                    List<List<System.Collections.Specialized.StringCollection>> temp = new List<List<System.Collections.Specialized.StringCollection>>();
+                    List<List<System.Collections.Specialized.StringCollection>> solids = new List<List<System.Collections.Specialized.StringCollection>>();
                     // Each outer list item holds the records of one solid. AddToAllBreps appends
                     // all of them to the same brep, and totalcount sums their record counts.
-                    mgExplode.ConvertFromMgdClass5(ref temp);
-                    if (temp.Count == 0)
+                    mgExplode.ConvertFromMgdClass5(ref solids);
+                    if (solids.Count == 0)
                         return;
                     int index = 0;
                     BrepSimpleClone brep = new BrepSimpleClone();
-                    foreach (List<System.Collections.Specialized.StringCollection> meSolid in temp)
+                    foreach (List<System.Collections.Specialized.StringCollection> meSolid in solids)
                     {
                         if (meSolid.Count == 0)
                             continue;
@@ -1598,16 +1596,16 @@ namespace IFCout_AS.HelperClasses
         /// </summary>
         internal static void SetCustomProps(ref IFCoutCommon.EntryPoint _IfcUtils, ref string stype)
         {
-            IFCoutCommon.ExportedPropertyMode temp = IFCoutCommon.ExportedPropertyMode.PerIFCEntity;
+            IFCoutCommon.ExportedPropertyMode mode = IFCoutCommon.ExportedPropertyMode.PerIFCEntity;
             if (EllaVioGV._ExportedPropertyMode == ExportedPropertyMode.Standard)
             {
-                temp = IFCoutCommon.ExportedPropertyMode.LikePer;
+                mode = IFCoutCommon.ExportedPropertyMode.LikePer;
             }
             else if (EllaVioGV._ExportedPropertyMode == ExportedPropertyMode.Tabbed)
             {
-                temp = IFCoutCommon.ExportedPropertyMode.ExportCustomProp;
+                mode = IFCoutCommon.ExportedPropertyMode.ExportCustomProp;
             }
-            _IfcUtils.SetExportedPropertyMode(temp);
+            _IfcUtils.SetExportedPropertyMode(mode);
             List<IFCoutCommon.CustomizedProps> cps1 = new List<IFCoutCommon.CustomizedProps>();
             foreach (CustomizedProps cps in EllaVioGV._customProps)
             {
