@@ -838,12 +838,12 @@ namespace IFCout_AS.HelperClasses {
             // sFullPath is set even when the file does not exist yet.
             EllaVioGV.sFullPath = Path.Combine(folderpath, EllaVioGV.sFile);
             if (File.Exists(EllaVioGV.sFullPath)) {
-                XmlSerializer xsSubmit1 = new XmlSerializer(typeof(ObservableCollection<TreeViewModel>));
+                XmlSerializer serializer = new XmlSerializer(typeof(ObservableCollection<TreeViewModel>));
                 using (var subReq = new FileStream(EllaVioGV.sFullPath, FileMode.Open)) {
 
                 XmlReader xmlReader = XmlReader.Create(subReq);
 
-                EllaVioGV._treeModels = (ObservableCollection<TreeViewModel>)xsSubmit1.Deserialize(xmlReader);
+                EllaVioGV._treeModels = (ObservableCollection<TreeViewModel>)serializer.Deserialize(xmlReader);
                 subReq.Close();
                 }
             } else {
@@ -862,7 +862,7 @@ namespace IFCout_AS.HelperClasses {
             if (EllaVioGV._treeModels == null) return;
             if (EllaVioGV._treeModels.Count == 0) return;
 
-            var profType = beam.GetProfType(); ;
+            var profType = beam.GetProfType();
             Autodesk.AdvanceSteel.Profiles.ProfileStaticValues statval;
             profType.GetStaticValues(out statval);
             profType.GetStructuralData();
@@ -902,7 +902,7 @@ namespace IFCout_AS.HelperClasses {
 
             // These calls run whatever the loop above found, so they depend only on the selection
             // state in the tree.
-            SetCheckedProp(ref propKeys, ref propValues, "Beams", "Section Class", classType.ToString());
+            SetCheckedProp(ref propKeys, ref propValues, "Beams", "Section Class", classType);
             SetCheckedProp(ref propKeys, ref propValues, "Beams", "Section", section);
             SetCheckedProp(ref propKeys, ref propValues, "Beams", "Material",  beam.Material.ToString());
             SetCheckedProp(ref propKeys, ref propValues, "Beams", "Coating", atomic.Coating + " [" + atomic.CoatingDescription + "]");
